@@ -120,7 +120,7 @@ namespace MelreRia.CommModule
                         {
                             // Each workspace is released before the next is opened, so Access
                             // files are not held open across the batch.
-                            if (fwk != null) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(fwk); fwk = null;
+                            if (fwk != null && System.Runtime.InteropServices.Marshal.IsComObject(fwk)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(fwk); fwk = null;
                             GC.Collect();
                         }
                     }
@@ -128,7 +128,7 @@ namespace MelreRia.CommModule
             }
             finally
             {
-                if (wkf != null) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(wkf); wkf = null;
+                if (wkf != null && System.Runtime.InteropServices.Marshal.IsComObject(wkf)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(wkf); wkf = null;
             }
         }
 
@@ -192,8 +192,8 @@ namespace MelreRia.CommModule
             }
             finally
             {
-                if (fc != null) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(fc); fc = null;
-                if (xzqClass != null) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(xzqClass); xzqClass = null;
+                if (fc != null && System.Runtime.InteropServices.Marshal.IsComObject(fc)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(fc); fc = null;
+                if (xzqClass != null && System.Runtime.InteropServices.Marshal.IsComObject(xzqClass)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(xzqClass); xzqClass = null;
             }
 
             //复制调查点字典表
@@ -204,7 +204,7 @@ namespace MelreRia.CommModule
             }
             finally
             {
-                if (dstTable != null) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(dstTable); dstTable = null;
+                if (dstTable != null && System.Runtime.InteropServices.Marshal.IsComObject(dstTable)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(dstTable); dstTable = null;
             }
         }
         #endregion
@@ -243,7 +243,7 @@ namespace MelreRia.CommModule
                 }
                 finally
                 {
-                    if (fc != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(fc); fc = null;
+                    if (fc != null && System.Runtime.InteropServices.Marshal.IsComObject(fc)) System.Runtime.InteropServices.Marshal.ReleaseComObject(fc); fc = null;
                 }
             }
         }
@@ -298,7 +298,7 @@ namespace MelreRia.CommModule
                 }
                 finally
                 {
-                    if (fc != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(fc); fc = null;
+                    if (fc != null && System.Runtime.InteropServices.Marshal.IsComObject(fc)) System.Runtime.InteropServices.Marshal.ReleaseComObject(fc); fc = null;
                 }
             }
         }
@@ -432,8 +432,8 @@ namespace MelreRia.CommModule
             }
             finally
             {
-                if (insertCursor != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(insertCursor); insertCursor = null;
-                if (rowBuf != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(rowBuf); rowBuf = null;
+                if (insertCursor != null && System.Runtime.InteropServices.Marshal.IsComObject(insertCursor)) System.Runtime.InteropServices.Marshal.ReleaseComObject(insertCursor); insertCursor = null;
+                if (rowBuf != null && System.Runtime.InteropServices.Marshal.IsComObject(rowBuf)) System.Runtime.InteropServices.Marshal.ReleaseComObject(rowBuf); rowBuf = null;
             }
         }
 

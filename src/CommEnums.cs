@@ -146,4 +146,23 @@ namespace MelreRia.CommModule
         SPECIAL = 2,
         UNITE = 3,
     }
+
+    /// <summary>
+    /// 进度显示方式
+    /// </summary>
+    public enum ProcessType
+    {
+        pbsMarquee = 0,
+        pbsNormal = 1,
+        pbsPermanent = 2,
+    }
+
+    /// <summary>
+    /// 要素库位置（位标志）
+    /// </summary>
+    public enum FeaturesDbType
+    {
+        REMOTE_DB = 0x1,
+        LOCAL_DB = 0x2,
+    }
 }

@@ -215,9 +215,9 @@ namespace MelreRia.CommModule
             finally
             {
                 if (pFCursor != null)
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(pFCursor);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(pFCursor)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(pFCursor);
                 if (pICursor != null)
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(pICursor);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(pICursor)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(pICursor);
             }
 
             return iCount;
@@ -328,18 +328,18 @@ namespace MelreRia.CommModule
                 {
                     // fe comes from a recycling cursor, so it is the same object the cursor holds;
                     // it is released before the cursor.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(fe);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(fe)) System.Runtime.InteropServices.Marshal.ReleaseComObject(fe);
                 }
 
                 if (cur != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(cur);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(cur)) System.Runtime.InteropServices.Marshal.ReleaseComObject(cur);
                 }
                 cur = null;
 
                 if (featureCursor != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(featureCursor);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(featureCursor)) System.Runtime.InteropServices.Marshal.ReleaseComObject(featureCursor);
                 }
                 featureCursor = null;
             }
@@ -448,10 +448,10 @@ namespace MelreRia.CommModule
             finally
             {
                 if (pCursor != null)
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(pCursor);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(pCursor)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(pCursor);
 
                 if (pICursor != null)
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(pICursor);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(pICursor)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(pICursor);
             }
 
             return iCount;

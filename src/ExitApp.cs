@@ -1,9 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 
-using ESRI.ArcGIS.SystemUI;
-using ESRI.ArcGIS.ADF.CATIDs;
-using ESRI.ArcGIS.Framework;
 using ESRI.ArcGIS.Display;
 using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.Carto;

@@ -11,7 +11,6 @@ using ESRI.ArcGIS.Geoprocessor;
 using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.Geoprocessing;
 using ESRI.ArcGIS.esriSystem;
-using ESRI.ArcGIS.ADF.CATIDs;
 using ESRI.ArcGIS.DataSourcesGDB;
 
 
@@ -646,7 +645,7 @@ namespace MelreRia.CommModule
             if (string.IsNullOrEmpty(itemName))
             {
                 //应急方案,这看似不合理,实则属于空间信息无用后能办法的办法.
-                Marshal.ReleaseComObject(workspace);
+                if (Marshal.IsComObject(workspace)) Marshal.ReleaseComObject(workspace);
             }
 
             Geoprocessor gp = new Geoprocessor();
@@ -789,7 +788,7 @@ namespace MelreRia.CommModule
                 bRe = delDataset(pDataSet);
                 // The opened dataset is released at once so the deleted item leaves no COM
                 // reference behind.
-                Marshal.ReleaseComObject(pDataSet);
+                if (Marshal.IsComObject(pDataSet)) Marshal.ReleaseComObject(pDataSet);
             }
 
             return bRe;

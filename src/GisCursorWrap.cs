@@ -36,7 +36,7 @@ namespace MelreRia.CommModule
             {
                 // FinalReleaseComObject drops every runtime-callable-wrapper reference at once, so
                 // any other holder of this cursor object becomes unusable.
-                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(m_pCur);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(m_pCur)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(m_pCur);
                 // Clearing the field makes repeated Dispose calls do nothing instead of releasing
                 // twice.
                 m_pCur = null;

@@ -7,7 +7,6 @@ using System.Drawing;
 using ESRI.ArcGIS.Controls;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.ADF;
-using ESRI.ArcGIS.ADF.CATIDs;
 using ESRI.ArcGIS.Display;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.DataManagementTools;
@@ -40,7 +39,7 @@ namespace MelreRia.CommModule
         {
             if (m_pWorkspace != null)
             {
-                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(m_pWorkspace);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(m_pWorkspace)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(m_pWorkspace);
                 m_pWorkspace = null;
             }
         }

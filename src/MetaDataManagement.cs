@@ -137,7 +137,7 @@ namespace MelreRia.CommModule
             {
                 if (pCursor != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(pCursor);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(pCursor)) System.Runtime.InteropServices.Marshal.ReleaseComObject(pCursor);
                     pCursor = null;
                 }
             }
@@ -182,7 +182,7 @@ namespace MelreRia.CommModule
             {
                 if (pCursor != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(pCursor);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(pCursor)) System.Runtime.InteropServices.Marshal.ReleaseComObject(pCursor);
                     pCursor = null;
                 }
 
@@ -355,7 +355,7 @@ namespace MelreRia.CommModule
             }
             finally
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(pCursor);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(pCursor)) System.Runtime.InteropServices.Marshal.ReleaseComObject(pCursor);
                 pCursor = null;
             }
         }
@@ -375,7 +375,7 @@ namespace MelreRia.CommModule
             }
             finally
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(pCursor);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(pCursor)) System.Runtime.InteropServices.Marshal.ReleaseComObject(pCursor);
                 pCursor = null;
             }
         }
@@ -430,7 +430,7 @@ namespace MelreRia.CommModule
             }
             finally
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(pCursor);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(pCursor)) System.Runtime.InteropServices.Marshal.ReleaseComObject(pCursor);
                 pCursor = null;
             }
         }

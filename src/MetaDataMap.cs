@@ -64,7 +64,7 @@ namespace MelreRia.CommModule
                 { p.Delete(); }
             }
             finally
-            { Marshal.ReleaseComObject(cur); }
+            { if (Marshal.IsComObject(cur)) Marshal.ReleaseComObject(cur); }
         }
 
 
@@ -521,7 +521,7 @@ namespace MelreRia.CommModule
 			finally
 			{
 				if (pCursor != null)
-				{ Marshal.ReleaseComObject(pCursor); }
+				{ if (Marshal.IsComObject(pCursor)) Marshal.ReleaseComObject(pCursor); }
 			}
 		}
 
@@ -773,7 +773,7 @@ namespace MelreRia.CommModule
 			}
 			finally
 			{
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(cursor);
+				if (System.Runtime.InteropServices.Marshal.IsComObject(cursor)) System.Runtime.InteropServices.Marshal.ReleaseComObject(cursor);
 				cursor = null;
 			}
 		}
@@ -1059,7 +1059,7 @@ namespace MelreRia.CommModule
 			}
 			finally
 			{
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(pCursor);
+				if (System.Runtime.InteropServices.Marshal.IsComObject(pCursor)) System.Runtime.InteropServices.Marshal.ReleaseComObject(pCursor);
 				pCursor = null;
 			}
 		}

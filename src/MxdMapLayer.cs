@@ -140,7 +140,7 @@ namespace MelreRia.CommModule
             //销毁原来的mxd
             if (pMapOld != null)
             {
-                Marshal.ReleaseComObject(pMapOld);
+                if (Marshal.IsComObject(pMapOld)) Marshal.ReleaseComObject(pMapOld);
             }
         }
 

@@ -52,7 +52,7 @@ namespace MelreRia.CommModule
             {
                 // Every reference is released, so the database file is no longer held open when it
                 // is deleted.
-                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(this.workspace);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(this.workspace)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(this.workspace);
                 this.workspace = null;
                 // Attributes are cleared before deleting. The file is removed only if the
                 // workspace was opened.

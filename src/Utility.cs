@@ -777,8 +777,7 @@ namespace MelreRia.CommModule
                     dTarg = (float)oTarg;
                 else
                     return false;
-                // Exact equality with ZeroValue, not a tolerance.
-                return Math.Abs(dSrc - dTarg) == ConfHelper.ZeroValue;
+                return Math.Abs(dSrc - dTarg) <= ConfHelper.ZeroValue;
             }
             else
             {

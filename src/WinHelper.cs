@@ -714,7 +714,7 @@ namespace MelreRia.CommModule
         /// Severity 1 shows a warning, 2 shows an error, and any other value shows an information
         /// box. Only ex.Message is displayed; a null ex throws.
         /// </summary>
-        public static void ShowExceptionMsg(Exception ex, int iSeverity)
+        public static void ShowExceptionMsg(Exception ex, int iSeverity = 0)
         {
             string sTitle = string.Empty;
             System.Windows.Forms.MessageBoxIcon iIcon = System.Windows.Forms.MessageBoxIcon.Asterisk;
@@ -752,7 +752,7 @@ namespace MelreRia.CommModule
         {
             m_sThreadProgress = new System.Threading.Thread(() =>
             {
-                frmProgress frmProg = new frmProgress(sPrompt);
+                ProcessingForm frmProg = new ProcessingForm(sPrompt);
                 frmProg.ShowDialog();
             });
             m_sThreadProgress.Start();

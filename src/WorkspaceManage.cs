@@ -225,7 +225,7 @@ namespace MelreRia.CommModule
             {
                 case WkType.scope:
                     // Exact text match on the map sheet field (query mode 1).
-                    wkCursor = getFeatureCursor(MapHelper.MainWorkspace, "LMS2REGSCPOE", "TFH", code, 1);
+                    wkCursor = getFeatureCursor(MapHelper.MainWorkspace, "LMS2REGSCOPE", "TFH", code, 1);
                     break;
                 case WkType.city:
                     wkCursor = getFeatureCursor(MapHelper.MainWorkspace, "LMS2REGCITY", "XZQDM", code, 1);
@@ -286,7 +286,7 @@ namespace MelreRia.CommModule
             }
             else
             {
-                queryCursor = getFeatureCursor(MapHelper.MainWorkspace, "LMS2REGSCPOE", null, oid.ToString(), 1);
+                queryCursor = getFeatureCursor(MapHelper.MainWorkspace, "LMS2REGSCOPE", null, oid.ToString(), 1);
             }
             using (GisCursorWrap tfhRegCur = new GisCursorWrap(queryCursor))
             {
@@ -308,7 +308,7 @@ namespace MelreRia.CommModule
             }
             else
             {
-                queryCursor = getFeatureCursor(MapHelper.MainWorkspace, "LMS2REGSCPOE", "MC", name, 1);  
+                queryCursor = getFeatureCursor(MapHelper.MainWorkspace, "LMS2REGSCOPE", "MC", name, 1);  
             }
             using (GisCursorWrap tfhRegCur = new GisCursorWrap(queryCursor))
             {
@@ -352,7 +352,7 @@ namespace MelreRia.CommModule
             // Always returns true.
             if (null != pWork)
             {
-                Marshal.ReleaseComObject(pWork);
+                if (Marshal.IsComObject(pWork)) Marshal.ReleaseComObject(pWork);
                 pWork = null;
             }
             return true;

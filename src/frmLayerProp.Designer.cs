@@ -1,4 +1,3 @@
-using MelreRia.cvshareLib;
 
 namespace MelreRia.CommModule
 {

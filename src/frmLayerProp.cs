@@ -13,7 +13,6 @@ using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.esriSystem;
 
-using MelreRia.cvshareLib;
 
 namespace MelreRia.CommModule
 {
