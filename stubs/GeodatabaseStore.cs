@@ -115,7 +115,7 @@ namespace ESRI.ArcGIS.Geodatabase
         }
         private static void FlushAll()
         {
-            lock (s_open) foreach (GdbWorkspace w in s_open.Values) if (w.m_dirty && !w.m_editing) try { w.Save(); } catch (Exception) { }
+            lock (s_open) foreach (GdbWorkspace w in s_open.Values) if (w.m_dirty && !w.m_editing && File.Exists(w.DataFile)) try { w.Save(); } catch (Exception) { }
         }
         private GdbWorkspace(WsKind kind, string dataFile, string path, IPropertySet props)
         {
@@ -143,7 +143,7 @@ namespace ESRI.ArcGIS.Geodatabase
                     s_open[dataFile] = w;
                     if (!create) w.Load();
                 }
-                else if (!create && !w.m_editing && File.Exists(dataFile) && File.GetLastWriteTimeUtc(dataFile) != w.m_stamp) w.Load();
+                else if (!create) w.Refresh();
                 if (create) w.Reset();
                 return w;
             }
@@ -170,13 +170,18 @@ namespace ESRI.ArcGIS.Geodatabase
         {
             string dir = Path.GetDirectoryName(DataFile);
             if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir)) Directory.CreateDirectory(dir);
-            DataSet ds = Snapshot();
             string tmp = DataFile + ".tmp";
-            ds.WriteXml(tmp, XmlWriteMode.WriteSchema);
+            AddMeta(Data);
+            try { Data.WriteXml(tmp, XmlWriteMode.WriteSchema); }
+            finally { Data.Tables.Remove(FieldsTable); Data.Tables.Remove(ItemsTable); }
             if (File.Exists(DataFile)) File.Delete(DataFile);
             File.Move(tmp, DataFile);
             m_stamp = File.GetLastWriteTimeUtc(DataFile);
             m_dirty = false;
+        }
+        internal void Refresh()
+        {
+            if (!m_editing && !m_dirty && File.Exists(DataFile) && File.GetLastWriteTimeUtc(DataFile) != m_stamp) Load();
         }
         internal void Changed(bool saveNow)
         {
@@ -188,6 +193,11 @@ namespace ESRI.ArcGIS.Geodatabase
         private DataSet Snapshot()
         {
             DataSet ds = Data.Copy();
+            AddMeta(ds);
+            return ds;
+        }
+        private void AddMeta(DataSet ds)
+        {
             DataTable ti = ds.Tables.Add(ItemsTable);
             foreach (string c in new[] { "Name", "Type", "Dataset", "Alias", "NextOid", "Versioned", "FeatureType", "Clsid", "ExtClsid", "SR" }) ti.Columns.Add(c, typeof(string));
             DataTable tf = ds.Tables.Add(FieldsTable);
@@ -202,7 +212,6 @@ namespace ESRI.ArcGIS.Geodatabase
                         g == null ? null : ((int)g.GeometryType).ToString(), g != null && g.HasZ ? "1" : "0", g != null && g.HasM ? "1" : "0", g == null ? null : GeometryConvert.SpatialReferenceToText(g.SpatialReference));
                 }
             }
-            return ds;
         }
         private void Restore(DataSet ds)
         {
@@ -442,9 +451,8 @@ namespace ESRI.ArcGIS.Geodatabase
                 default: return "}";
             }
         }
-        private static readonly string[] s_keywords = ("ADD ALL ALTER AND ANY AS ASC BETWEEN BY CASE CHECK COLUMN COUNT CREATE CURRENT DATE DEFAULT DELETE DESC DISTINCT DROP "
-            + "ELSE END EXISTS FROM FULL GROUP HAVING IN INDEX INNER INSERT INTO IS JOIN KEY LEFT LEVEL LIKE MAX MIN NOT NULL NUMBER OF ON OR ORDER "
-            + "OUTER PRIMARY RIGHT ROWID SELECT SET SIZE SUM TABLE THEN TIME TO UNION UNIQUE UPDATE USER VALUE VALUES VIEW WHEN WHERE").Split(' ');
+        private static readonly string[] s_keywords = ("ALTER AND AS BETWEEN BY CASE CREATE DELETE DISTINCT DROP ELSE END EXISTS FROM GROUP HAVING IN INDEX INSERT INTO IS "
+            + "JOIN LIKE NOT NULL ON OR ORDER SELECT SET TABLE THEN UNION UPDATE VALUES WHEN WHERE").Split(' ');
         public IEnumBSTR GetKeywords() { return new EnumBSTRClass(s_keywords); }
         public void ParseTableName(string fullName, out string dbName, out string ownerName, out string tableName)
         {
@@ -664,6 +672,7 @@ namespace ESRI.ArcGIS.Geodatabase
         public IRowBuffer CreateRowBuffer() { return NewRowObject(); }
         public IRow GetRow(int oid)
         {
+            W.Refresh();
             DataRow dr = DT.Rows.Find(oid);
             if (dr == null) throw Gdb.Error("No row with object id " + oid + " in " + ItemName);
             Row r = NewRowObject();
@@ -694,6 +703,7 @@ namespace ESRI.ArcGIS.Geodatabase
 
         internal List<DataRow> Select(IQueryFilter filter)
         {
+            W.Refresh();
             DataTable dt = DT;
             string where = filter == null ? null : filter.WhereClause;
             string sort = null;

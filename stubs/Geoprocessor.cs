@@ -84,7 +84,7 @@ namespace ESRI.ArcGIS.AnalysisTools
         public object out_feature_class { get; set; }
         public object cluster_tolerance { get; set; }
         string IGpTool.ToolName { get { return "Erase"; } }
-        object IGpTool.Run(GP gp) { return GpEngine.Overlay(gp, "Erase", new[] { in_features, erase_features }, out_feature_class, "ALL"); }
+        object IGpTool.Run(GP gp) { return GpEngine.Overlay(gp, "Erase", new[] { in_features, erase_features }, out_feature_class, "ALL", null); }
     }
     public class Intersect : IGpTool
     {
@@ -94,7 +94,7 @@ namespace ESRI.ArcGIS.AnalysisTools
         public object output_type { get; set; }
         public object cluster_tolerance { get; set; }
         string IGpTool.ToolName { get { return "Intersect"; } }
-        object IGpTool.Run(GP gp) { return GpEngine.Overlay(gp, "Intersect", GpEngine.List(in_features), out_feature_class, join_attributes); }
+        object IGpTool.Run(GP gp) { return GpEngine.Overlay(gp, "Intersect", GpEngine.List(in_features), out_feature_class, join_attributes, output_type); }
     }
     public class Union : IGpTool
     {
@@ -103,7 +103,7 @@ namespace ESRI.ArcGIS.AnalysisTools
         public object join_attributes { get; set; }
         public object cluster_tolerance { get; set; }
         string IGpTool.ToolName { get { return "Union"; } }
-        object IGpTool.Run(GP gp) { return GpEngine.Overlay(gp, "Union", GpEngine.List(in_features), out_feature_class, join_attributes); }
+        object IGpTool.Run(GP gp) { return GpEngine.Overlay(gp, "Union", GpEngine.List(in_features), out_feature_class, join_attributes, null); }
     }
     public class Identity : IGpTool
     {
@@ -114,7 +114,7 @@ namespace ESRI.ArcGIS.AnalysisTools
         public object cluster_tolerance { get; set; }
         public object relationship { get; set; }
         string IGpTool.ToolName { get { return "Identity"; } }
-        object IGpTool.Run(GP gp) { return GpEngine.Overlay(gp, "Identity", new[] { in_features, identity_features }, out_feature_class, join_attributes); }
+        object IGpTool.Run(GP gp) { return GpEngine.Overlay(gp, "Identity", new[] { in_features, identity_features }, out_feature_class, join_attributes, null); }
     }
     public class Clip : IGpTool
     {
@@ -123,7 +123,7 @@ namespace ESRI.ArcGIS.AnalysisTools
         public object out_feature_class { get; set; }
         public object cluster_tolerance { get; set; }
         string IGpTool.ToolName { get { return "Clip"; } }
-        object IGpTool.Run(GP gp) { return GpEngine.Overlay(gp, "Clip", new[] { in_features, clip_features }, out_feature_class, "ALL"); }
+        object IGpTool.Run(GP gp) { return GpEngine.Overlay(gp, "Clip", new[] { in_features, clip_features }, out_feature_class, "ALL", null); }
     }
     public class Split : IGpTool
     {
@@ -151,13 +151,13 @@ namespace ESRI.ArcGIS.DataManagementTools
     {
         public object in_workspace { get; set; }
         string IGpTool.ToolName { get { return "Compact"; } }
-        object IGpTool.Run(GP gp) { return GpEngine.Rewrite(gp, in_workspace); }
+        object IGpTool.Run(GP gp) { return GpEngine.Rewrite(gp, in_workspace, false); }
     }
     public class Compress : IGpTool
     {
         public object in_workspace { get; set; }
         string IGpTool.ToolName { get { return "Compress"; } }
-        object IGpTool.Run(GP gp) { return GpEngine.Rewrite(gp, in_workspace); }
+        object IGpTool.Run(GP gp) { return GpEngine.Rewrite(gp, in_workspace, true); }
     }
     public class CopyFeatures : IGpTool
     {
@@ -200,14 +200,14 @@ namespace ESRI.ArcGIS.DataManagementTools
         public object attributes { get; set; }
         public object cluster_tolerance { get; set; }
         string IGpTool.ToolName { get { return "FeatureToLine"; } }
-        object IGpTool.Run(GP gp) { return GpEngine.Convert(gp, "Line", GpEngine.List(in_features), out_feature_class, attributes); }
+        object IGpTool.Run(GP gp) { return GpEngine.Transform(gp, "Line", GpEngine.List(in_features), out_feature_class, attributes); }
     }
     public class FeatureToPoint : IGpTool
     {
         public object in_features { get; set; }
         public object out_feature_class { get; set; }
         string IGpTool.ToolName { get { return "FeatureToPoint"; } }
-        object IGpTool.Run(GP gp) { return GpEngine.Convert(gp, "Point", GpEngine.List(in_features), out_feature_class, "ATTRIBUTES"); }
+        object IGpTool.Run(GP gp) { return GpEngine.Transform(gp, "Point", GpEngine.List(in_features), out_feature_class, "ATTRIBUTES"); }
     }
     public class FeatureToPolygon : IGpTool
     {
@@ -216,13 +216,13 @@ namespace ESRI.ArcGIS.DataManagementTools
         public object attributes { get; set; }
         public object cluster_tolerance { get; set; }
         string IGpTool.ToolName { get { return "FeatureToPolygon"; } }
-        object IGpTool.Run(GP gp) { return GpEngine.Convert(gp, "Polygon", GpEngine.List(in_features), out_feature_class, attributes); }
+        object IGpTool.Run(GP gp) { return GpEngine.Transform(gp, "Polygon", GpEngine.List(in_features), out_feature_class, attributes); }
     }
     public class MultipartToSinglepart : IGpTool
     {
         public object in_features { get; set; }
         public object out_feature_class { get; set; }
         string IGpTool.ToolName { get { return "MultipartToSinglepart"; } }
-        object IGpTool.Run(GP gp) { return GpEngine.Convert(gp, "Single", GpEngine.List(in_features), out_feature_class, "ATTRIBUTES"); }
+        object IGpTool.Run(GP gp) { return GpEngine.Transform(gp, "Single", GpEngine.List(in_features), out_feature_class, "ATTRIBUTES"); }
     }
 }

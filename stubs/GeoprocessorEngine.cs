@@ -46,7 +46,7 @@ namespace ESRI.ArcGIS.Geoprocessor
                 Fields.Add(e);
                 return n;
             }
-            public Part Include(ITable t, List<Rec> recs, bool fid, bool attrs)
+            public Part Include(IClass t, List<Rec> recs, bool fid, bool attrs)
             {
                 Part p = new Part { Recs = recs };
                 if (fid) p.FidName = Add(null, "FID_" + NameOf(t), esriFieldType.esriFieldTypeInteger);
@@ -109,8 +109,8 @@ namespace ESRI.ArcGIS.Geoprocessor
         private static bool Sep(char c) { return c == '/' || c == '\\'; }
         private static string Fs(string p) { return System.IO.Path.DirectorySeparatorChar == '/' ? p.Replace('\\', '/') : p; }
         private static GpException NotFound(object p) { return new GpException(732, "Dataset " + p + " does not exist or is not supported"); }
-        private static string NameOf(ITable t) { string n = ((IDataset)t).BrowseName; return n.Substring(n.LastIndexOf('.') + 1); }
-        private static ISpatialReference SrOf(ITable t) { IGeoDataset g = t as IGeoDataset; return g == null ? null : g.SpatialReference; }
+        private static string NameOf(IClass t) { string n = ((IDataset)t).BrowseName; return n.Substring(n.LastIndexOf('.') + 1); }
+        private static ISpatialReference SrOf(IClass t) { IGeoDataset g = t as IGeoDataset; return g == null ? null : g.SpatialReference; }
         private static int Dim(esriGeometryType t) { return t == esriGeometryType.esriGeometryPoint || t == esriGeometryType.esriGeometryMultipoint ? 0 : t == esriGeometryType.esriGeometryPolygon ? 2 : 1; }
         private static string Text(object v, string dflt) { string s = v == null ? null : Convert.ToString(v).Trim(); return string.IsNullOrEmpty(s) ? dflt : s.ToUpperInvariant(); }
 
@@ -210,7 +210,7 @@ namespace ESRI.ArcGIS.Geoprocessor
                 : fw.CreateFeatureClass(l.Name, fs, null, null, esriFeatureType.esriFTSimple, "Shape", string.Empty);
         }
 
-        private static IEnumerable<int> AttrIdx(ITable t)
+        private static IEnumerable<int> AttrIdx(IClass t)
         {
             for (int i = 0; i < t.Fields.FieldCount; i++)
             {
@@ -219,14 +219,15 @@ namespace ESRI.ArcGIS.Geoprocessor
             }
         }
 
-        private static List<Rec> Read(ITable t)
+        private static List<Rec> Read(IClass c)
         {
+            ITable t = (ITable)c;
             List<Rec> r = new List<Rec>();
             IFeatureClass fc = t as IFeatureClass;
             int si = fc == null ? -1 : t.FindField(fc.ShapeFieldName);
-            ICursor c = t.Search(null, false);
+            ICursor cur = t.Search(null, false);
             IRow row;
-            while ((row = c.NextRow()) != null)
+            while ((row = cur.NextRow()) != null)
             {
                 object[] v = new object[t.Fields.FieldCount];
                 for (int i = 0; i < v.Length; i++) if (i != si) v[i] = row.get_Value(i);
@@ -258,7 +259,7 @@ namespace ESRI.ArcGIS.Geoprocessor
 
         private static NG.Geometry Linework(NG.Geometry g) { return g == null ? null : g.Dimension == NG.Dimension.Surface ? g.Boundary : g.Dimension == NG.Dimension.Curve ? g : null; }
 
-        internal static object Overlay(Geoprocessor gp, string kind, object[] inputs, object output, object join)
+        internal static object Overlay(Geoprocessor gp, string kind, object[] inputs, object output, object join, object outputType)
         {
             if (inputs.Length != 2) throw new GpException(1, kind + " needs two input feature classes");
             IFeatureClass a = OpenFc(inputs[0], null), b = OpenFc(inputs[1], null);
@@ -272,10 +273,10 @@ namespace ESRI.ArcGIS.Geoprocessor
             Part pb = both ? s.Include(b, rb, j != "NO_FID", j != "ONLY_FID") : new Part();
             esriGeometryType type = kind == "Intersect" && Dim(b.ShapeType) < Dim(a.ShapeType) ? b.ShapeType : a.ShapeType;
             int dim = Dim(type);
-            string ot = kind == "Intersect" ? Text(gpOutputType, "INPUT") : "INPUT";
-            gpOutputType = null;
+            string ot = Text(outputType, "INPUT");
             if (ot == "LINE" && dim > 1) { dim = 1; type = esriGeometryType.esriGeometryPolyline; }
             if (ot == "POINT" && dim > 0) { dim = 0; type = esriGeometryType.esriGeometryPoint; }
+            bool reduce = dim < Math.Min(Dim(a.ShapeType), Dim(b.ShapeType));
             IFeatureClass o = CreateFc(gp, Locate(output as string), s, type, SrOf(a));
             pa.Bind((ITable)o); pb.Bind((ITable)o);
             Writer w = new Writer((ITable)o, SrOf(a));
@@ -295,7 +296,6 @@ namespace ESRI.ArcGIS.Geoprocessor
             }
             else
             {
-                Func<NG.Geometry, NG.Geometry> reduce = g => dim < Dim(type == esriGeometryType.esriGeometryNull ? a.ShapeType : a.ShapeType) && (int)g.Dimension > dim ? Linework(g) ?? g : g;
                 Dictionary<Rec, List<NG.Geometry>> hitsB = new Dictionary<Rec, List<NG.Geometry>>();
                 foreach (Rec x in ra)
                 {
@@ -303,7 +303,7 @@ namespace ESRI.ArcGIS.Geoprocessor
                     foreach (Rec y in rb)
                     {
                         if (!x.G.EnvelopeInternal.Intersects(y.G.EnvelopeInternal)) continue;
-                        NG.Geometry gx = (int)x.G.Dimension > dim ? reduce(x.G) : x.G, gy = (int)y.G.Dimension > dim ? reduce(y.G) : y.G;
+                        NG.Geometry gx = reduce ? Linework(x.G) ?? x.G : x.G, gy = reduce ? Linework(y.G) ?? y.G : y.G;
                         NG.Geometry g = Keep(gx.Intersection(gy), dim);
                         if (g == null) continue;
                         emit(g, x, y);
@@ -325,8 +325,6 @@ namespace ESRI.ArcGIS.Geoprocessor
             if (w.Count == 0) gp.AddMessage(0, "WARNING 000117: Warning empty output generated.");
             return output;
         }
-
-        [ThreadStatic] internal static object gpOutputType;
 
         internal static object Split(Geoprocessor gp, object input, object zones, object field, object outWs)
         {
@@ -377,7 +375,7 @@ namespace ESRI.ArcGIS.Geoprocessor
             return string.Join(";", outs);
         }
 
-        internal static object Convert(Geoprocessor gp, string kind, object[] inputs, object output, object attributes)
+        internal static object Transform(Geoprocessor gp, string kind, object[] inputs, object output, object attributes)
         {
             if (inputs.Length == 0) throw new GpException(735, "Input Features: value is required");
             Loc ol = Locate(output as string);
