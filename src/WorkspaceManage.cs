@@ -105,7 +105,7 @@ namespace MelreRia.CommModule
             else
             {
                 connectionProperties.SetProperty("DATABASE", libLocation);
-                if (File.Exists(libLocation))
+                if (File.Exists(libLocation) || libLocation.EndsWith(".gdb", StringComparison.OrdinalIgnoreCase) && Directory.Exists(libLocation))
                 {
                     // The type is the text after the last dot, upper-cased. With no dot the type
                     // is empty, and the unsupported-type exception is thrown.

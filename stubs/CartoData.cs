@@ -136,7 +136,7 @@ namespace ESRI.ArcGIS.Carto
                 m.SetAttribute("name", map.Name);
                 m.SetAttribute("scale", D(map.MapScale));
                 m.SetAttribute("sr", GeometryConvert.SpatialReferenceToText(map.SpatialReference) ?? string.Empty);
-                IEnvelope e = map is IActiveView ? ((IActiveView)map).Extent : null;
+                IEnvelope e = map is ViewBase ? ((ViewBase)map).Screen.VisibleBounds : null;
                 if (e != null && !e.IsEmpty) m.SetAttribute("extent", string.Join(" ", D(e.XMin), D(e.YMin), D(e.XMax), D(e.YMax)));
                 for (int i = 0; i < map.LayerCount; i++) WriteLayer(m, map.get_Layer(i));
                 root.AppendChild(m);

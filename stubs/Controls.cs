@@ -66,15 +66,17 @@ namespace ESRI.ArcGIS.Controls
         IPageLayout PageLayout { get; }
     }
 
-    public class MapControlClass : System.Windows.Forms.Control, IMapControl3, IMxdContents
+    public class MapControlClass : IMapControl3, IMxdContents
     {
         private MapClass m_map;
         private ITool m_tool;
+        private System.Windows.Forms.Control m_host;
         public MapControlClass() { Map = new MapClass(); }
+        internal System.Windows.Forms.Control Host { set { m_host = value; m_map.Screen.Owner = value; } }
         public IMap Map
         {
             get { return m_map; }
-            set { m_map = value as MapClass ?? new MapClass(); m_map.Screen.Owner = this; }
+            set { m_map = value as MapClass ?? new MapClass(); m_map.Screen.Owner = m_host; }
         }
         public IActiveView ActiveView { get { return m_map; } }
         public int LayerCount { get { return m_map.LayerCount; } }
@@ -98,19 +100,31 @@ namespace ESRI.ArcGIS.Controls
             return a;
         }
         public ITool CurrentTool { get { return m_tool; } set { if (m_tool != null && !ReferenceEquals(m_tool, value)) m_tool.Deactivate(); m_tool = value; } }
-        public int hWnd { get { return Handle.ToInt32(); } }
+        public int hWnd { get { return m_map.ScreenDisplay.hWnd; } }
         public object CustomProperty { get; set; }
     }
-    public class PageLayoutControlClass : System.Windows.Forms.Control, IPageLayoutControl2, IMxdContents
+    public class PageLayoutControlClass : IPageLayoutControl2, IMxdContents
     {
         private readonly PageLayoutClass m_page = new PageLayoutClass();
-        public PageLayoutControlClass() { m_page.Screen.Owner = this; }
+        internal System.Windows.Forms.Control Host { set { m_page.Screen.Owner = value; } }
         public IActiveView ActiveView { get { return m_page; } }
         public IPageLayout PageLayout { get { return m_page; } }
         public IMap Map { get { return m_page.FocusMap; } }
         public object CustomProperty { get; set; }
         public ITool CurrentTool { get; set; }
-        public int hWnd { get { return Handle.ToInt32(); } }
+        public int hWnd { get { return m_page.ScreenDisplay.hWnd; } }
+    }
+    public class AxMapControl : System.Windows.Forms.Control
+    {
+        private readonly MapControlClass m_ctrl = new MapControlClass();
+        public AxMapControl() { m_ctrl.Host = this; }
+        public object Object { get { return m_ctrl; } }
+    }
+    public class AxPageLayoutControl : System.Windows.Forms.Control
+    {
+        private readonly PageLayoutControlClass m_ctrl = new PageLayoutControlClass();
+        public AxPageLayoutControl() { m_ctrl.Host = this; }
+        public object Object { get { return m_ctrl; } }
     }
     public class TOCControlClass : ITOCControl
     {

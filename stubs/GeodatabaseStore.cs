@@ -103,7 +103,7 @@ namespace ESRI.ArcGIS.Geodatabase
         internal DataSet Data = new DataSet("Geodatabase");
         internal List<GdbItem> Items = new List<GdbItem>();
         private readonly Dictionary<string, object> m_objects = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-        private DateTime m_stamp;
+        private string m_stamp;
         private bool m_dirty, m_editing, m_undo, m_hasEdits;
         private DataSet m_sessionSnap, m_opSnap;
         private readonly Stack<DataSet> m_undos = new Stack<DataSet>(), m_redos = new Stack<DataSet>();
@@ -161,7 +161,7 @@ namespace ESRI.ArcGIS.Geodatabase
             {
                 try { ds.ReadXml(DataFile, XmlReadMode.ReadSchema); }
                 catch (Exception ex) { throw Gdb.Error("Not a geodatabase file: " + DataFile + " (" + ex.Message + ")"); }
-                m_stamp = File.GetLastWriteTimeUtc(DataFile);
+                m_stamp = Stamp();
             }
             Restore(ds);
             m_dirty = false;
@@ -176,13 +176,14 @@ namespace ESRI.ArcGIS.Geodatabase
             finally { Data.Tables.Remove(FieldsTable); Data.Tables.Remove(ItemsTable); }
             if (File.Exists(DataFile)) File.Delete(DataFile);
             File.Move(tmp, DataFile);
-            m_stamp = File.GetLastWriteTimeUtc(DataFile);
+            m_stamp = Stamp();
             m_dirty = false;
         }
         internal void Refresh()
         {
-            if (!m_editing && !m_dirty && File.Exists(DataFile) && File.GetLastWriteTimeUtc(DataFile) != m_stamp) Load();
+            if (!m_editing && !m_dirty && File.Exists(DataFile) && Stamp() != m_stamp) Load();
         }
+        private string Stamp() { FileInfo f = new FileInfo(DataFile); return f.LastWriteTimeUtc.Ticks + ":" + f.Length; }
         internal void Changed(bool saveNow)
         {
             m_dirty = true; m_hasEdits = true;

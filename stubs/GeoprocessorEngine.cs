@@ -201,13 +201,13 @@ namespace ESRI.ArcGIS.Geoprocessor
             return fs;
         }
 
-        private static IFeatureClass CreateFc(Geoprocessor gp, Loc l, Schema s, esriGeometryType type, ISpatialReference sr)
+        private static ITable CreateFc(Geoprocessor gp, Loc l, Schema s, esriGeometryType type, ISpatialReference sr)
         {
             ClearOut(gp, l);
             IFeatureWorkspace fw = (IFeatureWorkspace)l.Ws;
             IFields fs = Fields(s, type, sr);
-            return l.Dataset.Length > 0 ? fw.OpenFeatureDataset(l.Dataset).CreateFeatureClass(l.Name, fs, null, null, esriFeatureType.esriFTSimple, "Shape", string.Empty)
-                : fw.CreateFeatureClass(l.Name, fs, null, null, esriFeatureType.esriFTSimple, "Shape", string.Empty);
+            return (ITable)(l.Dataset.Length > 0 ? fw.OpenFeatureDataset(l.Dataset).CreateFeatureClass(l.Name, fs, null, null, esriFeatureType.esriFTSimple, "Shape", string.Empty)
+                : fw.CreateFeatureClass(l.Name, fs, null, null, esriFeatureType.esriFTSimple, "Shape", string.Empty));
         }
 
         private static IEnumerable<int> AttrIdx(IClass t)
@@ -277,9 +277,9 @@ namespace ESRI.ArcGIS.Geoprocessor
             if (ot == "LINE" && dim > 1) { dim = 1; type = esriGeometryType.esriGeometryPolyline; }
             if (ot == "POINT" && dim > 0) { dim = 0; type = esriGeometryType.esriGeometryPoint; }
             bool reduce = dim < Math.Min(Dim(a.ShapeType), Dim(b.ShapeType));
-            IFeatureClass o = CreateFc(gp, Locate(output as string), s, type, SrOf(a));
-            pa.Bind((ITable)o); pb.Bind((ITable)o);
-            Writer w = new Writer((ITable)o, SrOf(a));
+            ITable o = CreateFc(gp, Locate(output as string), s, type, SrOf(a));
+            pa.Bind(o); pb.Bind(o);
+            Writer w = new Writer(o, SrOf(a));
             Action<NG.Geometry, Rec, Rec> emit = (g, x, y) =>
             {
                 if (g == null) return;
@@ -356,9 +356,9 @@ namespace ESRI.ArcGIS.Geoprocessor
                 string name = new string(key.Select(c => char.IsLetterOrDigit(c) || c == '_' ? c : '_').ToArray());
                 Schema s = new Schema();
                 Part p = s.Include(a, ra, false, true);
-                IFeatureClass o = CreateFc(gp, new Loc { Ws = ws, Name = name, Path = name }, s, a.ShapeType, SrOf(a));
-                p.Bind((ITable)o);
-                Writer w = new Writer((ITable)o, SrOf(a));
+                ITable o = CreateFc(gp, new Loc { Ws = ws, Name = name, Path = name }, s, a.ShapeType, SrOf(a));
+                p.Bind(o);
+                Writer w = new Writer(o, SrOf(a));
                 NG.Geometry u = UnionAll(groups[key]);
                 foreach (Rec r in ra)
                 {
@@ -380,17 +380,17 @@ namespace ESRI.ArcGIS.Geoprocessor
             if (inputs.Length == 0) throw new GpException(735, "Input Features: value is required");
             Loc ol = Locate(output as string);
             List<IFeatureClass> fcs = inputs.Select(i => OpenFc(i, ol.Ws)).ToList();
-            List<List<Rec>> recs = fcs.Select(f => Read((ITable)f).Where(r => r.G != null).ToList()).ToList();
+            List<List<Rec>> recs = fcs.Select(f => Read(f).Where(r => r.G != null).ToList()).ToList();
             bool keep = Text(attributes, "ATTRIBUTES") != "NO_ATTRIBUTES";
-            ISpatialReference sr = SrOf((ITable)fcs[0]);
+            ISpatialReference sr = SrOf(fcs[0]);
             Schema s = new Schema();
             Writer w;
             if (kind == "Point" || kind == "Single")
             {
-                Part p = s.Include((ITable)fcs[0], recs[0], false, true);
+                Part p = s.Include(fcs[0], recs[0], false, true);
                 string orig = s.Add(null, "ORIG_FID", esriFieldType.esriFieldTypeInteger);
                 esriGeometryType type = kind == "Point" || fcs[0].ShapeType == esriGeometryType.esriGeometryMultipoint ? esriGeometryType.esriGeometryPoint : fcs[0].ShapeType;
-                ITable o = (ITable)CreateFc(gp, ol, s, type, sr);
+                ITable o = CreateFc(gp, ol, s, type, sr);
                 p.Bind(o);
                 int oi = o.FindField(orig);
                 w = new Writer(o, sr);
@@ -409,8 +409,8 @@ namespace ESRI.ArcGIS.Geoprocessor
             List<NG.Geometry> pieces = Flatten(lines).Where(g => g.Dimension == NG.Dimension.Curve).ToList();
             List<Part> parts = new List<Part>();
             for (int i = 0; i < fcs.Count; i++)
-                if (keep && (kind == "Line" || fcs[i].ShapeType == esriGeometryType.esriGeometryPolygon)) parts.Add(s.Include((ITable)fcs[i], recs[i], kind == "Line", true));
-            ITable t = (ITable)CreateFc(gp, ol, s, kind == "Line" ? esriGeometryType.esriGeometryPolyline : esriGeometryType.esriGeometryPolygon, sr);
+                if (keep && (kind == "Line" || fcs[i].ShapeType == esriGeometryType.esriGeometryPolygon)) parts.Add(s.Include(fcs[i], recs[i], kind == "Line", true));
+            ITable t = CreateFc(gp, ol, s, kind == "Line" ? esriGeometryType.esriGeometryPolyline : esriGeometryType.esriGeometryPolygon, sr);
             foreach (Part p in parts) p.Bind(t);
             w = new Writer(t, sr);
             if (kind == "Line")
@@ -450,7 +450,7 @@ namespace ESRI.ArcGIS.Geoprocessor
             Schema s = new Schema();
             Part p = s.Include(t, recs, false, true);
             ITable o;
-            if (features) o = (ITable)CreateFc(gp, ol, s, fc.ShapeType, SrOf(t));
+            if (features) o = CreateFc(gp, ol, s, fc.ShapeType, SrOf(t));
             else
             {
                 ClearOut(gp, ol);

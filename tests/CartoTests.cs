@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using ESRI.ArcGIS.Carto;
+using ESRI.ArcGIS.DataSourcesGDB;
+using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Controls;
 using ESRI.ArcGIS.Display;
 using ESRI.ArcGIS.Geometry;
@@ -13,6 +16,34 @@ namespace MelreRia.CommModule.Tests
     public class CartoTests
     {
         private static IGeometry Wkt(string wkt, esriGeometryType t) { return GeometryConvert.FromWkt(wkt, t, null); }
+
+        private static IWorkspace NewGdb()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "carto_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            IWorkspaceFactory f = new FileGDBWorkspaceFactoryClass();
+            f.Create(dir, "t", null, 0);
+            return f.OpenFromFile(Path.Combine(dir, "t.gdb"), 0);
+        }
+
+        private static IFeatureClass NewFc(IWorkspace ws, string fds, string name, esriGeometryType t, params string[] wkts)
+        {
+            IFieldsEdit flds = new FieldsClass();
+            flds.AddField(CreateDataset.createOIDField("OBJECTID"));
+            flds.AddField(CreateDataset.createShapeField(null, t));
+            IFeatureClass fc = fds == null
+                ? ((IFeatureWorkspace)ws).CreateFeatureClass(name, flds, null, null, esriFeatureType.esriFTSimple, "Shape", "")
+                : CreateDataset.CreateFeatureDataset(ws, fds, new UnknownCoordinateSystemClass()).CreateFeatureClass(name, flds, null, null, esriFeatureType.esriFTSimple, "Shape", "");
+            foreach (string w in wkts)
+            {
+                IFeature f = fc.CreateFeature();
+                f.Shape = Wkt(w, t);
+                f.Store();
+            }
+            return fc;
+        }
+
+        private static IFeatureLayer Layer(IFeatureClass fc) { return (IFeatureLayer)MxdMapLayer.LoadLayer((IDataset)fc); }
 
         [Fact]
         public void J8_FontColourAndMapTrack()
@@ -37,9 +68,11 @@ namespace MelreRia.CommModule.Tests
         {
             using (Form frm = new Form())
             {
-                MapControlClass mc = new MapControlClass();
-                frm.Controls.Add(mc);
+                AxMapControl ax = new AxMapControl();
+                frm.Controls.Add(ax);
+                MapControlClass mc = (MapControlClass)ax.Object;
                 Assert.Same(frm, MapHelper.MapForm(mc));
+                Assert.Null(MapHelper.MapForm(new MapControlClass()));
                 ToolbarControlClass tb = new ToolbarControlClass();
                 tb.SetBuddyControl(mc);
                 IHookHelper hh = new HookHelperClass();
@@ -79,6 +112,49 @@ namespace MelreRia.CommModule.Tests
         }
 
         [Fact]
+        public void J56_LoadSysFeatureClass()
+        {
+            IWorkspace ws = NewGdb();
+            NewFc(ws, null, "ROAD", esriGeometryType.esriGeometryPolyline, "LINESTRING(0 0,1 1)");
+            NewFc(ws, null, "PARCEL", esriGeometryType.esriGeometryPolygon);
+            MapControlClass mc = new MapControlClass();
+            IWorkspace old = MapHelper.MainWorkspace;
+            MapHelper.MainWorkspace = ws;
+            try { Assert.True(MapHelper.LoadSysFeatureClass(mc, "")); }
+            finally { MapHelper.MainWorkspace = old; }
+            Assert.Equal(2, mc.LayerCount);
+            List<string> names = new List<string>();
+            for (int i = 0; i < mc.LayerCount; i++) names.Add(mc.Map.get_Layer(i).Name);
+            Assert.Contains("ROAD", names);
+            Assert.Contains("PARCEL", names);
+            Assert.NotNull(((IFeatureLayer)mc.Map.get_Layer(0)).FeatureClass);
+        }
+
+        [Fact]
+        public void J57_DeleteSelectedFeatures()
+        {
+            IWorkspace ws = NewGdb();
+            IFeatureClass fc = NewFc(ws, null, "PT", esriGeometryType.esriGeometryPoint, "POINT(1 1)", "POINT(2 2)");
+            MapControlClass mc = new MapControlClass();
+            IFeatureLayer fl = Layer(fc);
+            mc.AddLayer(fl);
+            mc.Map.SelectFeature(fl, fc.Search(null, false).NextFeature());
+            ConfHelper.emDataOperatePower oldLevel = ConfHelper.UserLevel;
+            ConfHelper.UserLevel = ConfHelper.emDataOperatePower.ADMIN;
+            try
+            {
+                Assert.False(MapHelper.DeleteSelectedFeatures(mc));
+                MapHelper.Editor.StartEditing(ws, mc.Map);
+                Assert.True(MapHelper.IsBeingEdited());
+                Assert.True(MapHelper.DeleteSelectedFeatures(mc));
+                MapHelper.Editor.StopEditing(true);
+                Assert.False(MapHelper.IsBeingEdited());
+            }
+            finally { ConfHelper.UserLevel = oldLevel; }
+            Assert.Equal(1, fc.FeatureCount(null));
+        }
+
+        [Fact]
         public void J58_MapNavigation()
         {
             MapControlClass mc = new MapControlClass();
@@ -106,6 +182,118 @@ namespace MelreRia.CommModule.Tests
             Assert.Contains("x", MapHelper.getLoadedLayer(null));
             MapHelper.clearLoadedLayer();
             Assert.Empty(MapHelper.getLoadedLayer(null));
+        }
+
+        [Fact]
+        public void J60_FlattenedLayerList()
+        {
+            IWorkspace ws = NewGdb();
+            IGroupLayer g = new GroupLayerClass { Name = "G" };
+            IFeatureLayer road = Layer(NewFc(ws, null, "ROAD", esriGeometryType.esriGeometryPolyline));
+            g.Add(road);
+            g.Add(new GroupLayerClass { Name = "EMPTY" });
+            IMap map = new MapClass();
+            map.AddLayer(g);
+            map.AddLayer(Layer(NewFc(NewGdb(), null, "OTHER", esriGeometryType.esriGeometryPoint)));
+            CMapLayers ml = new CMapLayers(map);
+            Assert.Equal(2, ml.LayerCount);
+            Assert.Equal(2, ml.FeatureLayers.Count);
+            Assert.Same(road, ml.GetLayerByName("road", ws));
+            Assert.Null(ml.GetLayerByName("other", ws));
+            Assert.Equal("ROAD", ml.GetLayerName(road));
+            Assert.Null(ml.Layer(5));
+            IEnumLayer en = CMapLayers.GetFeatureLayers(map);
+            int n = 0;
+            while (en.Next() != null) n++;
+            Assert.Equal(2, n);
+            MapHelper.Editor.StartEditing(ws, map);
+            try { ml.RemoveNotedit(); }
+            finally { MapHelper.Editor.StopEditing(false); }
+            Assert.Same(road, ml.Layer(0));
+            Assert.Equal(1, ml.LayerCount);
+        }
+
+        [Fact]
+        public void J61_ProjectMapDocument()
+        {
+            IWorkspace ws = NewGdb();
+            MapControlClass mc = new MapControlClass();
+            IGroupLayer g = new GroupLayerClass { Name = "G" };
+            IFeatureLayer road = Layer(NewFc(ws, "DS", "ROAD", esriGeometryType.esriGeometryPolyline, "LINESTRING(0 0,1 1)"));
+            ((IFeatureLayerDefinition)road).DefinitionExpression = "OBJECTID > 0";
+            MapHelper.setGLayerCode(g, "110101");
+            g.Add(road);
+            mc.AddLayer(g);
+            string dir = Path.Combine(Path.GetTempPath(), "carto_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string templ = Path.Combine(dir, "templ.mxd");
+            Assert.True(MxdMapLayer.SaveToMxd(mc, templ));
+            MapControlClass mc2 = new MapControlClass();
+            MxdMapLayer mx = new MxdMapLayer(mc2);
+            mx.MxdPathFile = Path.Combine(dir, "proj.mxd");
+            Assert.True(mx.CopyFromTempl(templ));
+            IMap map = mx.GetMap(0, false);
+            Assert.Null(mx.GetMap(1, false));
+            IGroupLayer g2 = (IGroupLayer)map.get_Layer(0);
+            Assert.Equal("110101", MapHelper.getGLayerCode(g2));
+            IFeatureLayer road2 = (IFeatureLayer)((ICompositeLayer)g2).get_Layer(0);
+            Assert.Equal("ROAD", road2.Name);
+            Assert.True(road2.Valid);
+            Assert.Equal("OBJECTID > 0", ((IFeatureLayerDefinition)road2).DefinitionExpression);
+            Assert.Equal(1, road2.FeatureClass.FeatureCount(null));
+            Assert.NotSame(map, mx.GetMap(0, true));
+            mx.ActiveMap(0);
+            Assert.Equal(1, mc2.Map.LayerCount);
+            mc2.Map.get_Layer(0).Name = "Renamed";
+            Assert.True(mx.Save());
+            Assert.Equal("Renamed", new MxdMapLayer(null) { MxdPathFile = mx.MxdPathFile }.GetMap(0, false).get_Layer(0).Name);
+        }
+
+        [Fact]
+        public void J62_DatasetToLayerTools()
+        {
+            IWorkspace ws = NewGdb();
+            NewFc(ws, "DS", "PARCEL", esriGeometryType.esriGeometryPolygon);
+            NewFc(ws, "DS", "ROAD", esriGeometryType.esriGeometryPolyline);
+            NewFc(ws, "DS", "WELL", esriGeometryType.esriGeometryPoint);
+            IDataset fds = (IDataset)((IFeatureWorkspace)ws).OpenFeatureDataset("DS");
+            IGroupLayer g = (IGroupLayer)MxdMapLayer.LoadLayer(fds);
+            Assert.Equal("DS", g.Name);
+            Assert.True(MxdMapLayer.LoadSubLayer(g, fds, "", ""));
+            ICompositeLayer c = (ICompositeLayer)g;
+            Assert.Equal(new[] { "WELL", "ROAD", "PARCEL" }, new[] { c.get_Layer(0).Name, c.get_Layer(1).Name, c.get_Layer(2).Name });
+            Assert.False(c.get_Layer(0).Visible);
+            IMap map = new MapClass();
+            map.AddLayer(g);
+            IDataset road = (IDataset)((IFeatureWorkspace)ws).OpenFeatureClass("ROAD");
+            Assert.Same(c.get_Layer(1), MxdMapLayer.GetOpenLayer(map, road));
+            Assert.Same(g, MxdMapLayer.GetOpenLayer(map, fds));
+            Assert.Same(g, MxdMapLayer.GetParentLayer(map, c.get_Layer(1)));
+            Assert.True(MxdMapLayer.LayerInMap(map, c.get_Layer(2)));
+            Assert.False(MxdMapLayer.LayerInMap(map, new GroupLayerClass()));
+        }
+
+        [Fact]
+        public void J63_CopyLayerTree()
+        {
+            IWorkspace src = NewGdb(), dst = NewGdb();
+            IMap srcMap = new MapClass(), dstMap = new MapClass();
+            IGroupLayer sub = new GroupLayerClass { Name = "SUB" };
+            sub.Add(Layer(NewFc(src, null, "ROAD", esriGeometryType.esriGeometryPolyline)));
+            srcMap.AddLayer(sub);
+            srcMap.AddLayer(Layer(NewFc(src, null, "WELL", esriGeometryType.esriGeometryPoint)));
+            NewFc(dst, null, "X_ROAD", esriGeometryType.esriGeometryPolyline);
+            CopyLayers cl = new CopyLayers(srcMap, dstMap, "County", "110101", "X_", dst);
+            cl.start();
+            Assert.Equal(1, dstMap.LayerCount);
+            Assert.Same(cl.DstGLayer, dstMap.get_Layer(0));
+            Assert.Equal("110101", MapHelper.getGLayerCode(cl.DstGLayer));
+            ICompositeLayer top = (ICompositeLayer)cl.DstGLayer;
+            Assert.Equal(1, top.Count);
+            IFeatureLayer copied = (IFeatureLayer)((ICompositeLayer)top.get_Layer(0)).get_Layer(0);
+            Assert.Equal("ROAD", copied.Name);
+            Assert.Equal("X_ROAD", ((IDataset)copied.FeatureClass).Name);
+            Assert.True(WorkspaceManage.isSameWorkspace(dst, ((IDataset)copied.FeatureClass).Workspace));
         }
 
         [Fact]
@@ -153,6 +341,46 @@ namespace MelreRia.CommModule.Tests
             Assert.True(w.KeyDown<INewLineFeedback>((int)Keys.Escape, 0));
             Assert.False(w.IsStart);
             Assert.Throws<InvalidCastException>(() => new FeedbackWrap(fb).Start<INewPolygonFeedback>(new object[] { p0 }));
+        }
+
+        [Fact]
+        public void J66_LayerPropertiesAndLabels()
+        {
+            IFeatureClass fc = NewFc(NewGdb(), null, "PARCEL", esriGeometryType.esriGeometryPolygon, "POLYGON((0 0,1 0,1 1,0 0))");
+            IFeatureLayer fl = Layer(fc);
+            ITextSymbol ts = new TextSymbolClass();
+            frmLayerProp.LabelLayer(fl, true, false, ts, new[] { "[OBJECTID]", "[Shape]" }, "/");
+            IGeoFeatureLayer gl = (IGeoFeatureLayer)fl;
+            IAnnotateLayerProperties ap; IElementCollection e1, e2;
+            gl.AnnotationProperties.QueryItem(0, out ap, out e1, out e2);
+            ILabelEngineLayerProperties lp = (ILabelEngineLayerProperties)ap;
+            Assert.Equal("[OBJECTID]&\"/\"&[Shape]", lp.Expression);
+            Assert.True(gl.DisplayAnnotation);
+            Assert.True(((IOverposterLayerProperties2)lp.BasicOverposterLayerProperties).TagUnplaced);
+            Assert.Same(ts, lp.Symbol);
+
+            MapControlClass mc = new MapControlClass();
+            mc.AddLayer(fl);
+            TOCControlClass toc = new TOCControlClass();
+            toc.SetBuddyControl(mc);
+            frmLayerProp dlg = frmLayerProp.LayerPropDialog;
+            dlg.Show();
+            try
+            {
+                foreach (string page in new[] { "tpGeneral", "tpSource", "tpField", "tpSymbol", "tpLabel", "tpFilter" })
+                    dlg.UpdateMapLayer(toc, mc.Map, fl, page);
+                System.Reflection.BindingFlags bf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                ((TextBox)typeof(frmLayerProp).GetField("txtSqlFilter", bf).GetValue(dlg)).Text = "OBJECTID > 1";
+                ((TextBox)typeof(frmLayerProp).GetField("txtName", bf).GetValue(dlg)).Text = "地块";
+                typeof(frmLayerProp).GetMethod("ApplyProp", bf).Invoke(dlg, null);
+                Assert.Equal("OBJECTID > 1", ((IFeatureLayerDefinition)fl).DefinitionExpression);
+                Assert.Equal("地块", fl.Name);
+                Assert.Equal("地块", fc.AliasName);
+                Assert.Equal(1, toc.UpdateCount);
+                dlg.UpdateMapLayer(toc, mc.Map, null, "tpSource");
+                Assert.Contains("坐标参照系", ((TextBox)typeof(frmLayerProp).GetField("txtFCInfo", bf).GetValue(dlg)).Text);
+            }
+            finally { dlg.Dispose(); }
         }
 
         [Fact]
