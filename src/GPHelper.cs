@@ -434,9 +434,7 @@ namespace MelreRia.CommModule
 
             if (string.IsNullOrEmpty(outName))
             {
-                // Union takes the same default "_intRslt" suffix as intersect, so running both
-                // with default names on the same input writes to one output.
-                outName = MapHelper.NameNoPrefix(ds.BrowseName) + "_intRslt";
+                outName = MapHelper.NameNoPrefix(ds.BrowseName) + "_unionRslt";
             }
             else
             {

@@ -160,7 +160,6 @@ namespace ESRI.ArcGIS.Carto
         int ClassCount { get; }
         ILegendClass get_Class(int index);
         void AddClass(ILegendClass legendClass);
-        void ClearClasses();
     }
     public interface ILegendClass
     {
@@ -256,11 +255,6 @@ namespace ESRI.ArcGIS.Carto
         public string Name { get { return "VBScript"; } }
         public string AppendCode { get { return "&"; } }
     }
-    public class AnnotationJScriptEngineClass : IAnnotationExpressionEngine
-    {
-        public string Name { get { return "JScript"; } }
-        public string AppendCode { get { return "+"; } }
-    }
     public class BasicOverposterLayerPropertiesClass : IBasicOverposterLayerProperties, IOverposterLayerProperties2, IClone
     {
         public esriBasicNumLabelsOption NumLabelsOption { get; set; } = esriBasicNumLabelsOption.esriOneLabelPerName;
@@ -304,6 +298,7 @@ namespace ESRI.ArcGIS.Carto
 
     public class LegendClassClass : ILegendClass, IClone
     {
+        internal string Key;
         public string Label { get; set; } = string.Empty;
         public string Description { get; set; } = string.Empty;
         public ISymbol Symbol { get; set; }
@@ -316,7 +311,6 @@ namespace ESRI.ArcGIS.Carto
         public int ClassCount { get { return Classes.Count; } }
         public ILegendClass get_Class(int index) { return Classes[index]; }
         public void AddClass(ILegendClass legendClass) { Classes.Add(legendClass); }
-        public void ClearClasses() { Classes.Clear(); }
         public IClone Clone()
         {
             LegendGroupClass g = new LegendGroupClass { Heading = Heading };
@@ -379,19 +373,14 @@ namespace ESRI.ArcGIS.Carto
         {
             LegendGroupClass g = Groups.Find(x => x.Heading == (heading ?? string.Empty));
             if (g == null) { g = new LegendGroupClass { Heading = heading ?? string.Empty }; Groups.Add(g); }
-            g.AddClass(new LegendClassClass { Label = value, Symbol = symbol });
+            g.AddClass(new LegendClassClass { Label = value, Symbol = symbol, Key = value });
             m_values.Add(value);
         }
         private LegendClassClass Find(string value)
         {
-            int n = m_values.IndexOf(value);
-            if (n < 0) throw new ArgumentException("No such value: " + value);
             foreach (LegendGroupClass g in Groups)
-            {
-                if (n < g.ClassCount) return (LegendClassClass)g.Classes[n];
-                n -= g.ClassCount;
-            }
-            return null;
+                foreach (LegendClassClass c in g.Classes) if (c.Key == value) return c;
+            throw new ArgumentException("No such value: " + value);
         }
         public ISymbol get_Symbol(string value) { return Find(value).Symbol; }
         public void set_Symbol(string value, ISymbol symbol) { Find(value).Symbol = symbol; }
@@ -454,7 +443,6 @@ namespace ESRI.ArcGIS.Carto
     {
         private IMap m_map = new MapClass();
         public override IMap FocusMap { get { return m_map; } }
-        public void ReplaceMaps(IMap map) { m_map = map ?? new MapClass(); }
     }
 
     public class MapClass : ViewBase, IMap, IClone
@@ -524,7 +512,7 @@ namespace ESRI.ArcGIS.Carto
         }
         public void DeleteLayer(ILayer layer) { Layers.Remove(layer); }
         public void ClearLayers() { Layers.Clear(); m_sel.Items.Clear(); }
-        public ISelection FeatureSelection { get { return m_sel; } set { m_sel = value as MapSelection ?? new MapSelection(); } }
+        public ISelection FeatureSelection { get { m_sel.Reset(); return m_sel; } set { m_sel = value as MapSelection ?? new MapSelection(); } }
         public int SelectionCount { get { return m_sel.Items.Count; } }
         public void SelectFeature(ILayer layer, IFeature feature) { if (feature != null && !m_sel.Items.Contains(feature)) m_sel.Items.Add(feature); }
         public void ClearSelection() { m_sel.Items.Clear(); }
@@ -582,11 +570,6 @@ namespace ESRI.ArcGIS.Carto
             g.Children = Children.ConvertAll(l => SymbolBase.Copy(l));
             return g;
         }
-    }
-    public abstract partial class DataLayerBase : LayerBase, IDataLayer
-    {
-        protected object Data;
-        public override bool Valid { get { return Data != null; } }
     }
     public class FeatureLayerClass : DataLayerBase, IGeoFeatureLayer, IFeatureLayerDefinition
     {

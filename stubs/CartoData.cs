@@ -11,9 +11,11 @@ using ESRI.ArcGIS.Display;
 
 namespace ESRI.ArcGIS.Carto
 {
-    public abstract partial class DataLayerBase : IDataset, IGeoDataset
+    public abstract class DataLayerBase : LayerBase, IDataLayer, IDataset, IGeoDataset
     {
+        protected object Data;
         private IName m_name;
+        public override bool Valid { get { return Data != null; } }
         private IDataset Ds { get { return Data as IDataset; } }
         public IName DataSourceName
         {

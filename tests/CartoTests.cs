@@ -13,14 +13,29 @@ using Xunit;
 
 namespace MelreRia.CommModule.Tests
 {
-    public class CartoTests
+    public class CartoTests : IDisposable
     {
-        private static IGeometry Wkt(string wkt, esriGeometryType t) { return GeometryConvert.FromWkt(wkt, t, null); }
+        private readonly List<string> m_dirs = new List<string>();
 
-        private static IWorkspace NewGdb()
+        public void Dispose()
+        {
+            foreach (string d in m_dirs)
+                try { Directory.Delete(d, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+        }
+
+        private string NewDir()
         {
             string dir = Path.Combine(Path.GetTempPath(), "carto_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
+            m_dirs.Add(dir);
+            return dir;
+        }
+
+        private static IGeometry Wkt(string wkt, esriGeometryType t) { return GeometryConvert.FromWkt(wkt, t, null); }
+
+        private IWorkspace NewGdb()
+        {
+            string dir = NewDir();
             IWorkspaceFactory f = new FileGDBWorkspaceFactoryClass();
             f.Create(dir, "t", null, 0);
             return f.OpenFromFile(Path.Combine(dir, "t.gdb"), 0);
@@ -224,8 +239,7 @@ namespace MelreRia.CommModule.Tests
             MapHelper.setGLayerCode(g, "110101");
             g.Add(road);
             mc.AddLayer(g);
-            string dir = Path.Combine(Path.GetTempPath(), "carto_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
+            string dir = NewDir();
             string templ = Path.Combine(dir, "templ.mxd");
             Assert.True(MxdMapLayer.SaveToMxd(mc, templ));
             MapControlClass mc2 = new MapControlClass();
@@ -372,11 +386,16 @@ namespace MelreRia.CommModule.Tests
                 System.Reflection.BindingFlags bf = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
                 ((TextBox)typeof(frmLayerProp).GetField("txtSqlFilter", bf).GetValue(dlg)).Text = "OBJECTID > 1";
                 ((TextBox)typeof(frmLayerProp).GetField("txtName", bf).GetValue(dlg)).Text = "地块";
+                ((Label)typeof(frmLayerProp).GetField("lblFillClr", bf).GetValue(dlg)).BackColor = Color.Red;
+                ((PictureBox)typeof(frmLayerProp).GetField("picPrev", bf).GetValue(dlg)).Tag = "1";
                 typeof(frmLayerProp).GetMethod("ApplyProp", bf).Invoke(dlg, null);
                 Assert.Equal("OBJECTID > 1", ((IFeatureLayerDefinition)fl).DefinitionExpression);
                 Assert.Equal("地块", fl.Name);
                 Assert.Equal("地块", fc.AliasName);
                 Assert.Equal(1, toc.UpdateCount);
+                IFillSymbol fs = (IFillSymbol)((ISimpleRenderer)gl.Renderer).Symbol;
+                Assert.Equal(ColorTranslator.ToWin32(Color.Red), fs.Color.RGB);
+                Assert.Equal(255, fs.Color.Transparency);
                 dlg.UpdateMapLayer(toc, mc.Map, null, "tpSource");
                 Assert.Contains("坐标参照系", ((TextBox)typeof(frmLayerProp).GetField("txtFCInfo", bf).GetValue(dlg)).Text);
             }

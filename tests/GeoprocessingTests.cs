@@ -82,6 +82,7 @@ namespace MelreRia.CommModule.Tests
             Assert.Equal(4, uni.FeatureCount(null));
             Assert.Equal(275, Area(uni), 6);
             Assert.Equal(4, GPHelper.union(a, b).FeatureCount(null));
+            Assert.Equal(1, ((IFeatureWorkspace)ws).OpenFeatureClass("A_intRslt").FeatureCount(null));
 
             IFeatureClass ident = GPHelper.identity(a, b, null, null, -1, null);
             Assert.Equal(3, ident.FeatureCount(null));
