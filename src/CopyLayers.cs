@@ -49,12 +49,11 @@ namespace MelreRia.CommModule
             else
                 this.prefix = prefix;
             loadedFTClass = null;
-            // The code is lower-cased before the lookup, so it matches only keys stored in lower
-            // case. When a group layer with this code is already in the target map, it is reused
-            // and its loaded datasets are recorded so they are not added twice.
-            if (existLayers.ContainsKey(code.ToLower()))
+            // When a group layer with this code is already in the target map, it is reused and its
+            // loaded datasets are recorded so they are not added twice.
+            if (existLayers.ContainsKey(code))
             {
-                m_dstGLayer = existLayers[code.ToLower()];
+                m_dstGLayer = existLayers[code];
                 loadedFTClass = new Dictionary<string, int>();
                 getLoadedLayer(m_dstGLayer);
                 isNewGLayer = false;
@@ -83,9 +82,9 @@ namespace MelreRia.CommModule
             // MetaData.FormatSJJMC.
             this.prefix = MetaData.FormatSJJMC(prefix);
             loadedFTClass = null;
-            if (existLayers.ContainsKey(code.ToLower()))
+            if (existLayers.ContainsKey(code))
             {
-                m_dstGLayer = existLayers[code.ToLower()];
+                m_dstGLayer = existLayers[code];
                 loadedFTClass = new Dictionary<string, int>();
                 getLoadedLayer(m_dstGLayer);
                 isNewGLayer = false;
@@ -183,7 +182,7 @@ namespace MelreRia.CommModule
                 // 获取标准化后的名称
                 string fTName =this.prefix + MapHelper.NameNoPrefix(dataname.Name).ToUpper();
                 // loadedFTClass is null for a new group layer, so nothing is skipped then.
-                if (loadedFTClass != null && loadedFTClass.ContainsKey(fTName))
+                if (loadedFTClass != null && loadedFTClass.ContainsKey(fTName.ToUpper()))
                     return;
                 if (srcLayer is IFeatureLayer)
                 {

@@ -188,7 +188,7 @@ namespace MelreRia.CommModule
                     bDelete = loadDataLayer(pLayr, pWorkspace);
                     if (bDelete || !pLayr.Valid) //无效Layer
                     {//删除
-                        (pCopyClone as IGroupLayer).Delete(pLayr);
+                        (pCopyClone as IGroupLayer).Delete(pLayr); i--;
                     }
                 }
                 pShowMap.AddLayer(pCopyClone as ILayer);
@@ -211,7 +211,7 @@ namespace MelreRia.CommModule
                     bDelete = loadDataLayer(pChildLayer, pDataWork);
                     if (bDelete || !pChildLayer.Valid)
                     {//删除
-                        (pGroupLayer as IGroupLayer).Delete(pChildLayer);
+                        (pGroupLayer as IGroupLayer).Delete(pChildLayer); i--;
                     }
                 }
                 return false;
@@ -428,7 +428,7 @@ namespace MelreRia.CommModule
 
                 if (bDelete || !pLayer.Valid)  //无效数据
                 {
-                    pMap.DeleteLayer(pLayer); //删除无效的
+                    pMap.DeleteLayer(pLayer); i--; //删除无效的
                 }
             }
 
@@ -455,7 +455,7 @@ namespace MelreRia.CommModule
 
                     if (bDelete || !pChildLayer.Valid)  //无效数据
                     {//删除
-                        (pGroupLayer as IGroupLayer).Delete(pChildLayer);
+                        (pGroupLayer as IGroupLayer).Delete(pChildLayer); i--;
                     }
                 }
                 return false;

@@ -7,7 +7,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using System.Text;
 using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.esriSystem;
 
@@ -296,6 +295,7 @@ namespace ESRI.ArcGIS.Geodatabase
                 it.Fields.Items.Insert(0, new FieldClass { Name = "OBJECTID", Type = esriFieldType.esriFieldTypeOID, AliasName = "OBJECTID" });
             if (Kind == WsKind.Shapefile && type != esriDatasetType.esriDTFeatureDataset) ((FieldClass)it.Fields.get_Field(it.IndexOfType(esriFieldType.esriFieldTypeOID))).Name = "FID";
             GdbItem fds = dataset == null ? null : FindItem(dataset, x => x.Type == esriDatasetType.esriDTFeatureDataset);
+            if (fds != null) it.Dataset = fds.Name;
             int si = it.IndexOfType(esriFieldType.esriFieldTypeGeometry);
             if (fds != null && fds.SR != null && si >= 0)
             {
@@ -313,6 +313,11 @@ namespace ESRI.ArcGIS.Geodatabase
             Items.Add(it);
             Changed(true);
             return it;
+        }
+        internal void Renamed(string oldName, string newName)
+        {
+            object o;
+            if (m_objects.TryGetValue(oldName, out o)) { m_objects.Remove(oldName); m_objects[newName] = o; }
         }
         internal void DeleteItem(GdbItem it)
         {
@@ -581,8 +586,17 @@ namespace ESRI.ArcGIS.Geodatabase
         public virtual IEnumDataset Subsets { get { return new EnumDataset(new IDataset[0]); } }
         public bool CanDelete() { return true; }
         public void Delete() { W.DeleteItem(It); }
-        public bool CanRename() { return false; }
-        public void Rename(string name) { throw Gdb.Error("Renaming is not supported: " + ItemName); }
+        public bool CanRename() { return true; }
+        public void Rename(string name)
+        {
+            GdbItem it = It;
+            if (string.IsNullOrEmpty(name) || W.Items.Any(x => x != it && Gdb.Same(x.Name, name))) throw Gdb.Error("The name is empty or already in use: " + name);
+            foreach (GdbItem sub in W.Items.Where(x => Gdb.Same(x.Dataset, it.Name))) sub.Dataset = name;
+            if (W.Data.Tables.Contains(it.Name)) W.Data.Tables[it.Name].TableName = name;
+            W.Renamed(it.Name, name);
+            it.Name = ItemName = name;
+            W.Changed(true);
+        }
     }
 
     internal class FeatureDataset : DatasetBase, IFeatureDataset, IGeoDataset, IGeoDatasetSchemaEdit2

@@ -261,6 +261,21 @@ namespace MelreRia.CommModule.Tests
             mc2.Map.get_Layer(0).Name = "Renamed";
             Assert.True(mx.Save());
             Assert.Equal("Renamed", new MxdMapLayer(null) { MxdPathFile = mx.MxdPathFile }.GetMap(0, false).get_Layer(0).Name);
+            // Layers whose data is gone are dropped when the map is activated, also two in a row.
+            TestData.OpenMain();
+            MapControlClass mc3 = new MapControlClass();
+            IGroupLayer g3 = new GroupLayerClass { Name = "G3" };
+            g3.Add(Layer(NewFc(ws, null, "P1", esriGeometryType.esriGeometryPoint)));
+            g3.Add(Layer(NewFc(ws, null, "P2", esriGeometryType.esriGeometryPoint)));
+            mc3.AddLayer(g3);
+            mc3.AddLayer(Layer(NewFc(ws, null, "P3", esriGeometryType.esriGeometryPoint)));
+            mc3.AddLayer(Layer(NewFc(ws, null, "P4", esriGeometryType.esriGeometryPoint)));
+            Assert.True(MxdMapLayer.SaveToMxd(mc3, Path.Combine(dir, "gone.mxd")));
+            foreach (string name in new[] { "P1", "P2", "P3", "P4" }) CreateDataset.deleteFcs(ws, name);
+            MxdMapLayer gone = new MxdMapLayer(mc3) { MxdPathFile = Path.Combine(dir, "gone.mxd") };
+            gone.ActiveMap(0);
+            Assert.Equal(1, mc3.Map.LayerCount);
+            Assert.Equal(0, ((ICompositeLayer)mc3.Map.get_Layer(0)).Count);
         }
 
         [Fact]
@@ -297,17 +312,21 @@ namespace MelreRia.CommModule.Tests
             srcMap.AddLayer(sub);
             srcMap.AddLayer(Layer(NewFc(src, null, "WELL", esriGeometryType.esriGeometryPoint)));
             NewFc(dst, null, "X_ROAD", esriGeometryType.esriGeometryPolyline);
-            CopyLayers cl = new CopyLayers(srcMap, dstMap, "County", "110101", "X_", dst);
+            CopyLayers cl = new CopyLayers(srcMap, dstMap, "County", "J50E008", "x_", dst);
             cl.start();
             Assert.Equal(1, dstMap.LayerCount);
             Assert.Same(cl.DstGLayer, dstMap.get_Layer(0));
-            Assert.Equal("110101", MapHelper.getGLayerCode(cl.DstGLayer));
+            Assert.Equal("J50E008", MapHelper.getGLayerCode(cl.DstGLayer));
             ICompositeLayer top = (ICompositeLayer)cl.DstGLayer;
             Assert.Equal(1, top.Count);
             IFeatureLayer copied = (IFeatureLayer)((ICompositeLayer)top.get_Layer(0)).get_Layer(0);
             Assert.Equal("ROAD", copied.Name);
             Assert.Equal("X_ROAD", ((IDataset)copied.FeatureClass).Name);
             Assert.True(WorkspaceManage.isSameWorkspace(dst, ((IDataset)copied.FeatureClass).Workspace));
+            // A second copy with the same code reuses the group and skips the loaded dataset.
+            new CopyLayers(srcMap, dstMap, "County", "J50E008", "x_", dst).start();
+            Assert.Equal(1, dstMap.LayerCount);
+            Assert.Equal(0, ((ICompositeLayer)top.get_Layer(1)).Count);
         }
 
         [Fact]

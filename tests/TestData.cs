@@ -40,8 +40,8 @@ namespace MelreRia.CommModule.Tests
                 Row(Table(ws, "LMS2USERINFO", "NAME", "PWD", "USERRIGHT:i"), "NAME", "admin", "PWD", Utility.MD5Encrypt("123"), "USERRIGHT", -1);
                 Row(Table(ws, "LMS2XXZQRight", "USERNAME", "Canton", "USERRIGHT:i"), "USERNAME", "张三", "Canton", "110101", "USERRIGHT", 3);
                 ITable dom = Table(ws, "LMSCodeDomain", "Name", "DomainName", "Code");
-                Row(dom, "DomainName", "DL", "Code", "01", "Name", "耕地");
                 Row(dom, "DomainName", "DL", "Code", "03", "Name", "林地");
+                Row(dom, "DomainName", "DL", "Code", "01", "Name", "耕地");
                 Row(dom, "DomainName", "QS", "Code", "10", "Name", "国有");
                 Row(Table(ws, "LMS_METADATA", "MD_TYPE", "MD_NAME", "MD_VALUE"), "MD_TYPE", "DB", "MD_NAME", "VERSION", "MD_VALUE", "2.0");
                 IWorkspace city = NewMdb("City");

@@ -38,7 +38,7 @@ namespace MelreRia.CommModule.Tests
             Dictionary<string, Dictionary<string, string>> dic = Utility.GetMultiCodeDic(new[] { "DL", "QS" }, null);
             Assert.Equal("耕地", dic["DL"]["01"]);
             Assert.Equal("国有", dic["QS"]["10"]);
-            Assert.Equal(2, Utility.GetCodeDic("DL", null).Count);
+            Assert.Equal(new[] { "01", "03" }, new List<string>(Utility.GetCodeDic("DL", null).Keys));
             Assert.Equal("林地", Utility.GetCodeDicValue("DL", "03", null));
             ITable lx = TestData.Table(TestData.NewMdb("J10"), "DIC", "MC", "DM", "LX:i");
             TestData.Row(lx, "MC", "乡", "DM", "1", "LX", 5);
@@ -76,6 +76,18 @@ namespace MelreRia.CommModule.Tests
             Assert.Equal("张三", v);
             other.GetVar(global::CommonUtilityLib.ModCommon.UserLevelField, ref t, ref v);
             Assert.Equal((int)ConfHelper.emDataOperatePower.EDIT, v);
+            ConfHelper.DefalutFileFolder = "/tmp/work";
+            ConfHelper.SBScale = "1:500";
+            Assert.Equal("/tmp/work", ConfHelper.DefalutFileFolder);
+            // Web mode reads the level from the user table of the main workspace.
+            ConfHelper.UserName = "admin";
+            ConfHelper.SysType = "WEBS";
+            try
+            {
+                ConfHelper.UserLevel = ConfHelper.emDataOperatePower.NONE;
+                Assert.Equal(ConfHelper.emDataOperatePower.ADMIN, ConfHelper.UserLevel);
+            }
+            finally { ConfHelper.SysType = string.Empty; ConfHelper.UserLevel = ConfHelper.emDataOperatePower.NONE; }
         }
 
         [Fact]
@@ -130,8 +142,14 @@ namespace MelreRia.CommModule.Tests
             string shp = Path.Combine(TestData.Folder, "shp");
             Directory.CreateDirectory(shp);
             Assert.Equal(esriWorkspaceType.esriFileSystemWorkspace, WorkspaceManage.openWorkspace(shp, null, null).Type);
+            string sdeDir = Path.Combine(TestData.Folder, "sde");
+            if (Directory.Exists(sdeDir)) Directory.Delete(sdeDir, true);
+            Directory.CreateDirectory(sdeDir);
+            Environment.SetEnvironmentVariable("MELRERIA_SDE_FOLDER", sdeDir);
             IWorkspace sde = WorkspaceManage.openWorkspace(DatabaseType.SqlServer, null, "gisserver", "lms", "sde", "pw");
             Assert.Equal(esriWorkspaceType.esriRemoteDatabaseWorkspace, sde.Type);
+            TestData.Table(sde, "T", "A");
+            Assert.NotEmpty(Directory.GetFiles(sdeDir, "*gisserver*"));
             WorkspaceManage.addWorkspace(ws);
             WorkspaceManage.addWorkspace(sde);
             Assert.Same(ws, WorkspaceManage.getAllWorkspace()[mdb.ToUpper()]);
@@ -207,7 +225,9 @@ namespace MelreRia.CommModule.Tests
             int iState;
             Assert.True(MapHelper.WorkspaceBeginEdit(ws, false, out iState));
             Assert.True(((IWorkspaceEdit)ws).IsBeingEdited());
+            TestData.Row(t, "NAME", "saved");
             MapHelper.WorkspaceStopEdit(ws, iState, false);
+            Assert.Equal(2, ((IFeatureWorkspace)new AccessWorkspaceFactoryClass().OpenFromFile(ws.PathName, 0)).OpenTable("T").RowCount(null));
             Assert.False(((IWorkspaceEdit)ws).IsBeingEdited());
             Assert.False(MapHelper.IsBeingEdited());
             Assert.Same(MapHelper.Editor, MapHelper.Editor);
