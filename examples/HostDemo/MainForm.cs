@@ -65,7 +65,7 @@ namespace HostDemo
             for (int i = 0; i < m_map.LayerCount; i++)
                 m_lstLayers.Items.Add(m_map.Map.get_Layer(i).Name);
             if (m_lstLayers.Items.Count > 0) m_lstLayers.SelectedIndex = 0;
-            WinHelper.SetOperateInfo(this, "主工作空间：" + MapHelper.MainWorkspace.PathName, false);
+            WinHelper.SetOperateInfo(this, "主工作空间：" + Path.GetFullPath(MapHelper.MainWorkspace.PathName), false);
         }
 
         private void OnToolClick(object sender, EventArgs e)
