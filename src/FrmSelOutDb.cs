@@ -45,7 +45,7 @@ namespace MelreRia.CommModule
 		public string GetFeatureDataset()
 		{
 			if (chkFeatDset.Visible && chkFeatDset.Checked)
-				return cmbFeatDset.SelectedText;
+				return cmbFeatDset.Text;
 			else
 				return string.Empty;
 		}

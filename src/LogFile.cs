@@ -153,16 +153,9 @@ namespace MelreRia.CommModule
                     else
                         lLength = m_lEnd - m_lBegin;
 
-                    long lIndex;
-                    // The length is a byte count, but Read returns characters. Multi-byte UTF-8
-                    // text uses fewer characters, and the tail is then filled with (char)-1 from
-                    // reads past the end.
-                    char[] chs = new char[lLength];
-                    for (lIndex = 0; lIndex < lLength; ++lIndex)
-                    {
-                        chs[lIndex] = (char)pReader.Read();
-                    }
-                    sTemp = new string(chs);
+                    byte[] bytes = new byte[lLength];
+                    pReader.BaseStream.Read(bytes, 0, bytes.Length);
+                    sTemp = pReader.CurrentEncoding.GetString(bytes);
                 }
             }
 

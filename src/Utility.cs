@@ -565,6 +565,7 @@ namespace MelreRia.CommModule
                 }
                 sr.Close();
             }
+            else return false;
 
             if (string.IsNullOrEmpty(sStartup)) return false;
             string sExeName = string.Empty;
