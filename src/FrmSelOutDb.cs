@@ -44,7 +44,7 @@ namespace MelreRia.CommModule
 		/// <returns></returns>
 		public string GetFeatureDataset()
 		{
-			if (chkFeatDset.Visible && chkFeatDset.Checked)
+			if (chkFeatDset.Checked)
 				return cmbFeatDset.Text;
 			else
 				return string.Empty;

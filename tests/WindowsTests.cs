@@ -71,7 +71,7 @@ namespace MelreRia.CommModule.Tests
                 t.Tick += (s, e) =>
                 {
                     if (sw.ElapsedMilliseconds > 10000) { t.Stop(); Application.Exit(); }
-                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !(f is FrmSelOutDb)).ToList())
                     {
                         FieldInfo msg = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                         seen.Add(box.Text + "|" + (msg == null ? null : msg.GetValue(box)));
@@ -559,28 +559,37 @@ namespace MelreRia.CommModule.Tests
             new CreateDataset(ws, sr, "ZZ").createFeatureClass("ABC", esriGeometryType.esriGeometryPoint, null, 2);
         }
 
+        /// <summary>The host's flow: the dialog runs modal, and the choice is read after it closes.</summary>
         private static string Pick(DatabaseType type, string server, string db, string user, int index)
         {
             using (FrmSelOutDb frm = new FrmSelOutDb("输出库"))
+            using (System.Windows.Forms.Timer t = new System.Windows.Forms.Timer { Interval = 20 })
             {
                 frm.ShowFeatureDataset = true;
-                frm.Show();
-                Application.DoEvents();
-                DbcInfo dbc = Find<DbcInfo>(frm, "dbcInfo1");
-                dbc.SetInitInfo(type, "", server, db, user, "pw");
-                CheckBox chk = Find<CheckBox>(frm, "chkFeatDset");
-                chk.Checked = true;
-                ComboBox cmb = Find<ComboBox>(frm, "cmbFeatDset");
-                Assert.True(cmb.Visible);
-                Assert.Equal(2, cmb.Items.Count);
-                Assert.Equal("<根要素集>", cmb.Items[0]);
-                cmb.SelectedIndex = index;
-                string picked = frm.GetFeatureDataset();
-                Find<Button>(frm, "btnOK").PerformClick();
-                Assert.Equal(DialogResult.OK, frm.DialogResult);
-                IWorkspace ws = frm.GetWorkspace();
-                Assert.True(((IWorkspace2)ws).get_NameExists(esriDatasetType.esriDTFeatureDataset, "ZZ"));
-                return picked;
+                List<object> items = new List<object>();
+                Exception error = null;
+                t.Tick += (s, e) =>
+                {
+                    t.Stop();
+                    try
+                    {
+                        Find<DbcInfo>(frm, "dbcInfo1").SetInitInfo(type, "", server, db, user, "pw");
+                        Find<CheckBox>(frm, "chkFeatDset").Checked = true;
+                        ComboBox cmb = Find<ComboBox>(frm, "cmbFeatDset");
+                        items.AddRange(cmb.Items.Cast<object>());
+                        cmb.SelectedIndex = index;
+                        Find<Button>(frm, "btnOK").PerformClick();
+                    }
+                    catch (Exception ex) { error = ex; }
+                    finally { if (frm.DialogResult == DialogResult.None) frm.Close(); }
+                };
+                t.Start();
+                DialogResult result = frm.ShowDialog();
+                if (error != null) throw error;
+                Assert.Equal(DialogResult.OK, result);
+                Assert.Equal(new object[] { "<根要素集>", items[1] }, items);
+                Assert.True(((IWorkspace2)frm.GetWorkspace()).get_NameExists(esriDatasetType.esriDTFeatureDataset, "ZZ"));
+                return frm.GetFeatureDataset();
             }
         }
 
