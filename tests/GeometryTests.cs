@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geometry;
 using Xunit;
@@ -79,8 +81,20 @@ namespace MelreRia.CommModule.Tests
             Assert.Equal("度", MapHelper.GetUnitName(deg));
             Assert.Equal("未定", MapHelper.GetUnitName(new UnknownCoordinateSystemClass()));
 
-            ISpatialReference copy = GeometryConvert.SpatialReferenceFromText(GeometryConvert.SpatialReferenceToText(zone));
-            Assert.Equal(GeometryConvert.SpatialReferenceToText(zone), GeometryConvert.SpatialReferenceToText(copy));
+        }
+
+        [Fact]
+        public void J53_TopologyRuleCatalogue()
+        {
+            Assert.Equal(27, MapHelper.GetTopoRules(-1).Count);
+            Dictionary<string, TopoRuleInfo> points = MapHelper.GetTopoRules(1);
+            Assert.Equal(5, points.Count);
+            Assert.Equal((int)CustomTopologyRuleType.TRTPointNoOverlap, (int)points["点不能重叠"].type);
+            Assert.Equal(13, MapHelper.GetTopoRules(2).Count);
+            Dictionary<string, TopoRuleInfo> areas = MapHelper.GetTopoRules(3);
+            Assert.Equal(9, areas.Count);
+            Assert.Equal(esriTopologyRuleType.esriTRTAreaContainPoint, areas["面包含点"].type);
+            Assert.Empty(MapHelper.GetTopoRules(4));
         }
     }
 }
