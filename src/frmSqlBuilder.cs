@@ -206,7 +206,7 @@ namespace MelreRia.CommModule
         private void chkFieldN_CheckedChanged(object sender, EventArgs e)
         {
             lstFieldN.Visible = chkFieldN.Checked;
-            lstAliasN.Visible = !lstAliasN.Visible;
+            lstAliasN.Visible = !chkFieldN.Checked;
         }
         // 选定字段名
         private void lstFieldN_MouseDoubleClick(object sender, MouseEventArgs e)

@@ -613,7 +613,12 @@ namespace MelreRia.CommModule.Tests
             {
                 frm.SqlWhereString = "TBMJ > 0 AND ";
                 frm.UpdateInfo(table);
+                // The alias list follows the check box, also when it is set before the form shows.
+                Find<CheckBox>(frm, "chkFieldN").Checked = true;
                 frm.Show();
+                Application.DoEvents();
+                Assert.False(Find<ListBox>(frm, "lstAliasN").Visible);
+                Find<CheckBox>(frm, "chkFieldN").Checked = false;
                 Application.DoEvents();
                 ListBox alias = Find<ListBox>(frm, "lstAliasN"), names = Find<ListBox>(frm, "lstFieldN");
                 Assert.Equal(new[] { "OBJECTID", "DLMC", "TBMJ" }, names.Items.Cast<string>());
