@@ -266,7 +266,7 @@ namespace MelreRia.CommModule
                     {
                         if (iBeg > 0)
                         {
-                            sNew = sDesc.Substring(1, iBeg);
+                            sNew = sDesc.Substring(1, iBeg - 1);
                         }
                         iEqu = sDesc.IndexOf('&', iBeg + sKey.Length + 2);
                         if (iEqu > 0)

@@ -117,6 +117,11 @@ namespace MelreRia.CommModule.Tests
             MapHelper.setGLayerCode(g1, "110101");
             MapHelper.SetControlPropertyValue(g1, "a", "2");
             Assert.Equal("2", MapHelper.GetControlPropertyValue(g1, "a"));
+            ILayer described = new GroupLayerClass();
+            MapHelper.SetControlPropertyValue(described, "a", "1");
+            MapHelper.SetControlPropertyValue(described, "b", "1");
+            MapHelper.SetControlPropertyValue(described, "b", "2");
+            Assert.Equal("a=1&b=2", ((ILayerGeneralProperties)described).LayerDescription);
             Assert.Equal("110101", MapHelper.getGLayerCode(g1));
             IMap map = mc.Map;
             map.AddLayer(g1);
