@@ -67,15 +67,14 @@ namespace MelreRia.CommModule.Tests
         {
             ConfHelper.UserName = "张三";
             ConfHelper.UserLevel = ConfHelper.emDataOperatePower.EDIT;
-            // Another process opens the same store: a fresh VarShareClass reads what was put.
-            cvshareLib.IVarShare other = new cvshareLib.VarShareClass();
-            other.Open(global::CommonUtilityLib.ModCommon.UserTable, 0);
-            cvshareLib.emVarShareValueType t = cvshareLib.emVarShareValueType.VT_EMPTY;
-            object v = null;
-            other.GetVar(global::CommonUtilityLib.ModCommon.UserField, ref t, ref v);
-            Assert.Equal("张三", v);
-            other.GetVar(global::CommonUtilityLib.ModCommon.UserLevelField, ref t, ref v);
-            Assert.Equal((int)ConfHelper.emDataOperatePower.EDIT, v);
+            // Another process opens the same store and writes what it reads to a file.
+            string dir = AppDomain.CurrentDomain.BaseDirectory, src = Path.Combine(dir, "ReadShare.cs"), exe = Path.Combine(dir, "ReadShare.exe"), got = Path.Combine(dir, "ReadShare.txt");
+            File.WriteAllText(src, "using cvshareLib; using CommonUtilityLib; class R { static void Main(string[] a) { IVarShare v = new VarShareClass(); v.Open(ModCommon.UserTable, 0);"
+                + " emVarShareValueType t = 0; object n = null, l = null; v.GetVar(ModCommon.UserField, ref t, ref n); v.GetVar(ModCommon.UserLevelField, ref t, ref l);"
+                + " System.IO.File.WriteAllText(a[0], n + \"|\" + l); } }");
+            Run("mcs", "-nologo -r:\"" + Path.Combine(dir, "Stubs.dll") + "\" -out:\"" + exe + "\" \"" + src + "\"");
+            Run("mono", "\"" + exe + "\" \"" + got + "\"");
+            Assert.Equal("张三|" + (int)ConfHelper.emDataOperatePower.EDIT, File.ReadAllText(got));
             ConfHelper.DefalutFileFolder = "/tmp/work";
             ConfHelper.SBScale = "1:500";
             Assert.Equal("/tmp/work", ConfHelper.DefalutFileFolder);
@@ -88,6 +87,15 @@ namespace MelreRia.CommModule.Tests
                 Assert.Equal(ConfHelper.emDataOperatePower.ADMIN, ConfHelper.UserLevel);
             }
             finally { ConfHelper.SysType = string.Empty; ConfHelper.UserLevel = ConfHelper.emDataOperatePower.NONE; }
+        }
+
+        private static void Run(string file, string args)
+        {
+            using (System.Diagnostics.Process p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(file, args) { UseShellExecute = false }))
+            {
+                Assert.True(p.WaitForExit(60000));
+                Assert.Equal(0, p.ExitCode);
+            }
         }
 
         [Fact]
