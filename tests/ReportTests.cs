@@ -1,8 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using AxCELL50Lib;
 using Xunit;
+using Timer = System.Windows.Forms.Timer;
 
 namespace MelreRia.CommModule.Tests
 {
@@ -41,22 +47,109 @@ namespace MelreRia.CommModule.Tests
             return f;
         }
 
-        [Fact]
-        public void J70_ReportWindow_ExportsEveryFormat()
+        /// <summary>Clicks a menu item while a timer answers the modal dialogs it opens, in turn; others (and any
+        /// still open after 2 s) are closed. Returns the titles of the dialogs seen, "!" marking closed ones.</summary>
+        private static List<string> Menu(frmReport f, string name, params Action<Form>[] answers)
         {
-            using (frmReport f = FilledReport())
+            List<string> seen = new List<string>();
+            HashSet<Form> done = new HashSet<Form>();
+            Exception error = null;
+            Stopwatch sw = Stopwatch.StartNew();
+            using (Timer t = new Timer { Interval = 20 })
             {
-                Assert.True(f.SaveToFile(TempFile("r.htm", null), frmReport.FileFormat.HTML));
-                Assert.Contains("<td colspan=\"4\"", File.ReadAllText(TempFile("r.htm", null)));
-                Assert.True(f.SaveToFile(TempFile("r.txt", null), frmReport.FileFormat.TEXT));
-                Assert.Contains("3^b^3.5^7", File.ReadAllText(TempFile("r.txt", null)));
-                Assert.True(f.SaveToFile(TempFile("r.xml", null), frmReport.FileFormat.EXCELXML));
-                Assert.Contains("ss:MergeDown=\"1\"", File.ReadAllText(TempFile("r.xml", null)));
-                Assert.True(f.SaveToFile(TempFile("r.xls", null), frmReport.FileFormat.EXCEL));
-                Assert.True(f.SaveToFile(TempFile("r.pdf", null), frmReport.FileFormat.PDF));
-                string pdf = File.ReadAllText(TempFile("r.pdf", null));
-                Assert.StartsWith("%PDF-1.4", pdf);
-                Assert.Contains("(Areas) Tj", pdf);
+                t.Tick += (s, e) =>
+                {
+                    Form d = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal && x.Visible && (!done.Contains(x) || sw.ElapsedMilliseconds > 2000));
+                    if (d == null) return;
+                    bool answer = done.Add(d) && seen.Count < answers.Length && sw.ElapsedMilliseconds <= 2000;
+                    seen.Add((answer ? "" : "!") + d.Text);
+                    Action<Form> act = answer ? answers[seen.Count - 1] : x => x.Close();
+                    // Run outside the tick: Mono holds this timer back while its tick runs.
+                    d.BeginInvoke((Action)(() =>
+                    {
+                        try { act(d); }
+                        catch (Exception x) { error = x; d.Close(); }
+                    }));
+                };
+                t.Start();
+                f.MainMenuStrip.Items.Cast<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>()).Single(i => i.Name == name).PerformClick();
+            }
+            Application.DoEvents();
+            if (error != null) throw new InvalidOperationException(name + ": " + string.Join("|", seen), error);
+            return seen;
+        }
+
+        /// <summary>In Mono's file dialog: goes to the path's folder (the remembered one, shared by all Mono programs,
+        /// may be gone), types the path and presses the Open/Save button.</summary>
+        private static Action<Form> FileName(string path)
+        {
+            return d =>
+            {
+                object dlg = typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic).GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(d);
+                Func<string, Control> get = n => (Control)typeof(FileDialog).GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg);
+                Control view = get("mwfFileView");
+                view.GetType().GetMethod("ChangeDirectory", new[] { typeof(object), typeof(string) }).Invoke(view, new object[] { null, Path.GetDirectoryName(path) });
+                get("fileNameComboBox").Text = path;
+                ((Button)get("openSaveButton")).PerformClick();
+            };
+        }
+
+        private static int[] Merged(AxCell cell, int col, int row)
+        {
+            int[] m = new int[4];
+            cell.GetMergeRange(col, row, ref m[0], ref m[1], ref m[2], ref m[3]);
+            return m;
+        }
+
+        [Fact]
+        public void J70_ReportWindow_MenusOpenSaveExportFormatMergeAndClose()
+        {
+            string cll = TempFile("j70.cll", "<CellReport><Sheet name=\"R\" cols=\"5\" rows=\"5\"><C c=\"1\" r=\"1\" Text=\"Alpha\"/>" +
+                "<C c=\"2\" r=\"1\" Text=\"Beta\"/><C c=\"1\" r=\"2\" Text=\"Gamma\"/></Sheet></CellReport>");
+            string[] menus = { "mniFSave", "mniEExcel", "mniEText", "mniECSV", "mniEHtml", "mniEPDF" };
+            string[] outs = new[] { "j70s.cll", "j70.xml", "j70.txt", "j70.csv", "j70.htm", "j70.pdf" }.Select(n => TempFile(n, null)).ToArray();
+            string[] expect = { "Text=\"Alpha\"", "<Data ss:Type=\"String\">Alpha</Data>", "Alpha\tBeta", "Alpha,Beta", "font-weight:bold;white-space:nowrap;\">Alpha<", "(Alpha) Tj" };
+            foreach (string p in outs) File.Delete(p);
+            using (frmReport f = new frmReport())
+            {
+                f.Show();
+                Application.DoEvents();
+                AxCell cell = (AxCell)typeof(frmReport).GetField("cllMain", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                Assert.Equal(new[] { "打开报表文件" }, Menu(f, "mniFOpen", FileName(cll)));
+                Assert.Equal(new[] { "Alpha", "Beta", "Gamma" }, new[] { cell.GetCellString(1, 1, 0), cell.GetCellString(2, 1, 0), cell.GetCellString(1, 2, 0) });
+
+                cell.SetSelectRange(1, 1, 2, 2);
+                Assert.Equal(new[] { "Cell properties" }, Menu(f, "mniPCell", d =>
+                {
+                    object proto = d.Controls.OfType<PropertyGrid>().Single().SelectedObject;
+                    TypeDescriptor.GetProperties(proto)["Bold"].SetValue(proto, true);
+                    ((Button)d.AcceptButton).PerformClick();
+                }));
+                Assert.Empty(Menu(f, "mniPMerge"));
+                Assert.Equal(new[] { 1, 1, 2, 2 }, Merged(cell, 2, 2));
+                Assert.Empty(Menu(f, "mniPUnmerge"));
+                Assert.Equal(new[] { 2, 2, 2, 2 }, Merged(cell, 2, 2));
+                Assert.Empty(Menu(f, "mniFSave"));
+                Assert.Contains("Bold=\"True\"", File.ReadAllText(cll));
+
+                f.NewFile = true;
+                for (int i = 0; i < menus.Length; i++)
+                {
+                    Assert.Single(Menu(f, menus[i], FileName(outs[i])));
+                    Assert.Contains(expect[i], File.ReadAllText(outs[i]));
+                }
+                Assert.False(f.NewFile);
+                foreach (string m in new[] { "mniFSet", "mniFPrev", "mniFPrint", "mniPMerge" })
+                {
+                    Assert.Empty(Menu(f, m));
+                }
+                Assert.Equal(new[] { 1, 1, 2, 2 }, Merged(cell, 1, 1));
+
+                Assert.Equal(new[] { "保存提示" }, Menu(f, "mniFExit", d => d.DialogResult = DialogResult.Cancel));
+                Assert.True(f.Visible);
+                Assert.Equal(new[] { "保存提示" }, Menu(f, "mniFExit", d => d.DialogResult = DialogResult.No));
+                Assert.False(f.Visible);
+                Assert.DoesNotContain("<Merge", File.ReadAllText(outs[0]));
             }
         }
 
@@ -90,7 +183,7 @@ namespace MelreRia.CommModule.Tests
         }
 
         [Fact]
-        public void J73_SaveToFile_CellFormatReopensAndNewFileFlag()
+        public void J73_SaveToFile_EveryFormatReopensAndNewFileFlag()
         {
             string cll = TempFile("saved.cll", "old");
             using (frmReport f = FilledReport())
@@ -99,6 +192,13 @@ namespace MelreRia.CommModule.Tests
                 f.NewFile = false;
                 Assert.False(f.NewFile);
                 Assert.True(f.SaveToFile(cll, frmReport.FileFormat.CELL));
+                string[][] exports = { new[] { "HTML", "r.htm", "<td colspan=\"4\"" }, new[] { "TEXT", "r.txt", "3^b^3.5^7" },
+                    new[] { "EXCELXML", "r.xml", "ss:MergeDown=\"1\"" }, new[] { "EXCEL", "r.xls", "ss:MergeAcross=\"3\"" }, new[] { "PDF", "r.pdf", "(Areas) Tj" } };
+                foreach (string[] x in exports)
+                {
+                    Assert.True(f.SaveToFile(TempFile(x[1], "old"), (frmReport.FileFormat)Enum.Parse(typeof(frmReport.FileFormat), x[0])));
+                    Assert.Contains(x[2], File.ReadAllText(TempFile(x[1], null)));
+                }
             }
             using (frmReport g = new frmReport())
             {
