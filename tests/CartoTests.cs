@@ -448,7 +448,10 @@ namespace MelreRia.CommModule.Tests
             tb.CurrentTool = tool;
             Assert.Same(tool, mc.CurrentTool);
             Assert.Equal("NoneOpt$cmd$", tool.Name);
+            Assert.NotNull(tool.Bitmap);
+            Assert.NotNull(tool.Cursor);
             NoImplement ni = new NoImplement();
+            Assert.NotNull(ni.Bitmap);
             ni.OnCreate(mc);
             Timer t = new Timer { Interval = 200 };
             bool closed = false;
