@@ -282,7 +282,10 @@ namespace MelreRia.CommModule
                 if (oCtrl == null)
                     return;
 
-                oCtrl.Parent = this;
+                // The editor lies over the cell on the list's parent: Mono paints no control parented to a ListView.
+                oCtrl.Parent = this.Parent;
+                oCtrl.BringToFront();
+                rct = this.Parent.RectangleToClient(this.RectangleToScreen(rct));
                 // Shifted up one pixel so the editor covers the cell's top grid line.
                 rct.Y -= 1;
                 oCtrl.Left = rct.Left + iLeft;

@@ -169,9 +169,8 @@ namespace MelreRia.CommModule
                         ++inx;
                     }
 
-                    // A date with no time part leaves inx past the last token, and the resulting
-                    // index error lands in the catch and gives 0001-01-01.
-                    if (vals[inx].IndexOf(':') > 0)
+                    // A date with no time part leaves inx past the last token and keeps midnight.
+                    if (inx < vals.Length && vals[inx].IndexOf(':') > 0)
                     {
                         ss = vals[inx].Split(':');
                         hour = Convert.ToInt32(ss[0].Trim());

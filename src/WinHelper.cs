@@ -26,6 +26,7 @@ namespace MelreRia.CommModule
         private static System.Windows.Forms.Label m_lblFlash = null;
         private static System.Windows.Forms.Panel m_panelProgress = null;
         private static System.Threading.Thread m_sThreadProgress = null;
+        private static ProcessingForm m_frmProgress = null;
         private static System.Windows.Forms.ToolTip m_oToolTip = null;
         private static System.Timers.Timer m_time = null;
         private static int m_iTime = 0;
@@ -85,7 +86,8 @@ namespace MelreRia.CommModule
         }
 
         /// <summary>
-        /// Ends the thread started by ShowProgressFrom. With a non-empty prompt it also writes
+        /// Closes the dialog shown by ShowProgressFrom on its own thread and waits for that thread;
+        /// it is aborted only if it is still alive. With a non-empty prompt it also writes
         /// "&lt;prompt&gt;(已完成！)" into the status bar of the owning form, or of MainForm when
         /// ctrlForm is null.
         /// </summary>
@@ -93,8 +95,17 @@ namespace MelreRia.CommModule
         {
             if (m_sThreadProgress != null)
             {
-                m_sThreadProgress.Abort();
+                System.Threading.SpinWait.SpinUntil(() => m_frmProgress != null && m_frmProgress.IsHandleCreated, 5000);
+                if (m_frmProgress != null && m_frmProgress.IsHandleCreated)
+                {
+                    m_frmProgress.Invoke(new System.Windows.Forms.MethodInvoker(m_frmProgress.Close));
+                }
+                if (!m_sThreadProgress.Join(5000))
+                {
+                    m_sThreadProgress.Abort();
+                }
                 m_sThreadProgress = null;
+                m_frmProgress = null;
             }
             if (!string.IsNullOrEmpty(sPrompt))
             {
@@ -117,7 +128,7 @@ namespace MelreRia.CommModule
                 {
                     statBar.ShowPanels = true;
                     statBar.Text = string.Empty;
-                    SetOperateInfo(ctrlForm, string.Format("{0}(已完成！)", sPrompt), false);
+                    SetOperateInfo(oOwner, string.Format("{0}(已完成！)", sPrompt), false);
                 }
             }
         }
@@ -753,6 +764,7 @@ namespace MelreRia.CommModule
             m_sThreadProgress = new System.Threading.Thread(() =>
             {
                 ProcessingForm frmProg = new ProcessingForm(sPrompt);
+                m_frmProgress = frmProg;
                 frmProg.ShowDialog();
             });
             m_sThreadProgress.Start();

@@ -81,7 +81,7 @@ namespace MelreRia.CommModule.Tests
         public void J24_ComparersAndDateParsing()
         {
             Assert.Equal(new DateTime(2023, 5, 6, 7, 8, 9), LVDateComparer.FormatDate("20230506070809"));
-            Assert.Equal(new DateTime(1, 1, 1), LVDateComparer.FormatDate("2023-5-6"));
+            Assert.Equal(new DateTime(2023, 5, 6), LVDateComparer.FormatDate("2023年5月6日"));
             ListView lsv = new ListView();
             lsv.Columns.Add("a");
             lsv.Columns.Add("n");

@@ -276,32 +276,20 @@ namespace MelreRia.CommModule.Tests
         public void J21_ShowProgressFromAndCloseProgressFrom()
         {
             new ProcessingForm(null).Dispose(); // fails here rather than on the dialog's thread, which would end the run
-            FieldInfo fThread = typeof(WinHelper).GetField("m_sThreadProgress", BindingFlags.NonPublic | BindingFlags.Static);
-            WinHelper.ShowProgressFrom("正在导入");
-            Thread th = (Thread)fThread.GetValue(null);
-            try
+            using (Form frm = new Form())
             {
-                ProcessingForm dlg = null;
-                Assert.True(Until(() => (dlg = Application.OpenForms.OfType<ProcessingForm>().FirstOrDefault(f => f.Text == "正在导入" && f.Visible)) != null));
-                Assert.True(dlg.Modal);
-                // Lets the dialog's thread finish painting: Mono's WinForms breaks if the thread is aborted mid-paint.
-                Assert.True(dlg.BeginInvoke(new Action(Application.DoEvents)).AsyncWaitHandle.WaitOne(5000));
+                StatusBar bar = new StatusBar();
+                Button child = new Button();
+                frm.Controls.Add(bar);
+                frm.Controls.Add(child);
+                frm.Show();
+                WinHelper.ShowProgressFrom("正在导入");
+                Assert.True(Until(() => Application.OpenForms.OfType<ProcessingForm>().Any(f => f.Text == "正在导入" && f.Visible)));
+                WinHelper.CloseProgressFrom(child, "导入");
+                Assert.True(Until(() => !Application.OpenForms.OfType<ProcessingForm>().Any()));
+                Assert.True(frm.Enabled);
+                Assert.Equal("导入(已完成！)", bar.Text);
             }
-            finally
-            {
-                using (Form frm = new Form())
-                {
-                    StatusBar bar = new StatusBar();
-                    frm.Controls.Add(bar);
-                    WinHelper.CloseProgressFrom(frm, "导入");
-                    Assert.Equal("导入(已完成！)", bar.Text);
-                }
-            }
-            Assert.True(th.Join(5000));
-            Assert.Null(fThread.GetValue(null));
-            // Windows destroys the windows of an ended thread; under Mono the dialog stays open, so it is disposed here.
-            foreach (ProcessingForm f in Application.OpenForms.OfType<ProcessingForm>().ToList()) f.Dispose();
-            Assert.Empty(Application.OpenForms.OfType<ProcessingForm>());
         }
 
         [Fact]
@@ -395,8 +383,9 @@ namespace MelreRia.CommModule.Tests
                 System.Drawing.Rectangle cell = row.SubItems[1].Bounds;
                 lv.MouseUpAt(cell.Left + 5, cell.Top + 3);
                 Assert.True(ed.Visible);
-                Assert.Same(lv, ed.Parent);
-                Assert.Equal(cell.Left, ed.Left);
+                System.Drawing.Rectangle onScreen = lv.RectangleToScreen(cell);
+                Assert.Equal(onScreen.Left, ed.Parent.RectangleToScreen(ed.Bounds).Left);
+                Assert.Same(ed, frm.GetChildAtPoint(frm.PointToClient(new System.Drawing.Point(onScreen.Left + 5, onScreen.Top + 3))));
                 Assert.Same(row, ((ListViewHitTestInfo)ed.Tag).Item);
                 ed.Key(Keys.Escape);
                 Assert.False(ed.Visible);
