@@ -39,6 +39,10 @@ namespace MelreRia.CommModule
             int iResult = 0;
             try
             {
+                //扩展名改为.mdb
+                if (sPathName.Length < 5 || string.Compare(sPathName.Substring(sPathName.Length - 4), ".mdb", true) != 0)
+                    sPathName += ".mdb";
+
                 if (File.Exists(sPathName))
                 {
                     //判断是否已经存在.
@@ -49,10 +53,6 @@ namespace MelreRia.CommModule
                     iResult = 2;
                     File.Delete(sPathName);
                 }
-
-                //扩展名改为.mdb
-                if (sPathName.Length < 5 || string.Compare(sPathName.Substring(sPathName.Length - 4), ".mdb", true) != 0)
-                    sPathName += ".mdb";
 
                 //目录名
                 string sPath = Path.GetDirectoryName(sPathName);
@@ -97,6 +97,10 @@ namespace MelreRia.CommModule
             int iResult = 0;
             try
             {
+                //扩展名改为.gdb
+                if (sPathName.Length < 5 || string.Compare(sPathName.Substring(sPathName.Length - 4), ".gdb", true) != 0)
+                    sPathName += ".gdb";
+
                 if (Directory.Exists(sPathName))
                 {
                     // An existing folder with no files in any subfolder is replaced without
@@ -114,10 +118,6 @@ namespace MelreRia.CommModule
                     // recreated.
                     Directory.Delete(sPathName, true);
                 }
-
-                //扩展名改为.gdb
-                if (sPathName.Length < 5 || string.Compare(sPathName.Substring(sPathName.Length - 4), ".gdb", true) != 0)
-                    sPathName += ".gdb";
 
                 //目录名
                 string sPath = Path.GetDirectoryName(sPathName);

@@ -1064,7 +1064,7 @@ namespace MelreRia.CommModule
             switch (geoType)
             {
                 case esriGeometryType.esriGeometryPoint:
-                    topology = new PointClass();
+                    topology = new MultipointClass();
                     break;
                 case esriGeometryType.esriGeometryPolygon:
                     topology = new PolygonClass();

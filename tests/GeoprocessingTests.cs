@@ -201,6 +201,9 @@ namespace MelreRia.CommModule.Tests
             Assert.Equal(1, near.FeatureCount(null));
             IFeatureClass byGeom = GPHelper.extractData(a, GeometryConvert.FromWkt("POINT(25 5)", esriGeometryType.esriGeometryPoint, null), "X2", ws);
             Assert.Equal("a2", byGeom.GetFeature(1).get_Value(byGeom.FindField("NA")));
+            IFeatureClass well = TestData.FeatureClass(ws, "WELL", esriGeometryType.esriGeometryPoint, "NW");
+            foreach (string wkt in new[] { "POINT(5 5)", "POINT(25 5)", "POINT(50 50)", "POINT(15 5)" }) TestData.Feature(well, wkt, "NW", wkt);
+            Assert.Equal(2, GPHelper.extractData(a, well, "W", ws).FeatureCount(null));
         }
     }
 }

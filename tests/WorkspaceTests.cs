@@ -270,12 +270,14 @@ namespace MelreRia.CommModule.Tests
             Assert.Equal(0, CreateLocalWorkspace.CreateMdb(mdb + ".mdb", 2));
             Assert.Equal(-1, CreateLocalWorkspace.CreateMdb(mdb + ".mdb", 1));
             TestData.Table(WorkspaceManage.openWorkspace(mdb + ".mdb", null, null), "KEEP", "A");
+            Assert.Equal(-1, CreateLocalWorkspace.CreateMdb(mdb, 1));
             Assert.True(((IWorkspace2)new AccessWorkspaceFactoryClass().OpenFromFile(mdb + ".mdb", 0)).get_NameExists(esriDatasetType.esriDTTable, "KEEP"));
-            Assert.Equal(2, CreateLocalWorkspace.CreateMdb(mdb + ".mdb", 2));
+            Assert.Equal(2, CreateLocalWorkspace.CreateMdb(mdb, 2));
             Assert.Equal(0, CreateLocalWorkspace.CreateFdb(mdb + ".gdb", 2));
             Assert.Equal(-1, CreateLocalWorkspace.CreateFdb(mdb + ".gdb", 1));
             IWorkspace gdb = new FileGDBWorkspaceFactoryClass().OpenFromFile(mdb + ".gdb", 0);
             TestData.FeatureClass(gdb, "FC", esriGeometryType.esriGeometryPolygon, "A");
+            Assert.Equal(-1, CreateLocalWorkspace.CreateFdb(mdb, 1));
             Assert.Equal(esriGeometryType.esriGeometryPolygon, ((IFeatureWorkspace)WorkspaceManage.openWorkspace(mdb + ".gdb", null, null)).OpenFeatureClass("FC").ShapeType);
         }
 
