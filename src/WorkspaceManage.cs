@@ -104,6 +104,7 @@ namespace MelreRia.CommModule
             }
             else
             {
+                libLocation = findPathIgnoreCase(libLocation);
                 connectionProperties.SetProperty("DATABASE", libLocation);
                 if (File.Exists(libLocation) || libLocation.EndsWith(".gdb", StringComparison.OrdinalIgnoreCase) && Directory.Exists(libLocation))
                 {
@@ -141,6 +142,23 @@ namespace MelreRia.CommModule
             // must pass it to addWorkspace.
             IWorkspace workspace = workspaceFactory.Open(connectionProperties, 0);
             return workspace;
+        }
+        /// <summary>
+        /// The existing file or folder whose path matches sPath without case, as on Windows, where
+        /// the upper-cased ids still name it; sPath itself when it exists or nothing matches.
+        /// </summary>
+        private static string findPathIgnoreCase(string sPath)
+        {
+            if (File.Exists(sPath) || Directory.Exists(sPath)) return sPath;
+            string sParent = Path.GetDirectoryName(sPath);
+            if (sParent == null) return sPath;
+            sParent = sParent.Length == 0 ? "." : findPathIgnoreCase(sParent);
+            if (!Directory.Exists(sParent)) return sPath;
+            foreach (string sEntry in Directory.GetFileSystemEntries(sParent))
+            {
+                if (string.Compare(Path.GetFileName(sEntry), Path.GetFileName(sPath), true) == 0) return sEntry;
+            }
+            return sPath;
         }
         #endregion
         #region 加载库

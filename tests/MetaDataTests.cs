@@ -259,7 +259,8 @@ namespace MelreRia.CommModule.Tests
             TestData.Row(reg, "Name", "remote44", "DbLocation", WorkspaceManage.DbInfo2Ids(DatabaseType.SqlServer, "", "srv", "db"), "Type", 44);
             MetaDataAttachDb db = new MetaDataAttachDb();
             db.newItem();
-            db.set("local44", data.PathName, "u", "p");
+            db.set("local44", null, "u", "p");
+            db.setWorkspace(data);
             int oid = db.save();
             Assert.Equal(oid, db.getOid());
             IRow typed = reg.GetRow(oid);
@@ -270,7 +271,7 @@ namespace MelreRia.CommModule.Tests
 
             MetaDataAttachDb loaded = new MetaDataAttachDb();
             Assert.True(loaded.loadFromOid(oid));
-            Assert.Equal(new[] { "本地44", data.PathName, "u", "p2" }, new[] { loaded.getName(), loaded.getDbLocation(), loaded.getUserName(), loaded.getPassWord() });
+            Assert.Equal(new[] { "本地44", WorkspaceManage.Workspace2Ids(data), "u", "p2" }, new[] { loaded.getName(), loaded.getDbLocation(), loaded.getUserName(), loaded.getPassWord() });
             Assert.False(loaded.isRemoteGdb());
             Assert.True(WorkspaceManage.isSameWorkspace(data, loaded.getWorkspace()));
             MetaDataAttachDb byWs = new MetaDataAttachDb();

@@ -506,23 +506,17 @@ namespace MelreRia.CommModule.Tests
         [Fact]
         public void J68_SelectOutputDatabaseAndFeatureDataset()
         {
-            // The connection id upper-cases an Access path: on Linux only an all upper-case path opens again.
-            string dir = Environment.CurrentDirectory, sde = Tmp("sde"), oldSde = Environment.GetEnvironmentVariable("MELRERIA_SDE_FOLDER");
+            string sde = Tmp("sde"), oldSde = Environment.GetEnvironmentVariable("MELRERIA_SDE_FOLDER");
             if (Directory.Exists(sde)) Directory.Delete(sde, true);
             Directory.CreateDirectory(sde);
-            Environment.CurrentDirectory = Path.GetDirectoryName(sde);
             Environment.SetEnvironmentVariable("MELRERIA_SDE_FOLDER", sde);
             try { J68InFolder(); }
-            finally
-            {
-                Environment.CurrentDirectory = dir;
-                Environment.SetEnvironmentVariable("MELRERIA_SDE_FOLDER", oldSde);
-            }
+            finally { Environment.SetEnvironmentVariable("MELRERIA_SDE_FOLDER", oldSde); }
         }
 
         private static void J68InFolder()
         {
-            string mdb = "J68/OUT.MDB";
+            string mdb = Tmp("J68/Out.mdb");
             Assert.True(CreateLocalWorkspace.CreateMdb(mdb, 2) >= 0);
             IWorkspace acc = WorkspaceManage.openWorkspace(mdb, "", "");
             AddDatasets(acc, "XF42");
