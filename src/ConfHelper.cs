@@ -518,9 +518,8 @@ namespace MelreRia.CommModule
             {
                 m_mSBScale = value;
 
-                // Unlike the other session values, this one opens the storage under "LMS" when no
-                // handle exists yet. If another property opened it first, the write goes to that
-                // handle instead.
+                // Opens the storage under "LMS", the store of the other session values
+                // (ModCommon.UserTable), when no handle exists yet.
                 if (!IsWebService)
                 {
                     if (m_VarShar == null)

@@ -721,7 +721,7 @@ namespace ESRI.ArcGIS.Geodatabase
             W.Refresh();
             DataTable dt = DT;
             string where = filter == null ? null : filter.WhereClause;
-            string sort = null;
+            string sort = "[" + DT.Columns[OidIndex].ColumnName + "]";
             IQueryFilterDefinition def = filter as IQueryFilterDefinition;
             if (def != null && !string.IsNullOrEmpty(def.PostfixClause))
             {

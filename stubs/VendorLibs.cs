@@ -71,7 +71,7 @@ namespace CommonUtilityLib
 {
     public static class ModCommon
     {
-        public const string UserTable = "LMSUser";
+        public const string UserTable = "LMS";
         public const string UserField = "UserName";
         public const string UserLevelField = "UserLevel";
         public const string UserFileFolderField = "UserFileFolder";

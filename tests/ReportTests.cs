@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using AxCELL50Lib;
+using ESRI.ArcGIS.Geodatabase;
 using Xunit;
 using Timer = System.Windows.Forms.Timer;
 
@@ -104,8 +105,9 @@ namespace MelreRia.CommModule.Tests
         [Fact]
         public void J70_ReportWindow_MenusOpenSaveExportFormatMergeAndClose()
         {
-            string cll = TempFile("j70.cll", "<CellReport><Sheet name=\"R\" cols=\"5\" rows=\"5\"><C c=\"1\" r=\"1\" Text=\"Alpha\"/>" +
-                "<C c=\"2\" r=\"1\" Text=\"Beta\"/><C c=\"1\" r=\"2\" Text=\"Gamma\"/></Sheet></CellReport>");
+            string cll = TempFile("j70.cll", "<CellReport><Sheet name=\"R\" cols=\"5\" rows=\"6\"><C c=\"1\" r=\"1\" Text=\"Alpha\"/>" +
+                "<C c=\"2\" r=\"1\" Text=\"Beta\"/><C c=\"1\" r=\"2\" Text=\"Gamma\"/><C c=\"1\" r=\"3\" Text=\"水田\"/><C c=\"2\" r=\"3\" Text=\"1000\"/>" +
+                "<C c=\"2\" r=\"4\" Text=\"3000\"/><C c=\"2\" r=\"5\" Formula=\"B3+B4\"/><C c=\"3\" r=\"3\" Formula=\"B3/B5\"/></Sheet></CellReport>");
             string[] menus = { "mniFSave", "mniEExcel", "mniEText", "mniECSV", "mniEHtml", "mniEPDF" };
             string[] outs = new[] { "j70s.cll", "j70.xml", "j70.txt", "j70.csv", "j70.htm", "j70.pdf" }.Select(n => TempFile(n, null)).ToArray();
             string[] expect = { "Text=\"Alpha\"", "<Data ss:Type=\"String\">Alpha</Data>", "Alpha\tBeta", "Alpha,Beta", "font-weight:bold;white-space:nowrap;\">Alpha<", "(Alpha) Tj" };
@@ -117,6 +119,14 @@ namespace MelreRia.CommModule.Tests
                 AxCell cell = (AxCell)typeof(frmReport).GetField("cllMain", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
                 Assert.Equal(new[] { "打开报表文件" }, Menu(f, "mniFOpen", FileName(cll)));
                 Assert.Equal(new[] { "Alpha", "Beta", "Gamma" }, new[] { cell.GetCellString(1, 1, 0), cell.GetCellString(2, 1, 0), cell.GetCellString(1, 2, 0) });
+                Assert.Equal(new[] { 4000, 0.25 }, new[] { cell.GetCellDouble(2, 5, 0), cell.GetCellDouble(3, 3, 0) });
+                // The user types 4000 into B4 and presses Return.
+                cell.SetSelectRange(2, 4, 2, 4);
+                typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(cell, new object[] { new KeyPressEventArgs('4') });
+                TextBox editor = cell.Controls.OfType<TextBox>().Single();
+                editor.Text = "4000";
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { new KeyEventArgs(Keys.Return) });
+                Assert.Equal(new[] { 5000, 0.2 }, new[] { cell.GetCellDouble(2, 5, 0), cell.GetCellDouble(3, 3, 0) });
 
                 cell.SetSelectRange(1, 1, 2, 2);
                 Assert.Equal(new[] { "Cell properties" }, Menu(f, "mniPCell", d =>
@@ -138,6 +148,7 @@ namespace MelreRia.CommModule.Tests
                     Assert.Single(Menu(f, menus[i], FileName(outs[i])));
                     Assert.Contains(expect[i], File.ReadAllText(outs[i]));
                 }
+                Assert.Contains("<6C347530> Tj", File.ReadAllText(outs[5]));
                 Assert.False(f.NewFile);
                 foreach (string m in new[] { "mniFSet", "mniFPrev", "mniFPrint", "mniPMerge" })
                 {
@@ -161,6 +172,15 @@ namespace MelreRia.CommModule.Tests
                 string csv = TempFile("r.csv", null);
                 Assert.True(f.SaveToFile(csv, frmReport.FileFormat.CSV));
                 Assert.Equal(new[] { "Areas,,,", "No,Name,Area,", "1,a,1.2,2.4", "2,,2,4", "3,b,3.5,7", ",,6.7," }, File.ReadAllLines(csv));
+            }
+            ITable t = TestData.Table(TestData.NewMdb("rpt71"), "TB", "NAME", "AREA:d");
+            foreach (double area in new[] { 1200.5, 800.5, 500 }) TestData.Row(t, "NAME", "p" + area, "AREA", area);
+            using (frmReport g = new frmReport())
+            {
+                g.LoadData(t.Search(new QueryFilterClass { WhereClause = "AREA > 700" }, false), TempFile("t.cll", Templ), "T");
+                string csv = TempFile("r71.csv", null);
+                Assert.True(g.SaveToFile(csv, frmReport.FileFormat.CSV));
+                Assert.Equal(new[] { "1,p1200.5,1200.5,2401", "2,p800.5,800.5,1601" }, File.ReadAllLines(csv).Skip(2).Take(2));
             }
         }
 

@@ -65,18 +65,21 @@ namespace MelreRia.CommModule.Tests
         [Fact]
         public void J12_SessionValuesSharedBetweenProcesses()
         {
+            // A new session whose first value is the scale; another process reads them all.
+            typeof(ConfHelper).GetField("m_VarShar", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            string scale = "1:" + Environment.TickCount;
+            ConfHelper.SBScale = scale;
             ConfHelper.UserName = "张三";
             ConfHelper.UserLevel = ConfHelper.emDataOperatePower.EDIT;
             // Another process opens the same store and writes what it reads to a file.
             string dir = AppDomain.CurrentDomain.BaseDirectory, src = Path.Combine(dir, "ReadShare.cs"), exe = Path.Combine(dir, "ReadShare.exe"), got = Path.Combine(dir, "ReadShare.txt");
             File.WriteAllText(src, "using cvshareLib; using CommonUtilityLib; class R { static void Main(string[] a) { IVarShare v = new VarShareClass(); v.Open(ModCommon.UserTable, 0);"
-                + " emVarShareValueType t = 0; object n = null, l = null; v.GetVar(ModCommon.UserField, ref t, ref n); v.GetVar(ModCommon.UserLevelField, ref t, ref l);"
-                + " System.IO.File.WriteAllText(a[0], n + \"|\" + l); } }");
+                + " emVarShareValueType t = 0; object n = null, l = null, s = null; v.GetVar(ModCommon.UserField, ref t, ref n); v.GetVar(ModCommon.UserLevelField, ref t, ref l);"
+                + " v.GetVar(\"m_SBScale\", ref t, ref s); System.IO.File.WriteAllText(a[0], n + \"|\" + l + \"|\" + s); } }");
             Run("mcs", "-nologo -r:\"" + Path.Combine(dir, "Stubs.dll") + "\" -out:\"" + exe + "\" \"" + src + "\"");
             Run("mono", "\"" + exe + "\" \"" + got + "\"");
-            Assert.Equal("张三|" + (int)ConfHelper.emDataOperatePower.EDIT, File.ReadAllText(got));
+            Assert.Equal("张三|" + (int)ConfHelper.emDataOperatePower.EDIT + "|" + scale, File.ReadAllText(got));
             ConfHelper.DefalutFileFolder = "/tmp/work";
-            ConfHelper.SBScale = "1:500";
             Assert.Equal("/tmp/work", ConfHelper.DefalutFileFolder);
             // Web mode reads the level from the user table of the main workspace.
             ConfHelper.UserName = "admin";
