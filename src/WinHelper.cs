@@ -95,10 +95,10 @@ namespace MelreRia.CommModule
         {
             if (m_sThreadProgress != null)
             {
-                System.Threading.SpinWait.SpinUntil(() => m_frmProgress != null && m_frmProgress.IsHandleCreated, 5000);
-                if (m_frmProgress != null && m_frmProgress.IsHandleCreated)
+                System.Threading.SpinWait.SpinUntil(() => !m_sThreadProgress.IsAlive || (m_frmProgress != null && m_frmProgress.IsHandleCreated), 5000);
+                if (m_sThreadProgress.IsAlive && m_frmProgress != null && m_frmProgress.IsHandleCreated)
                 {
-                    m_frmProgress.Invoke(new System.Windows.Forms.MethodInvoker(m_frmProgress.Close));
+                    m_frmProgress.BeginInvoke(new System.Windows.Forms.MethodInvoker(m_frmProgress.Close));
                 }
                 if (!m_sThreadProgress.Join(5000))
                 {
