@@ -721,7 +721,7 @@ namespace ESRI.ArcGIS.Geodatabase
             W.Refresh();
             DataTable dt = DT;
             string where = filter == null ? null : filter.WhereClause;
-            string sort = "[" + DT.Columns[OidIndex].ColumnName + "]";
+            string sort = "[" + dt.Columns[OidIndex].ColumnName + "]";
             IQueryFilterDefinition def = filter as IQueryFilterDefinition;
             if (def != null && !string.IsNullOrEmpty(def.PostfixClause))
             {

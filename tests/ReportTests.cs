@@ -122,10 +122,10 @@ namespace MelreRia.CommModule.Tests
                 Assert.Equal(new[] { 4000, 0.25 }, new[] { cell.GetCellDouble(2, 5, 0), cell.GetCellDouble(3, 3, 0) });
                 // The user types 4000 into B4 and presses Return.
                 cell.SetSelectRange(2, 4, 2, 4);
-                typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(cell, new object[] { new KeyPressEventArgs('4') });
+                WindowsTests.Raise(cell, "OnKeyPress", new KeyPressEventArgs('4'));
                 TextBox editor = cell.Controls.OfType<TextBox>().Single();
                 editor.Text = "4000";
-                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { new KeyEventArgs(Keys.Return) });
+                WindowsTests.Raise(editor, "OnKeyDown", new KeyEventArgs(Keys.Return));
                 Assert.Equal(new[] { 5000, 0.2 }, new[] { cell.GetCellDouble(2, 5, 0), cell.GetCellDouble(3, 3, 0) });
 
                 cell.SetSelectRange(1, 1, 2, 2);

@@ -16,7 +16,7 @@ namespace MelreRia.CommModule.Tests
 {
     public class WindowsTests
     {
-        private static void Raise(Control c, string method, EventArgs e)
+        internal static void Raise(Control c, string method, EventArgs e)
         {
             c.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
         }
