@@ -307,8 +307,8 @@ namespace MelreRia.CommModule
                 pColor.Green = iGreen;
                 pColor.Blue = iBlue;
                 pColor.Transparency = iAlph;
-                // Geometry types other than point, polyline or polygon leave pEle null, and the
-                // geometry assignment below throws.
+                // Geometry types other than point, polyline or polygon have no element here, so
+                // nothing is drawn or kept under the name.
                 if (pGeometry.GeometryType == ESRI.ArcGIS.Geometry.esriGeometryType.esriGeometryPoint)
                 {
                     //建立符号
@@ -350,6 +350,10 @@ namespace MelreRia.CommModule
                     ESRI.ArcGIS.Carto.IFillShapeElement pPoly = new ESRI.ArcGIS.Carto.PolygonElementClass();
                     pPoly.Symbol = pSymbol;
                     pEle = pPoly as ESRI.ArcGIS.Carto.IElement;
+                }
+                else
+                {
+                    return;
                 }
                 m_drElement[sName] = pEle;
             }

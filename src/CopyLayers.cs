@@ -176,7 +176,7 @@ namespace MelreRia.CommModule
                     copyLayer(laycol.get_Layer(i), dstSubGroupLayer);
                 dstGLayer.Add(dstSubGroupLayer);
             }
-            else
+            else if (srcLayer is IDataLayer)
             {
                 IDatasetName dataname = (srcLayer as IDataLayer).DataSourceName as IDatasetName;
                 // 获取标准化后的名称

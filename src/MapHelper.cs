@@ -763,8 +763,8 @@ namespace MelreRia.CommModule
                 IFeature pFe = pEnumFe.Next();
                 while (pFe != null)
                 {
-                    pWsEdit = (pFe.Class as IDataset).Workspace as IWorkspaceEdit;
-                    if (pWsEdit != null && pWsEdit.IsBeingEdited())
+                    IWorkspaceEdit pFeWsEdit = (pFe.Class as IDataset).Workspace as IWorkspaceEdit;
+                    if (pFeWsEdit != null && pFeWsEdit.IsBeingEdited())
                     {
                         pFe.Delete();
                     }
@@ -1088,7 +1088,7 @@ namespace MelreRia.CommModule
             IPoint pt = null;
             if (pEnv == null || pEnv.IsEmpty)
             {
-                pt = pGeo as IPoint;
+                pt = pCloneGeo as IPoint;
             }
             else
             {
@@ -1131,8 +1131,8 @@ namespace MelreRia.CommModule
             IEnvelope pExt = pMapCtrl2.Extent;
             if (pEnv == null || pEnv.IsEmpty)
             {
-                pt = pGeo as IPoint;
-                if (pt.X >= pExt.XMin && pt.X <= pExt.XMax && pt.Y >= pExt.YMin && pt.Y <= pExt.YMax)
+                pt = pCloneGeo as IPoint;
+                if (pt != null && pt.X >= pExt.XMin && pt.X <= pExt.XMax && pt.Y >= pExt.YMin && pt.Y <= pExt.YMax)
                 {
                     return false;
                 }

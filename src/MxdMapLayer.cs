@@ -581,9 +581,9 @@ namespace MelreRia.CommModule
             {
                 return false;
             }
+            IMapDocument pMapDoc = new MapDocumentClass();
             try
             {
-                IMapDocument pMapDoc = new MapDocumentClass();
                 pMapDoc.New(fileName);
 
                 pMapDoc.ReplaceContents(pMapCtrl as IMxdContents);
@@ -594,6 +594,10 @@ namespace MelreRia.CommModule
             catch (Exception)
             {                
                 return false;
+            }
+            finally
+            {
+                pMapDoc.Close();
             }
         }
      

@@ -414,6 +414,8 @@ namespace MelreRia.CommModule
                     break;
                 case "tpLabel":
                     RefreshTPLabel();
+                    // Loading the controls runs their change handlers; nothing is edited yet.
+                    lblPrev.Tag = string.Empty;
                     break;
                 case "tpFilter":
                     RefreshTPFilter();
@@ -1243,6 +1245,7 @@ namespace MelreRia.CommModule
                     // indexed through StateImageIndex.
                     Graphics g = Graphics.FromImage(bmpRender);
                     g.Clear(ToNetColor((ISymbol)item.SubItems[0].Tag));
+                    g.Dispose();
                     imageList2.Images.Add(bmpRender);
                     item.StateImageIndex = imageList2.Images.Count - 1;
                 }
@@ -1401,6 +1404,7 @@ namespace MelreRia.CommModule
                 Image img = imageList2.Images[iPos];
                 Graphics g = Graphics.FromImage(img);
                 g.Clear(ToNetColor(pSym));
+                g.Dispose();
                 // The bitmap taken from the ImageList is a copy, so after painting it is stored
                 // back. StateImageIndex is then reset to -1 and back so the row repaints with the
                 // same index.
@@ -1413,15 +1417,15 @@ namespace MelreRia.CommModule
 
         private void SaveSymbol(ISymbol pSym)
         {
-            // The casts below assume a simple fill, line or marker symbol, matching the
-            // grpLine.Tag set in ShowSymbolInfo.
+            // The casts below take any fill, line or marker symbol, matching the grpLine.Tag set in
+            // ShowSymbolInfo; only a simple marker has an outline to set.
             string sSymName = grpLine.Tag.ToString();
             if (pSym != null)
             {
                 IColor pColor;
                 if (sSymName == "0")
                 {
-                    ISimpleFillSymbol pISFSym = pSym as ISimpleFillSymbol;
+                    IFillSymbol pISFSym = pSym as IFillSymbol;
                     //外部
                     pColor = ToIColor(lblFillClr.BackColor);
                     pColor.Transparency = (byte)(chkFillTransp.Checked ? 0 : 255);
@@ -1447,7 +1451,7 @@ namespace MelreRia.CommModule
                 else if (sSymName == "1")
                 {
                     //线
-                    ISimpleLineSymbol pISLSym = pSym as ISimpleLineSymbol;
+                    ILineSymbol pISLSym = pSym as ILineSymbol;
                     pColor = ToIColor(lblLineClr.BackColor);
                     pColor.Transparency = (byte)(chkLineTransp.Checked ? 0 : 255);
                     pISLSym.Color = pColor;
@@ -1455,14 +1459,15 @@ namespace MelreRia.CommModule
                 }
                 else if (sSymName == ".")
                 {
+                    IMarkerSymbol pIMSym = pSym as IMarkerSymbol;
                     ISimpleMarkerSymbol pISMSym = pSym as ISimpleMarkerSymbol;
                     pColor = ToIColor(lblFillClr.BackColor);
                     pColor.Transparency = (byte)(chkFillTransp.Checked ? 0 : 255);
-                    pISMSym.Color = pColor;
-                    pISMSym.Size = (double)nudPointSize.Value;
+                    pIMSym.Color = pColor;
+                    pIMSym.Size = (double)nudPointSize.Value;
                     // A width below 0.1 switches the marker outline off. DrawPrev uses the same
-                    // 0.1 threshold, so the preview agrees.
-                    if ((double)nudLineSize.Value >= 0.1)
+                    // 0.1 threshold, so the preview agrees. Other markers have no outline to set.
+                    if (pISMSym != null && (double)nudLineSize.Value >= 0.1)
                     {
                         pISMSym.Outline = true;
                         pISMSym.OutlineSize = (double)nudLineSize.Value;
@@ -1470,7 +1475,7 @@ namespace MelreRia.CommModule
                         pColor.Transparency = (byte)(chkLineTransp.Checked ? 0 : 255);
                         pISMSym.OutlineColor = pColor;
                     }
-                    else
+                    else if (pISMSym != null)
                     {
                         pISMSym.Outline = false;
                     }
@@ -1551,11 +1556,13 @@ namespace MelreRia.CommModule
                     //面
                     if (!chkFillTransp.Checked)
                     {
-                        oGraph.FillRectangle(new SolidBrush(lblFillClr.BackColor), rectBound);
+                        using (Brush pBrush = new SolidBrush(lblFillClr.BackColor))
+                            oGraph.FillRectangle(pBrush, rectBound);
                     }
                     if (!chkLineTransp.Checked && (float)nudLineSize.Value >= 0.1f)
                     {
-                        oGraph.DrawRectangle(new Pen(lblLineClr.BackColor, fLineWidth), rectBound);
+                        using (Pen pPen = new Pen(lblLineClr.BackColor, fLineWidth))
+                            oGraph.DrawRectangle(pPen, rectBound);
                     }
                     break;
                 case "1":
@@ -1563,8 +1570,8 @@ namespace MelreRia.CommModule
                     if (!chkLineTransp.Checked && (float)nudLineSize.Value >= 0.1f)
                     {
                         float fCenter = rectBound.Top + rectBound.Height / 2f;
-                        oGraph.DrawLine(new Pen(lblLineClr.BackColor, fLineWidth), rectBound.Left, fCenter,
-                            rectBound.Right, fCenter);
+                        using (Pen pPen = new Pen(lblLineClr.BackColor, fLineWidth))
+                            oGraph.DrawLine(pPen, rectBound.Left, fCenter, rectBound.Right, fCenter);
                     }
                     break;
                 case ".":
@@ -1577,13 +1584,13 @@ namespace MelreRia.CommModule
                     float fs = fMs / 2f;
                     if (!chkFillTransp.Checked && (float)nudPointSize.Value >= 0.1f)
                     {
-                        oGraph.FillEllipse(new SolidBrush(lblFillClr.BackColor),
-                            fX - fs, fY - fs, fMs, fMs);
+                        using (Brush pBrush = new SolidBrush(lblFillClr.BackColor))
+                            oGraph.FillEllipse(pBrush, fX - fs, fY - fs, fMs, fMs);
                     }
                     if (!chkLineTransp.Checked && (float)nudLineSize.Value >= 0.1f)
                     {
-                        oGraph.DrawEllipse(new Pen(lblLineClr.BackColor, fLineWidth),
-                            fX - fs, fY - fs, fMs, fMs);
+                        using (Pen pPen = new Pen(lblLineClr.BackColor, fLineWidth))
+                            oGraph.DrawEllipse(pPen, fX - fs, fY - fs, fMs, fMs);
                     }
                     break;
             }

@@ -60,6 +60,11 @@ namespace MelreRia.CommModule.Tests
 
         private static IFeatureLayer Layer(IFeatureClass fc) { return (IFeatureLayer)MxdMapLayer.LoadLayer((IDataset)fc); }
 
+        // A layer without data (as a graphics layer), and marker and fill symbols that are not simple ones.
+        private class PlainLayer : LayerBase { }
+        private class PlainMarker : SymbolBase, IMarkerSymbol { public double Size { get; set; } }
+        private class PlainFill : SymbolBase, IFillSymbol { public ILineSymbol Outline { get; set; } = new SimpleLineSymbolClass(); }
+
         [Fact]
         public void J8_FontColourAndMapTrack()
         {
@@ -159,19 +164,26 @@ namespace MelreRia.CommModule.Tests
             IFeatureLayer fl = Layer(fc);
             mc.AddLayer(fl);
             mc.Map.SelectFeature(fl, fc.Search(null, false).NextFeature());
+            // A feature of a workspace not being edited, selected last, is kept and the edit operation still closes.
+            IFeatureClass other = NewFc(NewGdb(), null, "PT", esriGeometryType.esriGeometryPoint, "POINT(3 3)");
+            mc.Map.SelectFeature(Layer(other), other.Search(null, false).NextFeature());
             ConfHelper.emDataOperatePower oldLevel = ConfHelper.UserLevel;
             ConfHelper.UserLevel = ConfHelper.emDataOperatePower.ADMIN;
+            bool undo = false;
             try
             {
                 Assert.False(MapHelper.DeleteSelectedFeatures(mc));
                 MapHelper.Editor.StartEditing(ws, mc.Map);
                 Assert.True(MapHelper.IsBeingEdited());
                 Assert.True(MapHelper.DeleteSelectedFeatures(mc));
+                ((IWorkspaceEdit)ws).HasUndos(ref undo);
                 MapHelper.Editor.StopEditing(true);
                 Assert.False(MapHelper.IsBeingEdited());
             }
             finally { ConfHelper.UserLevel = oldLevel; }
+            Assert.True(undo);
             Assert.Equal(1, fc.FeatureCount(null));
+            Assert.Equal(1, other.FeatureCount(null));
         }
 
         [Fact]
@@ -316,6 +328,7 @@ namespace MelreRia.CommModule.Tests
             sub.Add(Layer(NewFc(src, null, "ROAD", esriGeometryType.esriGeometryPolyline)));
             srcMap.AddLayer(sub);
             srcMap.AddLayer(Layer(NewFc(src, null, "WELL", esriGeometryType.esriGeometryPoint)));
+            srcMap.AddLayer(new PlainLayer { Name = "NOTE" });
             NewFc(dst, null, "X_ROAD", esriGeometryType.esriGeometryPolyline);
             CopyLayers cl = new CopyLayers(srcMap, dstMap, "County", "J50E008", "x_", dst);
             cl.start();
@@ -355,6 +368,8 @@ namespace MelreRia.CommModule.Tests
             gc.Reset();
             Assert.IsAssignableFrom<ITextElement>(gc.Next());
             Assert.IsAssignableFrom<ILineElement>(gc.Next());
+            ce.Update("e", line.Envelope);
+            Assert.Null(ce.GetGeometry("e"));
             ce.Delete("t");
             Assert.Null(ce.GetGeometry("t"));
             ce.Clear();
@@ -420,6 +435,21 @@ namespace MelreRia.CommModule.Tests
                 IFillSymbol fs = (IFillSymbol)((ISimpleRenderer)gl.Renderer).Symbol;
                 Assert.Equal(ColorTranslator.ToWin32(Color.Red), fs.Color.RGB);
                 Assert.Equal(255, fs.Color.Transparency);
+                Assert.Same(ts, lp.Symbol);
+                // Colours of symbols that are not simple ones are saved too.
+                foreach (ISymbol sym in new ISymbol[] { new PlainMarker(), new PlainFill() })
+                {
+                    IFeatureLayer other = Layer(NewFc(((IDataset)fc).Workspace, null, sym is IMarkerSymbol ? "WELL" : "ZONE",
+                        sym is IMarkerSymbol ? esriGeometryType.esriGeometryPoint : esriGeometryType.esriGeometryPolygon));
+                    ISimpleRenderer rend = (ISimpleRenderer)((IGeoFeatureLayer)other).Renderer;
+                    rend.Symbol = sym;
+                    mc.AddLayer(other);
+                    dlg.UpdateMapLayer(toc, mc.Map, other, "tpSymbol");
+                    ((Label)typeof(frmLayerProp).GetField("lblFillClr", bf).GetValue(dlg)).BackColor = Color.Blue;
+                    ((PictureBox)typeof(frmLayerProp).GetField("picPrev", bf).GetValue(dlg)).Tag = "1";
+                    typeof(frmLayerProp).GetMethod("ApplyProp", bf).Invoke(dlg, null);
+                    Assert.Equal(ColorTranslator.ToWin32(Color.Blue), ((SymbolBase)rend.Symbol).Color.RGB);
+                }
                 dlg.UpdateMapLayer(toc, mc.Map, null, "tpSource");
                 Assert.Contains("坐标参照系", ((TextBox)typeof(frmLayerProp).GetField("txtFCInfo", bf).GetValue(dlg)).Text);
             }
