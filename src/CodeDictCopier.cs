@@ -246,6 +246,8 @@ namespace MelreRia.CommModule
                     if (fc != null && System.Runtime.InteropServices.Marshal.IsComObject(fc)) System.Runtime.InteropServices.Marshal.ReleaseComObject(fc); fc = null;
                 }
             }
+            if (System.Runtime.InteropServices.Marshal.IsComObject(qfilter)) System.Runtime.InteropServices.Marshal.ReleaseComObject(qfilter);
+            if (System.Runtime.InteropServices.Marshal.IsComObject(dstTable)) System.Runtime.InteropServices.Marshal.ReleaseComObject(dstTable);
         }
 
         public void loadDmDicFromWorkspace(IWorkspace wk, bool clearPrev)
@@ -258,7 +260,14 @@ namespace MelreRia.CommModule
             prefix = MetaData.FormatSJJMC(prefix);
             IFeatureWorkspace fwk = wk as IFeatureWorkspace;
             ITable dstTable = fwk.OpenTable(prefix + ConfHelper.SurveyDicTable);
-            this.loadDmDicFromDicTable(dstTable, clearPrev);
+            try
+            {
+                this.loadDmDicFromDicTable(dstTable, clearPrev);
+            }
+            finally
+            {
+                if (dstTable != null && System.Runtime.InteropServices.Marshal.IsComObject(dstTable)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(dstTable); dstTable = null;
+            }
         }
 
         public void loadDmDicFromDicTable(ITable dicTable, bool clearPrev)

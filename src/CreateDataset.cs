@@ -133,15 +133,18 @@ namespace MelreRia.CommModule
             }
 
             IFeatureWorkspace fwk = wk as IFeatureWorkspace;
+            // The shape field name is that of the geometry field: "Shape" as createShapeField
+            // names it, or the one fldList brings when featureType is 0 or 1.
+            string sShapeFld = "Shape";
+            for (int i = 0; i < fields.FieldCount; i++)
+                if (fields.get_Field(i).Type == esriFieldType.esriFieldTypeGeometry) sShapeFld = fields.get_Field(i).Name;
             // An empty dataSetName puts the class at the workspace root; otherwise the feature
             // dataset must already exist, or OpenFeatureDataset fails.
             if (dataSetName.Length == 0)
             {
                 {
-                    // The shape field name is fixed as "Shape", which matches the name
-                    // createShapeField gives.
                     IFeatureClass fc = fwk.CreateFeatureClass(fclsName, fields, null, null,
-                        esriFeatureType.esriFTSimple, "Shape", sConfigKeyword);
+                        esriFeatureType.esriFTSimple, sShapeFld, sConfigKeyword);
                     RegisterVersion(fc as IDataset);
                     return fc;
                 }
@@ -150,7 +153,7 @@ namespace MelreRia.CommModule
             {
                 {
                     IFeatureDataset fds = fwk.OpenFeatureDataset(dataSetName);
-                    IFeatureClass fc = fds.CreateFeatureClass(fclsName, fields, null, null, esriFeatureType.esriFTSimple, "Shape", sConfigKeyword);
+                    IFeatureClass fc = fds.CreateFeatureClass(fclsName, fields, null, null, esriFeatureType.esriFTSimple, sShapeFld, sConfigKeyword);
                     RegisterVersion(fc as IDataset);
                     return fc;
                 }
@@ -286,7 +289,13 @@ namespace MelreRia.CommModule
             }
 
             //添加图形字段
-            pFldsEdit.AddField(createShapeField(((IGeoDataset)pFClassTempl).SpatialReference, pFClassTempl.ShapeType));
+            // It keeps the template's shape field name and its Z and M awareness.
+            pField = pFClassTempl.Fields.get_Field(pFClassTempl.FindField(pFClassTempl.ShapeFieldName));
+            pMyFld = (IFieldEdit2)createShapeField(((IGeoDataset)pFClassTempl).SpatialReference, pFClassTempl.ShapeType);
+            pMyFld.Name = pField.Name;
+            ((IGeometryDefEdit)((IField)pMyFld).GeometryDef).HasZ = pField.GeometryDef.HasZ;
+            ((IGeometryDefEdit)((IField)pMyFld).GeometryDef).HasM = pField.GeometryDef.HasM;
+            pFldsEdit.AddField(pMyFld);
 
             return (IFields)pFldsEdit;
         }
@@ -386,7 +395,7 @@ namespace MelreRia.CommModule
             }
 
             IRasterWorkspaceEx rws = wk as IRasterWorkspaceEx;
-            return rws.CreateRasterCatalog(sRCName, fields, "Shape", "Raster", "defualts");
+            return rws.CreateRasterCatalog(sRCName, fields, "Shape", "Raster", "DEFAULTS");
         }
 
         /// <summary>

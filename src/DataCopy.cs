@@ -275,13 +275,16 @@ namespace MelreRia.CommModule
                     fieldpairs.Add(new KeyValuePair<int, int>(dstindex, i));
                 }
             }
-            IFeatureCursor cur = srcClass.Search(query, true);
+            IFeatureCursor cur = null;
             IFeature fe = null;
-            IFeatureBuffer fb = dstClass.CreateFeatureBuffer();
-            IFeatureCursor featureCursor = dstClass.Insert(true);
+            IFeatureBuffer fb = null;
+            IFeatureCursor featureCursor = null;
 
             try
             {
+                cur = srcClass.Search(query, true);
+                fb = dstClass.CreateFeatureBuffer();
+                featureCursor = dstClass.Insert(true);
                 int i = 0;
                 while ((fe = cur.NextFeature()) != null)
                 {

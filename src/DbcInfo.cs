@@ -640,6 +640,7 @@ namespace MelreRia.CommModule
                     OnAccessFileSelected(txtAccPath.Text);
                 }
             }
+            openFileDialog.Dispose();
         }
 
         /// <summary>
@@ -653,11 +654,11 @@ namespace MelreRia.CommModule
                 TextBox tb = sender as TextBox;
                 if (tb != null)
                 {
-                    if ((tb == txtSqlAddr) || (tb == this.txtOraAddr))
+                    if ((tb == txtSqlAddr) || (tb == this.txtOraAddr) || (tb == this.txtOraPort))
                     {
                         OnDbConnInfoChanged(DbConnInfoItem.DbServer);
                     }
-                    else if ((tb == txtAccPath) || (tb == txtSqlName))
+                    else if ((tb == txtAccPath) || (tb == txtSqlName) || (tb == this.txtOraName))
                     {
                         OnDbConnInfoChanged(DbConnInfoItem.DbName);
                     }

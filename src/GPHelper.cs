@@ -1305,10 +1305,9 @@ namespace MelreRia.CommModule
             Geoprocessor gp = new Geoprocessor();
             gp.OverwriteOutput = true;
             FeatureToPolygon ftToPolygon = new FeatureToPolygon();
-            // The names go in as one quoted, semicolon-separated list; the tool resolves bare
-            // names against the current geoprocessing workspace, since they are not joined to
-            // srWorkspace here.
-            ftToPolygon.in_features = "\"" + string.Join("\";\"", srInFetNames) + "\"";
+            // The names, each joined to srWorkspace, go in as one quoted, semicolon-separated
+            // list.
+            ftToPolygon.in_features = "\"" + string.Join("\";\"", Array.ConvertAll(srInFetNames, s => Path.Combine(srWorkspace, s))) + "\"";
             ftToPolygon.out_feature_class = Path.Combine(srWorkspace, srOutFcName);
 
             if (bSaveAttr)
@@ -1369,7 +1368,7 @@ namespace MelreRia.CommModule
             Geoprocessor gp = new Geoprocessor();
 
             FeatureToLine ftToLine = new FeatureToLine();
-            ftToLine.in_features = "\"" + string.Join("\";\"", srInFetNames) + "\"";
+            ftToLine.in_features = "\"" + string.Join("\";\"", Array.ConvertAll(srInFetNames, s => Path.Combine(srWorkspace, s))) + "\"";
             ftToLine.out_feature_class = Path.Combine(srWorkspace, srOutFcName);
 
             if (bSaveAttr)

@@ -153,6 +153,10 @@ namespace MelreRia.CommModule
 							IDataset ds1;
 							while ((ds1 = ed1.Next()) != null)
 							{
+								// A subset that is no table, such as a topology, holds no rows to delete.
+								if (!(ds1 is ITable))
+								{ continue; }
+
 								if (msgLog != null)
 								{ msgLog("删除：" + MapHelper.NameNoPrefix(ds1.BrowseName), (int)ProcessType.pbsNormal, (++num).ToString()); }
 

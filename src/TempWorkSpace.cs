@@ -48,16 +48,17 @@ namespace MelreRia.CommModule
         public void close()
         {
             //COM客户端必须明确的释放对象
-            if (null != this.workspace)
+            if (null != this.workspace || File.Exists(this.tempFileName))
             {
                 // Every reference is released, so the database file is no longer held open when it
                 // is deleted.
-                if (System.Runtime.InteropServices.Marshal.IsComObject(this.workspace)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(this.workspace);
+                if (null != this.workspace && System.Runtime.InteropServices.Marshal.IsComObject(this.workspace)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(this.workspace);
                 this.workspace = null;
-                // Attributes are cleared before deleting. The file is removed only if the
-                // workspace was opened.
+                // Attributes are cleared before deleting. The database goes whether or not the
+                // workspace was opened, and so does the empty file GetTempFileName made.
                 File.SetAttributes(this.tempFileName, FileAttributes.Normal);
                 File.Delete(this.tempFileName);
+                File.Delete(Path.ChangeExtension(this.tempFileName, null));
             }
         }
 

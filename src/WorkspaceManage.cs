@@ -84,7 +84,9 @@ namespace MelreRia.CommModule
                 }
                 else
                 {
-                    connectionProperties.SetProperty("INSTANCE", string.Format("{0}:{1}", dbType, dbServer));
+                    // An id with an SDE server, or with no known type, leaves dbType empty; the
+                    // instance is then the id's second part as it is.
+                    connectionProperties.SetProperty("INSTANCE", string.IsNullOrEmpty(dbType) ? dbServer : string.Format("{0}:{1}", dbType, dbServer));
                     connectionProperties.SetProperty("DATABASE", dbNameOraVer);
                     // An empty user switches to operating-system authentication with the dbo-owned
                     // default version. Otherwise the sde default version is used.
@@ -284,7 +286,8 @@ namespace MelreRia.CommModule
                 return null; 
             }
             IWorkspace ws = openWorkspace(pFeat);
-            addWorkspace(ws);
+            if (ws != null)
+                addWorkspace(ws);
             return ws;
         }
         /// <summary>
@@ -768,9 +771,9 @@ namespace MelreRia.CommModule
                     else
                     {
                         sType = "sde:oracle";
-                        // The second part is compared against the type prefix length. The version
-                        // is the text between the prefix and the next colon.
-                        if (string.Compare(sDbServer.Substring(0, sType.Length), sType, true) == 0)
+                        // The second part must start with the type prefix. The version is the text
+                        // between the prefix and the next colon.
+                        if (sDbServer.StartsWith(sType, StringComparison.OrdinalIgnoreCase))
                         {
                             int splitPos = sDbServer.IndexOf(':', sType.Length);
                             if (splitPos > 0)
@@ -787,7 +790,7 @@ namespace MelreRia.CommModule
                         else
                         {
                             sType = "sde:sqlserver";
-                            if (string.Compare(sDbServer.Substring(0, sType.Length), sType, true) == 0)
+                            if (sDbServer.StartsWith(sType, StringComparison.OrdinalIgnoreCase))
                             {
                                 // Skips "sde:sqlserver" plus the following colon to leave the
                                 // server name.

@@ -44,6 +44,12 @@ namespace MelreRia.CommModule.Tests
             IFeatureClass fc = new CreateDataset(ws, sr, "DS").createFeatureClass("DLTB", esriGeometryType.esriGeometryPolygon, TestData.Fields("DLBM", "TBMJ:d", "ORDER"), 2);
             new CreateDataset(ws, null, "").createFeatureClass("PT", esriGeometryType.esriGeometryPoint, null, 2);
             CreateDataset.CreateFeatureClass(ws, "", "DLTB2", fc);
+            IFieldEdit2 geom = (IFieldEdit2)CreateDataset.createShapeField(sr, esriGeometryType.esriGeometryPolyline);
+            geom.Name = "GEOM";
+            ((IGeometryDefEdit)geom.GeometryDef).HasZ = true;
+            IFeatureClass z = CreateDataset.CreateFeatureClass(ws, "", "Z2", new CreateDataset(ws, sr, "").createFeatureClass("Z", esriGeometryType.esriGeometryPolyline, new[] { geom }, 1));
+            Assert.Equal("GEOM", z.ShapeFieldName);
+            Assert.True(z.Fields.get_Field(z.FindField("GEOM")).GeometryDef.HasZ);
             Assert.Equal("DS", CreateDataset.CreateFeatureClass(ws, "DS", "GONE", fc).FeatureDataset.Name);
             ITable t = TestData.Table(ws, "T1", "A", "B:i");
             CreateDataset.createTable(ws, "T2", t);

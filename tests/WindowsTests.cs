@@ -516,6 +516,14 @@ namespace MelreRia.CommModule.Tests
 
         private static void J68InFolder()
         {
+            using (DbcInfo dbc = new DbcInfo())
+            {
+                List<DbcInfo.DbConnInfoItem> changed = new List<DbcInfo.DbConnInfoItem>();
+                dbc.OnDbConnInfoChanged += changed.Add;
+                Find<TextBox>(dbc, "txtOraName").Text = "orcl";
+                Find<TextBox>(dbc, "txtOraPort").Text = "1522";
+                Assert.Equal(new[] { DbcInfo.DbConnInfoItem.DbName, DbcInfo.DbConnInfoItem.DbServer }, changed.ToArray());
+            }
             string mdb = Tmp("J68/Out.mdb");
             Assert.True(CreateLocalWorkspace.CreateMdb(mdb, 2) >= 0);
             IWorkspace acc = WorkspaceManage.openWorkspace(mdb, "", "");

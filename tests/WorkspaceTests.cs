@@ -186,6 +186,8 @@ namespace MelreRia.CommModule.Tests
             Assert.True(WorkspaceManage.isSameWorkspace(ws, loaded));
             Assert.True(WorkspaceManage.getAllWorkspace().Values.Contains(loaded));
             Assert.True(WorkspaceManage.isSameWorkspace(ws, WorkspaceManage.loadWorkspace(1, 2)));
+            TestData.Feature(((IFeatureWorkspace)MapHelper.MainWorkspace).OpenFeatureClass("LMS2REGSCOPE"), TestData.Square(0, 0, 1), "MC", "无库");
+            Assert.Null(WorkspaceManage.loadWorkspace("无库", 2));
         }
 
         [Fact]
@@ -207,6 +209,7 @@ namespace MelreRia.CommModule.Tests
             IWorkspace sde = WorkspaceManage.openWorkspace(DatabaseType.SqlServer, null, "srv", "db", "u", "p");
             Assert.Equal(">SDE:SQLSERVER:SRV>DB", WorkspaceManage.Workspace2Ids(sde));
             Assert.Equal(">SDE:SQLSERVER:SRV>DB", WorkspaceManage.WorkspaceName2Ids(((IDataset)sde).FullName as IWorkspaceName));
+            Assert.Equal("APP>5151>DB", WorkspaceManage.Workspace2Ids(WorkspaceManage.openWorkspace("app>5151>db", "u", "p")));
             Assert.Equal("Password=p;Persist Security Info=True;User ID=u;Data Source=SRV;Initial Catalog=DB", WorkspaceManage.FormatAdoConnString(sde, "p"));
             Assert.Equal("Password=p;Persist Security Info=True;User ID=u;Data Source=ORA", WorkspaceManage.FormatAdoConnString(">SDE:ORACLE10G>ORA", "u", "p"));
             Assert.Equal(string.Empty, WorkspaceManage.FormatAdoConnString(MapHelper.MainWorkspace, "p"));
