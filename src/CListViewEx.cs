@@ -41,6 +41,8 @@ namespace MelreRia.CommModule
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing && components != null)
+                components.Dispose();
             base.Dispose(disposing);
         }
 
@@ -235,7 +237,7 @@ namespace MelreRia.CommModule
             {
                 num1 += ch.Width;
             }
-            if (Math.Abs(num - num1) < 50)
+            if (Columns.Count == 0 || Math.Abs(num - num1) < 50)
                 return;
             // 26 pixels are kept free, roughly for the vertical scrollbar and border.
             num -= 26;
@@ -250,8 +252,6 @@ namespace MelreRia.CommModule
             // Integer truncation leaves a remainder, and it goes to the last column so the widths
             // add up exactly to num.
             Columns[Columns.Count - 1].Width += num - num2;
-            // Throws on a list with no columns; num1 would then be 0 and the gap is at least 50
-            // for any wide control.
             this.Focus();
         }
 

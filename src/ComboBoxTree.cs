@@ -484,6 +484,7 @@ namespace MelreRia.CommModule
 			{
 				// reserve space for the actual drop-down button
 				r.X = r.Right - GetSystemMetrics(SM_CXVSCROLL);
+				r.Width = GetSystemMetrics(SM_CXVSCROLL);
 			}
 			// A click that moves focus anywhere else closes the popup.
 			if (!btnSelect.RectangleToScreen(r).Contains(Cursor.Position))
@@ -524,6 +525,16 @@ namespace MelreRia.CommModule
 			return result;
 		}
 		
+		/// <summary>
+		/// The popup is a separate top-level form, so it is disposed with the control.
+		/// </summary>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				this.frmTreeView.Dispose();
+			base.Dispose(disposing);
+		}
+
 		/// <summary>
 		/// 该控件的初始化方法
 		/// </summary>
@@ -568,8 +579,8 @@ namespace MelreRia.CommModule
 			this.btnSelect.Width = this.Width;
 
 			// The popup follows the control's width and keeps the tree's current height, which
-			// starts at 240.
-			this.frmTreeView.Size = new Size(this.Width, this.tvTreeView.Height);
+			// starts at 240, plus the grip's row below it.
+			this.frmTreeView.Size = new Size(this.Width, this.tvTreeView.Height + this.lblSizingGrip.Width);
 			this.pnlTree.Size = this.frmTreeView.Size;
 
 			this.tvTreeView.Width = this.frmTreeView.Width - this.lblSizingGrip.Width;

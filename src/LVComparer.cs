@@ -246,16 +246,17 @@ namespace MelreRia.CommModule
         }
 
         /// <summary>
-        /// Both cells are parsed with the current culture's number format. If either fails to
-        /// parse, the rows compare as equal, so non-numeric rows stay in no set order.
+        /// Both cells are parsed with the current culture's number format. A cell that fails to
+        /// parse counts as the smallest number, so blank and text rows sort before the numbers.
         /// </summary>
         protected override int CompareOpt(Object x, Object y)
         {
             int iRst = 0;
             try
             {
-                double dx = Convert.ToDouble(((ListViewItem)x).SubItems[col].Text.Trim());
-                double dy = Convert.ToDouble(((ListViewItem)y).SubItems[col].Text.Trim());
+                double dx, dy;
+                if (!double.TryParse(((ListViewItem)x).SubItems[col].Text.Trim(), out dx)) dx = double.MinValue;
+                if (!double.TryParse(((ListViewItem)y).SubItems[col].Text.Trim(), out dy)) dy = double.MinValue;
                 if (dx > dy)
                 {
                     iRst = 1;

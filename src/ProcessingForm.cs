@@ -32,6 +32,8 @@ namespace MelreRia.CommModule
         public void Startup()
         {
             m_pThread.Start();
+            // Calls made after this go to the dialog's thread once its window exists.
+            SpinWait.SpinUntil(() => (InvokeRequired && IsHandleCreated) || !m_pThread.IsAlive, 5000);
         }
 
         //重新启动线程
@@ -44,6 +46,7 @@ namespace MelreRia.CommModule
                 Startup();
                 return;
             }
+            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => Restartup(bClear))); return; }
             //若需要清空
             if (bClear)
             {
@@ -59,8 +62,15 @@ namespace MelreRia.CommModule
             m_bFinish = false;
             //设置取消按钮状态
             SetCancelButtonState();
+            if (!m_pThread.IsAlive)
+            {
+                // The closed dialog's thread has ended, so a new one shows it with its own message
+                // loop.
+                m_pThread = new Thread(new ThreadStart(ThreadFunc));
+                Startup();
+            }
             //若可视状态为假
-            if (!this.Visible)
+            else if (!this.Visible)
             {
                 //设置其为真
                 this.Visible = true;
@@ -98,6 +108,7 @@ namespace MelreRia.CommModule
             get { return m_bCanCancel; }
             set
             {
+                if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => CanCancel = value)); return; }
                 m_bCanCancel = value;
                 //设置取消按钮状态
                 SetCancelButtonState();
@@ -115,6 +126,7 @@ namespace MelreRia.CommModule
         {
             set
             {
+                if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => CancelText = value)); return; }
                  m_sCancel = value;
                  // The verb is also reused in the text shown while cancelling.
                  btnCancel.Text = value;
@@ -124,12 +136,14 @@ namespace MelreRia.CommModule
         //显示或隐藏进度条
         public void ShowProgressBar(bool bShow, int iMinimum, int iMaximum)
         {
+            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => ShowProgressBar(bShow, iMinimum, iMaximum))); return; }
             this.progressBar1.Visible = bShow;
             this.progressBar1.Minimum = iMinimum;
             this.progressBar1.Maximum = iMaximum;
         }
         public void ShowProgressBar(bool bShow)
         {
+            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => ShowProgressBar(bShow))); return; }
             this.progressBar1.Visible = bShow;
             this.progressBar1.Minimum=0;
             this.progressBar1.Maximum=100;
@@ -138,6 +152,7 @@ namespace MelreRia.CommModule
         //设置完成态
         public void Finish()
         {
+            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => Finish())); return; }
             m_bFinish = true;
 
             //设置取消按钮状态
@@ -147,6 +162,7 @@ namespace MelreRia.CommModule
         //终止窗体活动
         public void Abort()
         {
+            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => Abort())); return; }
             // FormClosing may refuse this close while the job runs and cancelling is not allowed.
             this.Close() ;
             this.DialogResult = DialogResult.Cancel;
@@ -160,6 +176,7 @@ namespace MelreRia.CommModule
         /// </summary>
         public void SetProgressRange(int iMinimum, int iMaximum)
         {
+            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => SetProgressRange(iMinimum, iMaximum))); return; }
             progressBar1.Minimum = iMinimum;
             progressBar1.Maximum = iMaximum;
         }
@@ -169,6 +186,7 @@ namespace MelreRia.CommModule
         /// <param name="iVal"></param>
         public void SetProgressValue(int iVal)
         {
+            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => SetProgressValue(iVal))); return; }
             // ProgressBar.Value throws when set outside Minimum..Maximum, so the value is clamped
             // first.
             if (iVal < progressBar1.Minimum)
@@ -189,6 +207,7 @@ namespace MelreRia.CommModule
         //设置进度条满值
         public void SetProgressFull()
         {
+            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => SetProgressFull())); return; }
             progressBar1.Value = this.progressBar1.Maximum;
             //设置当前步进值
             m_fCurStepValue = this.progressBar1.Value;
@@ -199,6 +218,7 @@ namespace MelreRia.CommModule
         /// </summary>
         public void ForwardAddValue(float fVal)
         {
+            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => ForwardAddValue(fVal))); return; }
             // The float total keeps fractional steps. For example, 10.3 plus 0.4 gives 10.7, which
             // rounds to 11. The total itself is never clamped, so it can run past Maximum.
             m_fCurStepValue = m_fCurStepValue + fVal;
@@ -223,12 +243,14 @@ namespace MelreRia.CommModule
         /// </summary>
         public void AddItem(string sInfo, ItemInfoIcon emStateIcon, string sExtraMsg)
         {
+            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => AddItem(sInfo, emStateIcon, sExtraMsg))); return; }
             this.stateInfoListView1.AddInfo(sInfo, emStateIcon, sExtraMsg);
         }
 
         //更新当前项
         public void UpdateLastItem(string sInfo, int iStateIcon, string sExtraMsg)
         {
+            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => UpdateLastItem(sInfo, iStateIcon, sExtraMsg))); return; }
             //若非无操作
             if (iStateIcon >= 0)
             {
@@ -243,12 +265,14 @@ namespace MelreRia.CommModule
         //移除当前项
         public void RemoveLastItem()
         {
+            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => RemoveLastItem())); return; }
             this.stateInfoListView1.RemoveLastInfo();
         }
 
         //移除所有项
         public void RemoveAllItem()
         {
+            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => RemoveAllItem())); return; }
             this.stateInfoListView1.Items.Clear();
             this.stateInfoListView1.Refresh();
         }

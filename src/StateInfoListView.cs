@@ -265,7 +265,7 @@ namespace MelreRia.CommModule
 
             // Differences under 50 pixels are ignored, so small resizes do not make the columns
             // jitter.
-            if (Math.Abs(iListWidth - iTotalWidth) < 50)
+            if (this.Columns.Count == 0 || Math.Abs(iListWidth - iTotalWidth) < 50)
             {
                 return;
             }
@@ -295,6 +295,8 @@ namespace MelreRia.CommModule
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing && components != null)
+                components.Dispose();
             base.Dispose(disposing);
         }
 

@@ -378,7 +378,7 @@ namespace MelreRia.CommModule
                 sWhereClause=sFieldNames[0]+" in ('" + string.Join("','", Array.ConvertAll<string, string>(sDomains, SqlText)) + "')";
 
                 //解决空值，LMS_DBMS2.0无法处理，故为LMS_AP 需要这步
-                if (sWhereClause.IndexOf("''") >= 0)
+                if (Array.Exists(sDomains, string.IsNullOrEmpty))
                     sWhereClause = sFieldNames[0] + " is null or " + sWhereClause;
             }
             else
@@ -547,7 +547,7 @@ namespace MelreRia.CommModule
                         sStartup = string.Empty;
                         continue;
                     }
-                    if (bFlag)
+                    if (bFlag && sStartup[0] != '[')
                     {
                        iPos = sStartup.IndexOf('=');
                        if (iPos > 0 &&
@@ -557,8 +557,8 @@ namespace MelreRia.CommModule
                           break;
                       }
                     }
-                    else if (sStartup == "[exe]")
-                        bFlag = true;
+                    else
+                        bFlag = sStartup == "[exe]";
                     // Cleared each pass so that reaching the end without a match leaves no
                     // command.
                     sStartup = string.Empty;

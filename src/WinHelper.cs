@@ -379,6 +379,8 @@ namespace MelreRia.CommModule
                 {
                     m_time = new System.Timers.Timer(600.0);
                     m_time.AutoReset = false;
+                    // Ticks run on the label's thread, not on a pool thread.
+                    m_time.SynchronizingObject = m_lblFlash;
                     m_time.Elapsed += new System.Timers.ElapsedEventHandler(WinHelper.FlashTime_Elapsed);
                 }
                 m_time.Start();
@@ -511,9 +513,9 @@ namespace MelreRia.CommModule
         }
 
         /// <summary>
-        /// Resolved once and cached. It starts from the process main window handle and then prefers
-        /// an open form named "frmMain". Assigning the property replaces the cached form, and
-        /// assigning null makes the next read look it up again.
+        /// Resolved once and cached. It starts from the process main window handle and, when that
+        /// gives no form, looks for an open form named "frmMain". Assigning the property replaces
+        /// the cached form, and assigning null makes the next read look it up again.
         /// </summary>
         public static System.Windows.Forms.Form MainForm
         {
@@ -530,7 +532,7 @@ namespace MelreRia.CommModule
                             m_frmMain = ctrlTemp.FindForm();
                         }
                     }
-                    if (m_frmMain != null)
+                    if (m_frmMain == null)
                     {
                         foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
                         {
@@ -757,10 +759,12 @@ namespace MelreRia.CommModule
         /// <summary>
         /// The progress dialog runs on its own thread. ShowDialog gives it a message loop there, so
         /// it keeps painting while the calling thread is busy. The thread lives until the dialog
-        /// closes or CloseProgressFrom ends it.
+        /// closes or CloseProgressFrom ends it; a dialog still open from an earlier call is closed
+        /// first.
         /// </summary>
         public static void ShowProgressFrom(string sPrompt)
         {
+            CloseProgressFrom(null, null);
             m_sThreadProgress = new System.Threading.Thread(() =>
             {
                 ProcessingForm frmProg = new ProcessingForm(sPrompt);

@@ -349,9 +349,10 @@ namespace MelreRia.CommModule
             }
             try
             {
-                StreamWriter sw = new StreamWriter(sFilePath, false, Encoding.Default);
-                sw.Write(sXML);
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(sFilePath, false, Encoding.Default))
+                {
+                    sw.Write(sXML);
+                }
                 return true;
             }
             catch
@@ -1176,6 +1177,11 @@ namespace MelreRia.CommModule
                     // same object as oListFill[i], so oInfo.iNextRow moves as well.
                     oListFill[i].iNextRow++;
                 }
+                else
+                {
+                    // Sum and average items take no row and no value per record.
+                    continue;
+                }
 
                 oVal = string.Empty;
                 if (oInfo.iField >= 0)
@@ -1983,7 +1989,7 @@ namespace MelreRia.CommModule
             {
                 cllMain.S(icx, irx, iSheet, ConfHelper.UserName);
             }
-            else if (string.Compare(sText.Substring(3, 3), "CUS") == 0) //custom text
+            else if (string.Compare(sText, 3, "CUS", 0, 3) == 0) //custom text
             {
                 string sKey = sText.Substring(6);
                 if (m_dicCustomMarco == null || m_dicCustomMarco.Count == 0 || !m_dicCustomMarco.ContainsKey(sKey))

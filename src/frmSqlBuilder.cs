@@ -285,7 +285,7 @@ namespace MelreRia.CommModule
                 if (nPos > nC)
                 {
                     string strC = strText.Substring(nC, nPos - nC + 1);
-                    strText = strText.Replace(strC, "{^}");
+                    strText = strText.Substring(0, nC) + "{^}" + strText.Substring(nC + strC.Length);
                 }
             }
             SetWhere(strText);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -88,6 +89,10 @@ namespace MelreRia.CommModule.Tests
             foreach (string n in new[] { "10", "9", "100" }) lsv.Items.Add(new ListViewItem(new[] { n, n }));
             System.Collections.IComparer num = new LVNumberComparer(1, SortOrder.Descending);
             Assert.True(num.Compare(lsv.Items[0], lsv.Items[1]) < 0);
+            // Blank and text cells sort before the numbers.
+            ListViewItem[] mixed = new[] { "10", "", "9", "x", "100" }.Select(n => new ListViewItem(new[] { n, n })).ToArray();
+            Array.Sort(mixed, new LVNumberComparer(1, SortOrder.Ascending));
+            Assert.Equal(new[] { "9", "10", "100" }, mixed.Skip(2).Select(i => i.Text));
             System.Collections.IComparer txt = new LVBaseComparer(1, SortOrder.Ascending);
             Assert.True(txt.Compare(lsv.Items[0], lsv.Items[1]) < 0);
             ListViewItemComparer.sortListviewByColumn(lsv, 1);

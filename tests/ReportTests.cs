@@ -20,7 +20,7 @@ namespace MelreRia.CommModule.Tests
             "<C c=\"1\" r=\"1\" Text=\"%%$CUSTitle\"/><Merge range=\"1,1,4,1\"/>" +
             "<C c=\"1\" r=\"2\" Text=\"No\"/><C c=\"2\" r=\"2\" Text=\"%%^NAME\"/><C c=\"3\" r=\"2\" Text=\"%%^AREA\"/>" +
             "<C c=\"1\" r=\"3\" Text=\"%%!#\"/><C c=\"2\" r=\"3\" Text=\"%%!M!NAME\"/><C c=\"3\" r=\"3\" Text=\"%%!AREA{1}\"/>" +
-            "<C c=\"4\" r=\"3\" Formula=\"C3*2\"/><C c=\"3\" r=\"4\" Text=\"%%!~{1}\"/></Sheet></CellReport>";
+            "<C c=\"4\" r=\"3\" Formula=\"C3*2\"/><C c=\"3\" r=\"4\" Text=\"%%!~{1}\"/><C c=\"3\" r=\"5\" Text=\"ha\"/></Sheet></CellReport>";
 
         private static string TempFile(string name, string content)
         {
@@ -171,7 +171,7 @@ namespace MelreRia.CommModule.Tests
             {
                 string csv = TempFile("r.csv", null);
                 Assert.True(f.SaveToFile(csv, frmReport.FileFormat.CSV));
-                Assert.Equal(new[] { "Areas,,,", "No,Name,Area,", "1,a,1.2,2.4", "2,,2,4", "3,b,3.5,7", ",,6.7," }, File.ReadAllLines(csv));
+                Assert.Equal(new[] { "Areas,,,", "No,Name,Area,", "1,a,1.2,2.4", "2,,2,4", "3,b,3.5,7", ",,6.7,", ",,ha," }, File.ReadAllLines(csv));
             }
             ITable t = TestData.Table(TestData.NewMdb("rpt71"), "TB", "NAME", "AREA:d");
             foreach (double area in new[] { 1200.5, 800.5, 500 }) TestData.Row(t, "NAME", "p" + area, "AREA", area);
@@ -188,7 +188,7 @@ namespace MelreRia.CommModule.Tests
         public void J72_SetCellData_FillsMatchingConditionsAndClearsTheRest()
         {
             string templ = "<CellReport><Sheet name=\"S\" cols=\"4\" rows=\"3\"><C c=\"1\" r=\"1\" Text=\"%%?V@K=x\"/>" +
-                "<C c=\"2\" r=\"1\" Text=\"%%?V@K=y&amp;J=1\"/><C c=\"3\" r=\"1\" Text=\"%%?V@K=z\"/><C c=\"1\" r=\"2\" Text=\"%%$CUSnone\"/></Sheet></CellReport>";
+                "<C c=\"2\" r=\"1\" Text=\"%%?V@K=y&amp;J=1\"/><C c=\"3\" r=\"1\" Text=\"%%?V@K=z\"/><C c=\"1\" r=\"2\" Text=\"%%$CUSnone\"/><C c=\"2\" r=\"2\" Text=\"%%$X\"/></Sheet></CellReport>";
             using (frmReport f = new frmReport())
             {
                 Assert.True(f.LoadTempl(TempFile("c.cll", templ), null));

@@ -249,6 +249,7 @@ namespace MelreRia.CommModule.Tests
             Form frm = new Form();
             StatusBar bar = new StatusBar { Width = 400 };
             frm.Controls.Add(bar);
+            frm.Show();
             WinHelper.SetOperateInfo(frm, "就绪", false);
             Assert.Equal("就绪", bar.Text);
             Assert.Null(WinHelper.OperateStatusPanel(frm));
@@ -261,6 +262,8 @@ namespace MelreRia.CommModule.Tests
             Label flash = bar.Controls.OfType<Label>().Single();
             Assert.Equal("ab  cd e", flash.Text);
             Assert.Equal(148, flash.Width);
+            List<int> threads = new List<int>();
+            flash.BackColorChanged += (s, e) => threads.Add(Thread.CurrentThread.ManagedThreadId);
             WinHelper.SetOperateProgress(frm, "导入", 5);
             Panel prog = bar.Controls.OfType<Panel>().Single();
             Assert.Equal("导入(05%)", prog.Controls["lblInfo"].Text);
@@ -270,6 +273,10 @@ namespace MelreRia.CommModule.Tests
             Assert.True(prog.IsDisposed);
             Assert.True(bar.ShowPanels);
             Assert.Equal("导入(已完成！)", panel.Text);
+            // The flash timer toggles the label on the form's thread.
+            Assert.True(Until(() => flash.IsDisposed));
+            Assert.Equal(Enumerable.Repeat(Thread.CurrentThread.ManagedThreadId, 3), threads);
+            frm.Close();
         }
 
         [Fact]
@@ -390,6 +397,8 @@ namespace MelreRia.CommModule.Tests
                 ed.Key(Keys.Escape);
                 Assert.False(ed.Visible);
                 Assert.Null(ed.Tag);
+                // A list without columns can be resized.
+                using (ListViewEx bare = new ListViewEx { View = View.List }) bare.Width = 300;
             }
         }
 
@@ -419,6 +428,11 @@ namespace MelreRia.CommModule.Tests
                 ComboBox box = cbt.Controls[0].Controls.OfType<ComboBox>().Single();
                 using (Form popup = town.TreeView.FindForm())
                 {
+                    // Layouts on resize keep the popup's height.
+                    int height = popup.Height;
+                    cbt.Width = 240;
+                    cbt.Width = 200;
+                    Assert.Equal(height, popup.Height);
                     Raise(box, "OnDropDown", EventArgs.Empty);
                     Assert.True(popup.Visible);
                     Assert.Same(other, town.TreeView.SelectedNode);
@@ -476,6 +490,10 @@ namespace MelreRia.CommModule.Tests
             {
                 Assert.True(Until(() => frm.Visible));
                 Assert.False(frm.IsClose);
+                // The caller's updates reach the controls on the dialog's thread.
+                List<int> threads = new List<int>();
+                Find<ProgressBar>(frm, "progressBar1").Invalidated += (s, e) => threads.Add(Thread.CurrentThread.ManagedThreadId);
+                Find<Button>(frm, "btnCancel").TextChanged += (s, e) => threads.Add(Thread.CurrentThread.ManagedThreadId);
                 frm.SetProgressValue(20);
                 frm.ForwardAddValue(-2.6f);
                 frm.AddItem("第一步", ItemInfoIcon.OK, "完成");
@@ -487,12 +505,22 @@ namespace MelreRia.CommModule.Tests
                 Assert.Equal(7, Find<ProgressBar>(frm, "progressBar1").Value);
                 Button btn = Find<Button>(frm, "btnCancel");
                 Assert.False(frm.IsCancel);
-                btn.PerformClick();
+                frm.Invoke(new Action(btn.PerformClick));
                 Assert.True(frm.IsCancel);
                 Assert.Equal("正在取消...", btn.Text);
                 frm.Finish();
                 Assert.True(frm.IsFinish);
                 Assert.Equal("关闭", btn.Text);
+                Assert.NotEmpty(threads);
+                Assert.DoesNotContain(Thread.CurrentThread.ManagedThreadId, threads);
+                frm.Abort();
+                Assert.True(Until(() => frm.IsClose));
+                // The closed dialog shows again on a new thread.
+                frm.Restartup(true);
+                Assert.True(Until(() => frm.Visible));
+                Assert.False(frm.IsClose);
+                Assert.Empty(items.Items);
+                Assert.Equal("取消", btn.Text);
                 frm.Abort();
                 Assert.True(Until(() => frm.IsClose));
             }
