@@ -293,8 +293,9 @@ namespace MelreRia.CommModule
             pField = pFClassTempl.Fields.get_Field(pFClassTempl.FindField(pFClassTempl.ShapeFieldName));
             pMyFld = (IFieldEdit2)createShapeField(((IGeoDataset)pFClassTempl).SpatialReference, pFClassTempl.ShapeType);
             pMyFld.Name = pField.Name;
-            ((IGeometryDefEdit)((IField)pMyFld).GeometryDef).HasZ = pField.GeometryDef.HasZ;
-            ((IGeometryDefEdit)((IField)pMyFld).GeometryDef).HasM = pField.GeometryDef.HasM;
+            IGeometryDefEdit pGeoDef = (IGeometryDefEdit)((IField)pMyFld).GeometryDef;
+            pGeoDef.HasZ = pField.GeometryDef.HasZ;
+            pGeoDef.HasM = pField.GeometryDef.HasM;
             pFldsEdit.AddField(pMyFld);
 
             return (IFields)pFldsEdit;

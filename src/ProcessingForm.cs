@@ -36,6 +36,18 @@ namespace MelreRia.CommModule
             SpinWait.SpinUntil(() => (InvokeRequired && IsHandleCreated) || !m_pThread.IsAlive, 5000);
         }
 
+        /// <summary>
+        /// A call from another thread runs on the dialog's thread, and true is returned. The handle
+        /// is checked as well, since under Mono InvokeRequired stays true after the dialog closed.
+        /// </summary>
+        private bool CallOnDialogThread(MethodInvoker m)
+        {
+            if (!InvokeRequired || !IsHandleCreated)
+                return false;
+            Invoke(m);
+            return true;
+        }
+
         //重新启动线程
         public void Restartup(bool bClear)
         {
@@ -46,7 +58,7 @@ namespace MelreRia.CommModule
                 Startup();
                 return;
             }
-            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => Restartup(bClear))); return; }
+            if (CallOnDialogThread(() => Restartup(bClear))) return;
             //若需要清空
             if (bClear)
             {
@@ -108,7 +120,7 @@ namespace MelreRia.CommModule
             get { return m_bCanCancel; }
             set
             {
-                if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => CanCancel = value)); return; }
+                if (CallOnDialogThread(() => CanCancel = value)) return;
                 m_bCanCancel = value;
                 //设置取消按钮状态
                 SetCancelButtonState();
@@ -126,7 +138,7 @@ namespace MelreRia.CommModule
         {
             set
             {
-                if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => CancelText = value)); return; }
+                if (CallOnDialogThread(() => CancelText = value)) return;
                  m_sCancel = value;
                  // The verb is also reused in the text shown while cancelling.
                  btnCancel.Text = value;
@@ -136,14 +148,14 @@ namespace MelreRia.CommModule
         //显示或隐藏进度条
         public void ShowProgressBar(bool bShow, int iMinimum, int iMaximum)
         {
-            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => ShowProgressBar(bShow, iMinimum, iMaximum))); return; }
+            if (CallOnDialogThread(() => ShowProgressBar(bShow, iMinimum, iMaximum))) return;
             this.progressBar1.Visible = bShow;
             this.progressBar1.Minimum = iMinimum;
             this.progressBar1.Maximum = iMaximum;
         }
         public void ShowProgressBar(bool bShow)
         {
-            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => ShowProgressBar(bShow))); return; }
+            if (CallOnDialogThread(() => ShowProgressBar(bShow))) return;
             this.progressBar1.Visible = bShow;
             this.progressBar1.Minimum=0;
             this.progressBar1.Maximum=100;
@@ -152,7 +164,7 @@ namespace MelreRia.CommModule
         //设置完成态
         public void Finish()
         {
-            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => Finish())); return; }
+            if (CallOnDialogThread(() => Finish())) return;
             m_bFinish = true;
 
             //设置取消按钮状态
@@ -162,7 +174,7 @@ namespace MelreRia.CommModule
         //终止窗体活动
         public void Abort()
         {
-            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => Abort())); return; }
+            if (CallOnDialogThread(() => Abort())) return;
             // FormClosing may refuse this close while the job runs and cancelling is not allowed.
             this.Close() ;
             this.DialogResult = DialogResult.Cancel;
@@ -176,7 +188,7 @@ namespace MelreRia.CommModule
         /// </summary>
         public void SetProgressRange(int iMinimum, int iMaximum)
         {
-            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => SetProgressRange(iMinimum, iMaximum))); return; }
+            if (CallOnDialogThread(() => SetProgressRange(iMinimum, iMaximum))) return;
             progressBar1.Minimum = iMinimum;
             progressBar1.Maximum = iMaximum;
         }
@@ -186,7 +198,7 @@ namespace MelreRia.CommModule
         /// <param name="iVal"></param>
         public void SetProgressValue(int iVal)
         {
-            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => SetProgressValue(iVal))); return; }
+            if (CallOnDialogThread(() => SetProgressValue(iVal))) return;
             // ProgressBar.Value throws when set outside Minimum..Maximum, so the value is clamped
             // first.
             if (iVal < progressBar1.Minimum)
@@ -207,7 +219,7 @@ namespace MelreRia.CommModule
         //设置进度条满值
         public void SetProgressFull()
         {
-            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => SetProgressFull())); return; }
+            if (CallOnDialogThread(() => SetProgressFull())) return;
             progressBar1.Value = this.progressBar1.Maximum;
             //设置当前步进值
             m_fCurStepValue = this.progressBar1.Value;
@@ -218,7 +230,7 @@ namespace MelreRia.CommModule
         /// </summary>
         public void ForwardAddValue(float fVal)
         {
-            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => ForwardAddValue(fVal))); return; }
+            if (CallOnDialogThread(() => ForwardAddValue(fVal))) return;
             // The float total keeps fractional steps. For example, 10.3 plus 0.4 gives 10.7, which
             // rounds to 11. The total itself is never clamped, so it can run past Maximum.
             m_fCurStepValue = m_fCurStepValue + fVal;
@@ -243,14 +255,14 @@ namespace MelreRia.CommModule
         /// </summary>
         public void AddItem(string sInfo, ItemInfoIcon emStateIcon, string sExtraMsg)
         {
-            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => AddItem(sInfo, emStateIcon, sExtraMsg))); return; }
+            if (CallOnDialogThread(() => AddItem(sInfo, emStateIcon, sExtraMsg))) return;
             this.stateInfoListView1.AddInfo(sInfo, emStateIcon, sExtraMsg);
         }
 
         //更新当前项
         public void UpdateLastItem(string sInfo, int iStateIcon, string sExtraMsg)
         {
-            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => UpdateLastItem(sInfo, iStateIcon, sExtraMsg))); return; }
+            if (CallOnDialogThread(() => UpdateLastItem(sInfo, iStateIcon, sExtraMsg))) return;
             //若非无操作
             if (iStateIcon >= 0)
             {
@@ -265,14 +277,14 @@ namespace MelreRia.CommModule
         //移除当前项
         public void RemoveLastItem()
         {
-            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => RemoveLastItem())); return; }
+            if (CallOnDialogThread(() => RemoveLastItem())) return;
             this.stateInfoListView1.RemoveLastInfo();
         }
 
         //移除所有项
         public void RemoveAllItem()
         {
-            if (InvokeRequired && IsHandleCreated) { Invoke(new MethodInvoker(() => RemoveAllItem())); return; }
+            if (CallOnDialogThread(() => RemoveAllItem())) return;
             this.stateInfoListView1.Items.Clear();
             this.stateInfoListView1.Refresh();
         }
