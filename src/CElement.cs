@@ -161,8 +161,8 @@ namespace MelreRia.CommModule
             }
             if (pEle == null)
             {
-                ESRI.ArcGIS.Carto.ITextElement pTxtEle = new ESRI.ArcGIS.Carto.TextElementClass() as ESRI.ArcGIS.Carto.ITextElement;
-                ESRI.ArcGIS.Display.ITextSymbol pTextsym = new ESRI.ArcGIS.Display.TextSymbolClass() as ESRI.ArcGIS.Display.ITextSymbol;
+                ESRI.ArcGIS.Carto.ITextElement pTxtEle = new ESRI.ArcGIS.Carto.TextElementClass();
+                ESRI.ArcGIS.Display.ITextSymbol pTextsym = new ESRI.ArcGIS.Display.TextSymbolClass();
                 //字体
                 stdole.IFontDisp pFontDisp = new stdole.StdFontClass() as stdole.IFontDisp;
                 pFontDisp.Name = "Verdana";
@@ -175,7 +175,7 @@ namespace MelreRia.CommModule
                 pRGB.Blue = iBlue;
                 pRGB.Transparency = iAlph;
                 pTextsym.Font = pFontDisp;
-                pTextsym.Color = pRGB as ESRI.ArcGIS.Display.IColor;
+                pTextsym.Color = pRGB;
                 pTextsym.Size = dSize;
                 pTxtEle.Symbol = pTextsym;
                 pTxtEle.Text = sText;
@@ -346,7 +346,7 @@ namespace MelreRia.CommModule
                     {
                         pColor.Transparency = 255;
                     }
-                    pSymbol.Color = pColor as ESRI.ArcGIS.Display.IRgbColor;
+                    pSymbol.Color = pColor;
                     ESRI.ArcGIS.Carto.IFillShapeElement pPoly = new ESRI.ArcGIS.Carto.PolygonElementClass();
                     pPoly.Symbol = pSymbol;
                     pEle = pPoly as ESRI.ArcGIS.Carto.IElement;

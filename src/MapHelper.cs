@@ -1599,12 +1599,12 @@ namespace MelreRia.CommModule
         {
             IDataset ds=null;
             //首先查找要素数据集
-            IEnumDataset ed = (IEnumDataset)ws.get_Datasets(esriDatasetType.esriDTFeatureDataset);
+            IEnumDataset ed = ws.get_Datasets(esriDatasetType.esriDTFeatureDataset);
             ds = ed.Next();
             if(ds!=null)
                 return (ds as IGeoDataset).SpatialReference;
             //其次查找要素类
-            IEnumDataset fed = (IEnumDataset)ws.get_Datasets(esriDatasetType.esriDTFeatureClass);
+            IEnumDataset fed = ws.get_Datasets(esriDatasetType.esriDTFeatureClass);
             ds = fed.Next();
             if (ds != null)
                 return (ds as IGeoDataset).SpatialReference;
@@ -1618,7 +1618,7 @@ namespace MelreRia.CommModule
         /// <param name="sr">地理参考</param>
         public static void alterSpatialReference(IWorkspace wsSrc,ISpatialReference sr)
         {
-            IEnumDataset ed = (IEnumDataset)wsSrc.get_Datasets(esriDatasetType.esriDTFeatureDataset);
+            IEnumDataset ed = wsSrc.get_Datasets(esriDatasetType.esriDTFeatureDataset);
             IDataset ds ;
             IGeoDatasetSchemaEdit2 gse;
             while ((ds = ed.Next()) != null)
@@ -1629,7 +1629,7 @@ namespace MelreRia.CommModule
                     gse.AlterSpatialReference(sr);
                 }
             }
-            ed = (IEnumDataset)wsSrc.get_Datasets(esriDatasetType.esriDTFeatureClass);
+            ed = wsSrc.get_Datasets(esriDatasetType.esriDTFeatureClass);
             while ((ds = ed.Next()) != null)
             {
                 gse = ds as IGeoDatasetSchemaEdit2;

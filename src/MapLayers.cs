@@ -107,7 +107,7 @@ namespace MelreRia.CommModule
             if (m_pLayers == null || m_pLayers.Count < iInx + 1)
                 return null;
 
-            return (ILayer)m_pLayers[iInx];
+            return m_pLayers[iInx];
         }
 
         /// <summary>
@@ -129,7 +129,7 @@ namespace MelreRia.CommModule
             {
                 try
                 {
-                    pLayer = (ILayer)m_pLayers[i];
+                    pLayer = m_pLayers[i];
                     // Errors from a single layer, such as a broken data source, are swallowed so
                     // the search goes on to the next layer.
                     if (IsAssocLayer(pLayer, strName, pWork))

@@ -106,7 +106,7 @@ namespace MelreRia.CommModule
                     pLineSymbol.Style = esriSimpleLineStyle.esriSLSSolid;
                     pSymbol.Outline = pLineSymbol;
                     pSymbol.Style = esriSimpleFillStyle.esriSFSHollow;
-                    pSymbol.Color = pColor as IRgbColor;
+                    pSymbol.Color = pColor;
                     IFillShapeElement pPoly = new PolygonElementClass();
                     pPoly.Symbol = pSymbol;
                     pEle = pPoly as IElement;
