@@ -187,12 +187,12 @@ namespace MelreRia.CommModule
                 if (srcLayer is IFeatureLayer)
                 {
                     IFeatureWorkspace workspace = m_workspace as IFeatureWorkspace;
-                    IFeatureClass fieatureClass;
+                    IFeatureClass featureClass;
                     try
                     {
                         // Any failure to open the dataset, such as a missing name, silently drops
                         // this layer.
-                        fieatureClass = workspace.OpenFeatureClass(fTName);
+                        featureClass = workspace.OpenFeatureClass(fTName);
                     }
                     catch (Exception ex)
                     {
@@ -202,7 +202,7 @@ namespace MelreRia.CommModule
                     // data source is replaced by the dataset from m_workspace.
                     IFeatureLayer layer = objCopy.Copy(srcLayer) as IFeatureLayer;
                     layer.SpatialReference = m_dstMap.SpatialReference;
-                    layer.FeatureClass=fieatureClass;
+                    layer.FeatureClass=featureClass;
                     dstGLayer.Add(layer);                    
                 }
                 else if (srcLayer is IRasterLayer)

@@ -43,7 +43,7 @@ namespace MelreRia.CommModule
                 XmlNodeList pNodeList = pInitNode.SelectNodes("gdbinit/object");
                 foreach (XmlNode pNode in pNodeList)
                 {
-                    excuteFunction(pNode);
+                    executeFunction(pNode);
                 }
             }
             catch (Exception ex)
@@ -52,7 +52,7 @@ namespace MelreRia.CommModule
             }
         }
 
-        private void excuteFunction(XmlNode node)
+        private void executeFunction(XmlNode node)
         {
             XmlElement pObjEle = node as XmlElement;
             if (pObjEle == null || node.Name != "object")

@@ -255,11 +255,11 @@ namespace MelreRia.CommModule
             {
                 if (pMWorkspace.get_NameExists(esriDatasetType.esriDTFeatureClass, pDtName.Name))
                 {//
-                    IFeatureLayer pFeatrueLayer = (pLayer as IFeatureLayer);
+                    IFeatureLayer pFeatureLayer = (pLayer as IFeatureLayer);
                     IFeatureWorkspace pWorkspace = pDataWork as IFeatureWorkspace;
                     IFeatureClass pFeaClass = pWorkspace.OpenFeatureClass(pDtName.Name);
 
-                    pFeatrueLayer.FeatureClass = pFeaClass;                    
+                    pFeatureLayer.FeatureClass = pFeaClass;                    
                     bIsType = false;
                 }
             }
@@ -537,11 +537,11 @@ namespace MelreRia.CommModule
                 {
                     if (pWorkspace1.get_NameExists(esriDatasetType.esriDTFeatureClass, pDtName.Name))
                     {                    
-                        IFeatureLayer pFeatrueLayer = (pLayer as IFeatureLayer);
+                        IFeatureLayer pFeatureLayer = (pLayer as IFeatureLayer);
                         IFeatureWorkspace pWorkspace = MapHelper.MainWorkspace as IFeatureWorkspace;
                         IFeatureClass pFeaClass = pWorkspace.OpenFeatureClass(pDtName.Name);
 
-                        pFeatrueLayer.FeatureClass = pFeaClass;
+                        pFeatureLayer.FeatureClass = pFeaClass;
 
                         //压入坐标系统
                         if (sr == null && pFeaClass is IGeoDataset)

@@ -722,14 +722,14 @@ namespace MelreRia.CommModule
             {
                 // Only feature layers have a table to build a filter from. Cancelling the builder
                 // leaves the text unchanged.
-                frmSqlBuilder frmBulilder = new frmSqlBuilder();
-                frmBulilder.SqlWhereString = txtSqlFilter.Text;
+                frmSqlBuilder frmBuilder = new frmSqlBuilder();
+                frmBuilder.SqlWhereString = txtSqlFilter.Text;
                 //获取图层数据表
                 ESRI.ArcGIS.Geodatabase.ITable pTable = ((IFeatureLayer)m_pLayer).FeatureClass as ITable;
-                frmBulilder.UpdateInfo(pTable);
-                if (frmBulilder.ShowDialog() == DialogResult.OK)
+                frmBuilder.UpdateInfo(pTable);
+                if (frmBuilder.ShowDialog() == DialogResult.OK)
                 {
-                    txtSqlFilter.Text = frmBulilder.SqlWhereString;
+                    txtSqlFilter.Text = frmBuilder.SqlWhereString;
                 }
             }
         }
@@ -759,7 +759,7 @@ namespace MelreRia.CommModule
             if (pLblEngP == null || !pLblEngP.IsExpressionSimple)
             {
                 //不支持
-                NotSupportLable(true);
+                NotSupportLabel(true);
                 if (pLblEngP != null)
                 {
                     txtExpressLabel.Text = pLblEngP.Expression;
@@ -770,7 +770,7 @@ namespace MelreRia.CommModule
                 } 
                 return;
             }
-            NotSupportLable(false);
+            NotSupportLabel(false);
 
             //设置标注字段
             IFeatureClass pFClass = pFLayer.DisplayFeatureClass;
@@ -867,7 +867,7 @@ namespace MelreRia.CommModule
         /// 设置标注属性是否支持
         /// </summary>
         /// <param name="bNSupp"></param>
-        private void NotSupportLable(bool bNSupp)
+        private void NotSupportLabel(bool bNSupp)
         {
             chkShowLabel.Visible = !bNSupp;
             chkLblOverlay.Visible = !bNSupp;
