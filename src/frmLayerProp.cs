@@ -777,24 +777,24 @@ namespace MelreRia.CommModule
             IFields pFields = pFClass.Fields;
             int iFieldCount = pFields.FieldCount;
             IField pField;
-            string sName, sAlias;
+            string sAlias, sName;
             for (int i = 0; i < iFieldCount; i++)
             {
                 pField = pFields.get_Field(i);
                 if (!MapHelper.IsBlobField(pField))
                 {
-                    sName = pField.AliasName;
-                    sAlias = pField.Name;
-                    if (string.IsNullOrEmpty(sName))
+                    sAlias = pField.AliasName;
+                    sName = pField.Name;
+                    if (string.IsNullOrEmpty(sAlias))
                     {
-                        sName = sAlias;
+                        sAlias = sName;
                     }
 
                     // The second argument is the field name, which must come back as
                     // LCBoxItem.Value. FindLabelFieldItem and UpdateMapLabel match fields and
                     // write them into the expression by Value, while the list shows the alias,
                     // falling back to the name when the alias is empty.
-                    lstSelFields.Items.Add(new LCBoxItem(sName, sAlias));
+                    lstSelFields.Items.Add(new LCBoxItem(sAlias, sName));
                 }
             }
             //显示标注
@@ -1419,11 +1419,11 @@ namespace MelreRia.CommModule
         {
             // The casts below take any fill, line or marker symbol, matching the grpLine.Tag set in
             // ShowSymbolInfo; only a simple marker has an outline to set.
-            string sSymName = grpLine.Tag.ToString();
+            string sTag = grpLine.Tag.ToString();
             if (pSym != null)
             {
                 IColor pColor;
-                if (sSymName == "0")
+                if (sTag == "0")
                 {
                     IFillSymbol pISFSym = pSym as IFillSymbol;
                     //外部
@@ -1448,7 +1448,7 @@ namespace MelreRia.CommModule
                     pISLSym.Width = pISLSym.Width - 0.001;
                     pISFSym.Outline = pISLSym;
                 }
-                else if (sSymName == "1")
+                else if (sTag == "1")
                 {
                     //线
                     ILineSymbol pISLSym = pSym as ILineSymbol;
@@ -1457,7 +1457,7 @@ namespace MelreRia.CommModule
                     pISLSym.Color = pColor;
                     pISLSym.Width = (double)nudLineSize.Value;
                 }
-                else if (sSymName == ".")
+                else if (sTag == ".")
                 {
                     IMarkerSymbol pIMSym = pSym as IMarkerSymbol;
                     ISimpleMarkerSymbol pISMSym = pSym as ISimpleMarkerSymbol;
@@ -2274,7 +2274,7 @@ namespace MelreRia.CommModule
         private bool UpdateMapLayers()
         {
             bool bRefresh = false;
-            bool bVis = true;
+            bool bSel = true;
             ILayer pLayer;
             IFeatureLayer pFLayer;
             IClassSchemaEdit pEdit;
@@ -2288,11 +2288,11 @@ namespace MelreRia.CommModule
                     // This flag comes from the 可选 column and is passed to SetLayerUI as bSel. Any
                     // text other than "否", including the empty column of a non-feature layer,
                     // counts as selectable.
-                    bVis = false;
+                    bSel = false;
                 }
                 else
                 {
-                    bVis = true;
+                    bSel = true;
                 }
                 //图层别名
                 if (item.SubItems[0].Text != pLayer.Name)
@@ -2313,7 +2313,7 @@ namespace MelreRia.CommModule
 
                     bRefresh = true;
                 }
-                if (SetLayerUI(pLayer, item.Checked, bVis, item.SubItems[3].Text, item.SubItems[4].Text))
+                if (SetLayerUI(pLayer, item.Checked, bSel, item.SubItems[3].Text, item.SubItems[4].Text))
                 {
                     bRefresh = true;
                 }
