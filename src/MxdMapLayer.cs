@@ -217,7 +217,7 @@ namespace MelreRia.CommModule
                 return false;
             }
 
-            bool bIsType = true;
+            bool bNotLoaded = true;
 
             #region 尝试创建数据
 
@@ -235,7 +235,7 @@ namespace MelreRia.CommModule
                     IRasterDataset pRasterDt = pWorkspace.OpenRasterDataset(pDtName.Name);
 
                     pRasterLayer.CreateFromDataset(pRasterDt);
-                    bIsType = false;
+                    bNotLoaded = false;
                 }
             }
             else if (pLayer is IGdbRasterCatalogLayer)
@@ -248,7 +248,7 @@ namespace MelreRia.CommModule
                     IRasterCatalog pRasterDt = pWorkspace.OpenRasterCatalog(pDtName.Name);
                     pRasterLayer.Setup(pRasterDt as ITable);//这里不需要Dataset对象
 
-                    bIsType = false;
+                    bNotLoaded = false;
                 }
             }
             else if (pLayer is IFeatureLayer) //矢量数据
@@ -260,13 +260,13 @@ namespace MelreRia.CommModule
                     IFeatureClass pFeaClass = pWorkspace.OpenFeatureClass(pDtName.Name);
 
                     pFeatureLayer.FeatureClass = pFeaClass;                    
-                    bIsType = false;
+                    bNotLoaded = false;
                 }
             }
 
             #endregion
 
-            return bIsType;
+            return bNotLoaded;
         }
 
         /// <summary>
@@ -491,7 +491,7 @@ namespace MelreRia.CommModule
 
             #region 尝试创建数据
 
-            bool bIsType = true;
+            bool bNotLoaded = true;
 
             if (sType == DataType_ZK)
             {
@@ -512,7 +512,7 @@ namespace MelreRia.CommModule
                         {
                             sr = (pRasterDt as IGeoDataset).SpatialReference;
                         }
-                        bIsType = false;
+                        bNotLoaded = false;
                     }
                 }
                 else if (pLayer is IGdbRasterCatalogLayer)
@@ -530,7 +530,7 @@ namespace MelreRia.CommModule
                         {
                             sr = (pRasterDt as IGeoDataset).SpatialReference;
                         }
-                        bIsType = false;
+                        bNotLoaded = false;
                     }
                 }
                 else if ((pLayer as IFeatureLayer) != null) //矢量数据
@@ -548,13 +548,13 @@ namespace MelreRia.CommModule
                         {
                             sr = (pFeaClass as IGeoDataset).SpatialReference;
                         }
-                        bIsType = false;
+                        bNotLoaded = false;
                     }
                 }
             }
 
             #endregion
-            return bIsType;
+            return bNotLoaded;
         }
 
         /// <summary>
