@@ -214,33 +214,33 @@ namespace MelreRia.CommModule
             if (m_drElement.ContainsKey(sName))
             {
                 ESRI.ArcGIS.Carto.IElement pele = m_drElement[sName];
-                ESRI.ArcGIS.Display.IColor c = null;
+                ESRI.ArcGIS.Display.IColor pColor = null;
                 // Order matters only if an element implements several of these interfaces; the
                 // first match supplies the colour.
                 if ((pele as IMarkerElement) != null)
                 {
-                    c = (pele as IMarkerElement).Symbol.Color;
+                    pColor = (pele as IMarkerElement).Symbol.Color;
                 }
                 else if ((pele as ILineElement) != null)
                 {
-                    c = (pele as ILineElement).Symbol.Color;
+                    pColor = (pele as ILineElement).Symbol.Color;
                 }
                 else if ((pele as IFillShapeElement) != null)
                 {
-                    c = (pele as IFillShapeElement).Symbol.Color;
+                    pColor = (pele as IFillShapeElement).Symbol.Color;
                 }
                 else if ((pele as ITextElement) != null)
                 {
-                    c = (pele as ITextElement).Symbol.Color;
+                    pColor = (pele as ITextElement).Symbol.Color;
                 }
-                ESRI.ArcGIS.Display.IRgbColor cc = c as ESRI.ArcGIS.Display.IRgbColor;
+                ESRI.ArcGIS.Display.IRgbColor pRgbColor = pColor as ESRI.ArcGIS.Display.IRgbColor;
                 // Non-RGB colours leave the defaults in place.
-                if (cc != null)
+                if (pRgbColor != null)
                 {
-                    iRed = cc.Red;
-                    iBlue = cc.Blue;
-                    iGreen = cc.Green;
-                    iAlph = cc.Transparency;
+                    iRed = pRgbColor.Red;
+                    iBlue = pRgbColor.Blue;
+                    iGreen = pRgbColor.Green;
+                    iAlph = pRgbColor.Transparency;
                 }
             }
         }

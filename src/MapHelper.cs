@@ -435,10 +435,10 @@ namespace MelreRia.CommModule
             IDictionary<string, IGroupLayer> xianLayers = new Dictionary<string, IGroupLayer>();
             for (int i = 0; i < map.LayerCount; i++)
             {
-                ILayer ge = map.get_Layer(i);
-                if (ge is IGroupLayer)
+                ILayer layer = map.get_Layer(i);
+                if (layer is IGroupLayer)
                 {
-                    IGroupLayer gLayer = ge as IGroupLayer;
+                    IGroupLayer gLayer = layer as IGroupLayer;
                     string gCode = getGLayerCode(gLayer);
                     if (!string.IsNullOrEmpty(gCode))
                     {
