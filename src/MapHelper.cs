@@ -1580,8 +1580,7 @@ namespace MelreRia.CommModule
                 try
                 {
                     IFeatureClass fc = pWs.OpenFeatureClass(prefix + fn);
-                    ISpatialReference sr = (fc as IGeoDataset).SpatialReference;
-                    return sr;
+                    return (fc as IGeoDataset).SpatialReference;
                 }
                 catch (Exception)
                 {

@@ -1078,8 +1078,7 @@ namespace MelreRia.CommModule
             }
             // Each '-' in m_sSimple becomes the separator. With ／ the preview reads 示例／文本Aa／Zz,
             // and LabelNewline gives a real line break.
-            string txt = m_sSimple.Replace("-", sNewLine);
-            lblPrev.Text = txt;
+            lblPrev.Text = m_sSimple.Replace("-", sNewLine);
 
             lblPrev.Tag = "1";
         }
@@ -2105,8 +2104,7 @@ namespace MelreRia.CommModule
             // The view and the TOC are redrawn only when at least one change was written.
             if (bRefresh)
             {
-                IActiveView pActV = m_pToc.ActiveView;
-                pActV.Refresh();
+                m_pToc.ActiveView.Refresh();
                 m_pToc.Update();                
             }
         }
@@ -2162,8 +2160,7 @@ namespace MelreRia.CommModule
                 ITextSymbol pTextSym = new TextSymbol();
                 // A new TextSymbol is built on each apply from the preview's colour and font and
                 // the spinner's size.
-                IColor pTxtC = ToIColor(lblPrev.ForeColor);
-                pTextSym.Color = pTxtC;
+                pTextSym.Color = ToIColor(lblPrev.ForeColor);
                 pTextSym.Size = (double)nupFontSize.Value;
                 pTextSym.Font = ESRI.ArcGIS.ADF.Converter.ToStdFont(lblPrev.Font);
                 LabelLayer(m_pLayer, chkShowLabel.Checked,
