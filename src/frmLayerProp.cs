@@ -991,17 +991,17 @@ namespace MelreRia.CommModule
                 // The equality check above guarantees the flag's current state, so adding or
                 // subtracting it works like OR and AND-NOT. Italic|Underline is 2+4 = 6, and
                 // adding Bold gives 7.
-                int iType = (int)lblPrev.Font.Style;
-                int iNum = (int)FontStyle.Bold;
+                int iStyle = (int)lblPrev.Font.Style;
+                int iFlag = (int)FontStyle.Bold;
                 if (chkBold.Checked)
                 {
-                    iType += iNum;
+                    iStyle += iFlag;
                 }
                 else
                 {
-                    iType -= iNum;
+                    iStyle -= iFlag;
                 }
-                lblPrev.Font = new Font(lblPrev.Font, (FontStyle)iType);
+                lblPrev.Font = new Font(lblPrev.Font, (FontStyle)iStyle);
                 lblPrev.Tag = "1";
             }
         }
@@ -1010,17 +1010,17 @@ namespace MelreRia.CommModule
         {
             if (lblPrev.Font.Italic != chkIncl.Checked)
             {
-                int iType = (int)lblPrev.Font.Style;
-                int iNum = (int)FontStyle.Italic;
+                int iStyle = (int)lblPrev.Font.Style;
+                int iFlag = (int)FontStyle.Italic;
                 if (chkIncl.Checked)
                 {
-                    iType += iNum;
+                    iStyle += iFlag;
                 }
                 else
                 {
-                    iType -= iNum;
+                    iStyle -= iFlag;
                 }
-                lblPrev.Font = new Font(lblPrev.Font, (FontStyle)iType);
+                lblPrev.Font = new Font(lblPrev.Font, (FontStyle)iStyle);
                 lblPrev.Tag = "1";
             }
         }
@@ -1029,17 +1029,17 @@ namespace MelreRia.CommModule
         {
             if (lblPrev.Font.Underline != chkUnder.Checked)
             {
-                int iType = (int)lblPrev.Font.Style;
-                int iNum = (int)FontStyle.Underline;
+                int iStyle = (int)lblPrev.Font.Style;
+                int iFlag = (int)FontStyle.Underline;
                 if (chkUnder.Checked)
                 {
-                    iType += iNum;
+                    iStyle += iFlag;
                 }
                 else
                 {
-                    iType -= iNum;
+                    iStyle -= iFlag;
                 }
-                lblPrev.Font = new Font(lblPrev.Font, (FontStyle)iType);
+                lblPrev.Font = new Font(lblPrev.Font, (FontStyle)iStyle);
                 lblPrev.Tag = "1";
             }
         }
@@ -1048,17 +1048,17 @@ namespace MelreRia.CommModule
         {
             if (lblPrev.Font.Strikeout != chkDelLine.Checked)
             {
-                int iType = (int)lblPrev.Font.Style;
-                int iNum = (int)FontStyle.Strikeout;
+                int iStyle = (int)lblPrev.Font.Style;
+                int iFlag = (int)FontStyle.Strikeout;
                 if (chkDelLine.Checked)
                 {
-                    iType += iNum;
+                    iStyle += iFlag;
                 }
                 else
                 {
-                    iType -= iNum;
+                    iStyle -= iFlag;
                 }
-                lblPrev.Font = new Font(lblPrev.Font, (FontStyle)iType);
+                lblPrev.Font = new Font(lblPrev.Font, (FontStyle)iStyle);
                 lblPrev.Tag = "1";
             }
         }
