@@ -231,27 +231,27 @@ namespace MelreRia.CommModule
         {
             // Columns are rescaled only when their total differs from the control width by 50
             // pixels or more, which avoids rework on small resizes.
-            int num = this.Width;
-            int num1 = 0;
+            int iListWidth = this.Width;
+            int iTotalWidth = 0;
             foreach (ColumnHeader ch in Columns)
             {
-                num1 += ch.Width;
+                iTotalWidth += ch.Width;
             }
-            if (Columns.Count == 0 || Math.Abs(num - num1) < 50)
+            if (Columns.Count == 0 || Math.Abs(iListWidth - iTotalWidth) < 50)
                 return;
             // 26 pixels are kept free, roughly for the vertical scrollbar and border.
-            num -= 26;
-            int num2 = 0;
+            iListWidth -= 26;
+            int iNewTotalWidth = 0;
             foreach (ColumnHeader ch in Columns)
             {
-                // Example: widths 100 and 300 (total 400) and a width of 826 give num 800, so the
-                // new widths are 200 and 600.
-                ch.Width =  (int)((float)ch.Width / (float)num1 * num);
-                num2 += ch.Width;
+                // Example: widths 100 and 300 (total 400) and a width of 826 give iListWidth 800, so
+                // the new widths are 200 and 600.
+                ch.Width =  (int)((float)ch.Width / (float)iTotalWidth * iListWidth);
+                iNewTotalWidth += ch.Width;
             }
             // Integer truncation leaves a remainder, and it goes to the last column so the widths
-            // add up exactly to num.
-            Columns[Columns.Count - 1].Width += num - num2;
+            // add up exactly to iListWidth.
+            Columns[Columns.Count - 1].Width += iListWidth - iNewTotalWidth;
             this.Focus();
         }
 
