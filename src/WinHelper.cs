@@ -76,11 +76,11 @@ namespace MelreRia.CommModule
         {
             if (IsIconic(hWnd) != 0)
             {
-                ShowWindow(hWnd, 9);
+                ShowWindow(hWnd, SW_RESTORE);
             }
             else
             {
-                ShowWindow(hWnd, 5);
+                ShowWindow(hWnd, SW_SHOW);
             }
             SetForegroundWindow(hWnd);
         }
@@ -305,7 +305,7 @@ namespace MelreRia.CommModule
             if ((form != null) && (form != null))
             {
                 IntPtr hMenu = GetSystemMenu(form.Handle, 0);
-                EnableMenuItem(hMenu, 0xf060, 3);
+                EnableMenuItem(hMenu, SC_CLOSE, MF_GRAYED | MF_DISABLED);
             }
         }
 
@@ -408,7 +408,7 @@ namespace MelreRia.CommModule
             if ((form != null) && (form != null))
             {
                 IntPtr hMenu = GetSystemMenu(form.Handle, 0);
-                EnableMenuItem(hMenu, 0xf060, 0);
+                EnableMenuItem(hMenu, SC_CLOSE, MF_ENABLED);
             }
         }
 
@@ -669,7 +669,7 @@ namespace MelreRia.CommModule
         /// </summary>
         public static IntPtr SetWaitCursor()
         {
-            IntPtr cusor1 = LoadCursor(IntPtr.Zero, 0x7f02);
+            IntPtr cusor1 = LoadCursor(IntPtr.Zero, OCR_WAIT);
             return SetCursor(cusor1);
         }
 
