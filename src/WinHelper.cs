@@ -172,8 +172,8 @@ namespace MelreRia.CommModule
             }
             // The files pass creates only folders that contain files. This second pass also
             // creates empty subfolders.
-            string[] directorFiles = System.IO.Directory.GetDirectories(sSrcDir, "*", System.IO.SearchOption.AllDirectories);
-            foreach (string path in directorFiles)
+            string[] directories = System.IO.Directory.GetDirectories(sSrcDir, "*", System.IO.SearchOption.AllDirectories);
+            foreach (string path in directories)
             {
                 string targDir = sTargDir + path.Substring(length);
                 if (!System.IO.Directory.Exists(targDir))
@@ -193,7 +193,7 @@ namespace MelreRia.CommModule
                 // Indexes are sorted in descending order so that each removal leaves the lower
                 // indexes still pointing at their rows. For example, {2, 5} removes 5 and then 2.
                 // An index at or past the row count throws.
-                iRowIndexs.Sort((System.Comparison<int>) ((x, y) => y - x));
+                iRowIndexs.Sort((x, y) => y - x);
                 foreach (int index in iRowIndexs)
                 {
                     dgvSrc.Rows.RemoveAt(index);
@@ -249,7 +249,7 @@ namespace MelreRia.CommModule
         {
             if (((iItemIndexs != null) && (lstSrc != null)) && (iItemIndexs.Count > 0))
             {
-                iItemIndexs.Sort((System.Comparison<int>) ((x, y) => y - x));
+                iItemIndexs.Sort((x, y) => y - x);
                 foreach (int index in iItemIndexs)
                 {
                     lstSrc.Items.RemoveAt(index);
@@ -302,7 +302,7 @@ namespace MelreRia.CommModule
         /// </summary>
         public static void DisableSysMenuCloseButton(System.Windows.Forms.Form form)
         {
-            if ((form != null) && (form != null))
+            if (form != null)
             {
                 IntPtr hMenu = GetSystemMenu(form.Handle, 0);
                 EnableMenuItem(hMenu, SC_CLOSE, MF_GRAYED | MF_DISABLED);
@@ -405,7 +405,7 @@ namespace MelreRia.CommModule
         /// </summary>
         public static void EnableSysMenuCloseButton(System.Windows.Forms.Form form)
         {
-            if ((form != null) && (form != null))
+            if (form != null)
             {
                 IntPtr hMenu = GetSystemMenu(form.Handle, 0);
                 EnableMenuItem(hMenu, SC_CLOSE, MF_ENABLED);
@@ -538,7 +538,7 @@ namespace MelreRia.CommModule
                         {
                             if (f.Name == "frmMain")
                             {
-                                m_frmMain = (System.Windows.Forms.Form) f;
+                                m_frmMain = f;
                             }
                         }
                     }
@@ -576,7 +576,7 @@ namespace MelreRia.CommModule
             if (stPanel != null)
             {
                 // A StatusBarPanel's Parent is the StatusBar that holds it.
-                statBar = (System.Windows.Forms.StatusBar) stPanel.Parent;
+                statBar = stPanel.Parent;
                 panelWidth = stPanel.Width;
             }
             else
@@ -669,8 +669,7 @@ namespace MelreRia.CommModule
         /// </summary>
         public static IntPtr SetWaitCursor()
         {
-            IntPtr cusor1 = LoadCursor(IntPtr.Zero, OCR_WAIT);
-            return SetCursor(cusor1);
+            return SetCursor(LoadCursor(IntPtr.Zero, OCR_WAIT));
         }
 
         [DllImport("user32.dll", EntryPoint="SetForegroundWindow")]
@@ -683,7 +682,7 @@ namespace MelreRia.CommModule
         {
             // Default balloon position is horizontally centred. It sits 28 pixels down on a
             // ListView, below its header, and 8 pixels down elsewhere. It stays for 5000 ms.
-            ShowBalloonBox(sMessage, oTarg, oTarg.Width / 2, (oTarg is System.Windows.Forms.ListView) ? 0x1c : 8, 0x1388, string.Empty, System.Windows.Forms.ToolTipIcon.None);
+            ShowBalloonBox(sMessage, oTarg, oTarg.Width / 2, (oTarg is System.Windows.Forms.ListView) ? 28 : 8, 5000, string.Empty, System.Windows.Forms.ToolTipIcon.None);
         }
 
         public static void ShowBalloonBox(string sMessage, System.Windows.Forms.Control oTarg, int ix, int iy, int iDuration)
