@@ -525,26 +525,26 @@ namespace MelreRia.CommModule
 
         private void mniPMerge_Click(object sender, EventArgs e)
         {
-            int icsx = -1, irsx = -1, iex = -1, iey = -1;
+            int iStartCol = -1, iStartRow = -1, iEndCol = -1, iEndRow = -1;
             //鼠标选择的区域   
-            cllMain.GetSelectRange(ref icsx, ref irsx, ref iex, ref iey);
-            cllMain.MergeCells(icsx, irsx, iex, iey);
+            cllMain.GetSelectRange(ref iStartCol, ref iStartRow, ref iEndCol, ref iEndRow);
+            cllMain.MergeCells(iStartCol, iStartRow, iEndCol, iEndRow);
         }
 
         private void mniPUnmerge_Click(object sender, EventArgs e)
         {
-            int icsx = -1, irsx = -1, iex = -1, iey = -1;
-            int iMerSx = -1, iMerEx = -1, iMerSy = -1, iMerEy = -1;
+            int iStartCol = -1, iStartRow = -1, iEndCol = -1, iEndRow = -1;
+            int iMStartRow = -1, iMEndRow = -1, iMStartCol = -1, iMEndCol = -1;
             // The selection comes back as start column, start row, end column, end row, the order
-            // MergeCells takes. irow walks the columns and icel the rows, matching GetMergeRange's
+            // MergeCells takes. iCol walks the columns and iRow the rows, matching GetMergeRange's
             // (column, row) arguments.
-            cllMain.GetSelectRange(ref icsx, ref irsx, ref iex, ref iey);
-            for (int irow = icsx; irow <= iex; irow++)
+            cllMain.GetSelectRange(ref iStartCol, ref iStartRow, ref iEndCol, ref iEndRow);
+            for (int iCol = iStartCol; iCol <= iEndCol; iCol++)
             {
-                for (int icel = irsx; icel <= iey; icel++)
+                for (int iRow = iStartRow; iRow <= iEndRow; iRow++)
                 {
-                    cllMain.GetMergeRange(irow, icel, ref iMerSy, ref iMerSx, ref iMerEy, ref iMerEx);
-                    cllMain.UnmergeCells(iMerSy, iMerSx, iMerEy, iMerEx);
+                    cllMain.GetMergeRange(iCol, iRow, ref iMStartCol, ref iMStartRow, ref iMEndCol, ref iMEndRow);
+                    cllMain.UnmergeCells(iMStartCol, iMStartRow, iMEndCol, iMEndRow);
                 }
             }
         }
