@@ -304,10 +304,10 @@ namespace MelreRia.CommModule
                     bRet = cllMain.ExportCSVFile(sFilePath, cllMain.GetCurSheet());
                     break;
                 case FileFormat.EXCEL:
-                    bRet = (cllMain.ExportExcelFileEx(sFilePath, -1) == 1 ? true : false);
+                    bRet = (cllMain.ExportExcelFileEx(sFilePath, -1) == 1);
                     break;
                 case FileFormat.HTML:
-                    bRet = (cllMain.ExportHtmlFile(sFilePath) == 1 ? true : false);
+                    bRet = (cllMain.ExportHtmlFile(sFilePath) == 1);
                     break;
                 case FileFormat.PDF:
                     {
@@ -323,7 +323,7 @@ namespace MelreRia.CommModule
                     }
                     break;
                 case FileFormat.TEXT:
-                    bRet = (cllMain.ExportTextFile("^", sFilePath, 1) == 1 ? true : false);
+                    bRet = (cllMain.ExportTextFile("^", sFilePath, 1) == 1);
                     break;
                 case FileFormat.EXCELXML:
                     bRet = SaveXML(sFilePath, cllMain.SaveToExcelXML());
@@ -331,7 +331,7 @@ namespace MelreRia.CommModule
                 case FileFormat.CELL:
                 // Any value without its own case, including 6, saves in the control's own format.
                 default:
-                    bRet = (cllMain.SaveFile(sFilePath, 0) == 1 ? true : false);
+                    bRet = (cllMain.SaveFile(sFilePath, 0) == 1);
                     break;
             }
             return bRet;
