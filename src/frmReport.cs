@@ -1056,14 +1056,14 @@ namespace MelreRia.CommModule
         {
             int icnt = oListFill.Count;
             FillDataInfo oInfo;
-            int iCnt = 0;
+            int iRecCount = 0;
             double dSum = 0;
             for (int i = 0; i < icnt; i++)
             {
                 oInfo = oListFill[i];
                 if (oInfo.iType == emFillType.Sum || oInfo.iType == emFillType.Average)
                 {
-                    dSum = GetDataSum(oListFill, oInfo.iFillCol, oInfo.iSheet, out iCnt);
+                    dSum = GetDataSum(oListFill, oInfo.iFillCol, oInfo.iSheet, out iRecCount);
                     if (oInfo.iType == emFillType.Sum)
                     {
                         if (oInfo.iPrecision >= 0)
@@ -1077,15 +1077,15 @@ namespace MelreRia.CommModule
                     }
                     else if (oInfo.iType == emFillType.Average)
                     {
-                        if (iCnt > 0)
+                        if (iRecCount > 0)
                         {
                             if (oInfo.iPrecision >= 0)
                             {
-                                cllMain.D(oInfo.iFillCol, oInfo.iFillRow, oInfo.iSheet, Math.Round(dSum / iCnt, oInfo.iPrecision));
+                                cllMain.D(oInfo.iFillCol, oInfo.iFillRow, oInfo.iSheet, Math.Round(dSum / iRecCount, oInfo.iPrecision));
                             }
                             else
                             {
-                                cllMain.D(oInfo.iFillCol, oInfo.iFillRow, oInfo.iSheet, dSum / iCnt);
+                                cllMain.D(oInfo.iFillCol, oInfo.iFillRow, oInfo.iSheet, dSum / iRecCount);
                             }
                         }
                         else
@@ -1149,8 +1149,8 @@ namespace MelreRia.CommModule
             int iCnt = oListFill.Count;
             FillDataInfo oInfo;
             object oVal;
-            double pVal;
-            int ct = 0;
+            double dTmp;
+            int iNumType = 0;
             for (int i = 0; i < iCnt; i++)
             {
                 oInfo = oListFill[i];
@@ -1193,7 +1193,7 @@ namespace MelreRia.CommModule
                     oVal = iSN.ToString();
                 }
 
-                ct = cllMain.GetCellNumType(oInfo.iFillCol, oInsert.iRow, oInfo.iSheet);
+                iNumType = cllMain.GetCellNumType(oInfo.iFillCol, oInsert.iRow, oInfo.iSheet);
                 if (Convert.IsDBNull(oVal) || oVal == null)
                 {
                     oVal = string.Empty;
@@ -1206,7 +1206,7 @@ namespace MelreRia.CommModule
                     // ListView values always arrive as text.
                     if (oInfo.iPrecision < 0)
                     {
-                        switch (ct)
+                        switch (iNumType)
                         {
                             case 0:
                             case 7:
@@ -1214,9 +1214,9 @@ namespace MelreRia.CommModule
                                 break;
                         }
                     }
-                    if (bConvert && oVal is string && double.TryParse(oVal.ToString(), out pVal))
+                    if (bConvert && oVal is string && double.TryParse(oVal.ToString(), out dTmp))
                     {
-                        oVal = pVal;
+                        oVal = dTmp;
                     }
                 }
 
@@ -1674,7 +1674,7 @@ namespace MelreRia.CommModule
             bool ismerge;
             int iMEndRow = -1, iMEndCol = -1, iMStartRow = -1, iMStartCol = -1;
             int iFieldInx;
-            short iPrecisin;
+            short iPrecision;
             int iPos, iPos2;
             string s, sTmp, sSub;
             char c1, c2;
@@ -1727,7 +1727,7 @@ namespace MelreRia.CommModule
                                 else if (c1 == '@')//从数据集中取数据
                                 {
                                     iFieldInx = -1;
-                                    iPrecisin = -1;
+                                    iPrecision = -1;
                                     sTmp = s.Substring(3);
                                     if (oData != null)
                                     {
@@ -1740,9 +1740,9 @@ namespace MelreRia.CommModule
                                             if (iPos >= 0)
                                             {
                                                 sSub = sTmp.Substring(iPos + 1, sTmp.Length - 2 - iPos);
-                                                if (!short.TryParse(sSub, out iPrecisin))
+                                                if (!short.TryParse(sSub, out iPrecision))
                                                 {
-                                                    iPrecisin = -1;
+                                                    iPrecision = -1;
                                                 }
                                                 sTmp = sTmp.Substring(0, iPos);
                                             }
@@ -1765,7 +1765,7 @@ namespace MelreRia.CommModule
                                         else
                                         {
                                             bConvert = true;
-                                            if (iPrecisin < 0)
+                                            if (iPrecision < 0)
                                             {
                                                 switch (iNumType)
                                                 {
@@ -1783,9 +1783,9 @@ namespace MelreRia.CommModule
 
                                         if (IsReal(oVal))
                                         {
-                                            if (iPrecisin >= 0)
+                                            if (iPrecision >= 0)
                                             {
-                                                cllMain.D(k, j, iSheet, Math.Round(Convert.ToDouble(oVal), iPrecisin));
+                                                cllMain.D(k, j, iSheet, Math.Round(Convert.ToDouble(oVal), iPrecision));
                                             }
                                             else
                                             {
