@@ -76,7 +76,7 @@ namespace MelreRia.CommModule
 			{
 				if (this.tvTreeView.SelectedNode != null)
 				{
-					if (this.btnSelect.Text == GetSelectNodeText())
+					if (this.cmbSelect.Text == GetSelectNodeText())
 					{
 						return this.tvTreeView.SelectedNode;
 					}
@@ -122,10 +122,10 @@ namespace MelreRia.CommModule
 		[Category("外观")]
 		public override string Text
 		{
-			get { return this.btnSelect.Text; }
+			get { return this.cmbSelect.Text; }
 			set
 			{
-				this.btnSelect.Text = value;
+				this.cmbSelect.Text = value;
 			}
 		}
 
@@ -193,14 +193,14 @@ namespace MelreRia.CommModule
 			InitializeComponent();
 
 			this.pnlBack = new Panel();
-			this.btnSelect = new ComboBox();
-			this.btnSelect.DropDownStyle = ComboBoxStyle.DropDown;
+			this.cmbSelect = new ComboBox();
+			this.cmbSelect.DropDownStyle = ComboBoxStyle.DropDown;
 			// A height of 1 keeps the combo box's own list from showing, so only the tree form
 			// drops down.
-			this.btnSelect.DropDownHeight = 1;
-			this.btnSelect.DropDown += new EventHandler(this.ToggleTreeView);
-			this.btnSelect.MouseDown += new MouseEventHandler(this.Box_MouseDown);
-			this.btnSelect.TextChanged += new EventHandler(this.SelectedValue_TextChanged);
+			this.cmbSelect.DropDownHeight = 1;
+			this.cmbSelect.DropDown += new EventHandler(this.ToggleTreeView);
+			this.cmbSelect.MouseDown += new MouseEventHandler(this.Box_MouseDown);
+			this.cmbSelect.TextChanged += new EventHandler(this.SelectedValue_TextChanged);
 
 			this.lblSizingGrip = new LabelEx();
 			this.lblSizingGrip.Size = new Size(9, 9);
@@ -235,7 +235,7 @@ namespace MelreRia.CommModule
 			this.pnlTree.Controls.Add(this.lblSizingGrip);
 			this.pnlTree.Controls.Add(this.tvTreeView);
 			this.frmTreeView.Controls.Add(this.pnlTree);
-			this.pnlBack.Controls.Add(this.btnSelect);
+			this.pnlBack.Controls.Add(this.cmbSelect);
 			this.Controls.Add(this.pnlBack);
 		}
 
@@ -246,7 +246,7 @@ namespace MelreRia.CommModule
 		/// <param name="e"></param>
 		private void Box_MouseDown(object sender, MouseEventArgs e)
 		{
-			this.btnSelect.DroppedDown = false;
+			this.cmbSelect.DroppedDown = false;
 		}
 
 		/// <summary>
@@ -258,7 +258,7 @@ namespace MelreRia.CommModule
 		{
 			// Typing text that differs from the selected node clears the selection, so
 			// SelectedNode never reports a stale node.
-			if (this.btnSelect.Text != this.GetSelectNodeText())
+			if (this.cmbSelect.Text != this.GetSelectNodeText())
 			{
 				this.tvTreeView.SelectedNode = null;
 			}
@@ -306,11 +306,11 @@ namespace MelreRia.CommModule
 				this.frmTreeView.Visible = true;
 				this.frmTreeView.BringToFront();
 				// 确保选择节点与组合框文本一致（用户编辑输入可能导致不一致）
-				if (this.btnSelect.Text != this.GetSelectNodeText())
+				if (this.cmbSelect.Text != this.GetSelectNodeText())
 				{
 					// Type 1 matches on node text without regard to case; null is returned when
 					// nothing matches, which clears the selection.
-					this.tvTreeView.SelectedNode = this.FindNode(this.btnSelect.Text, _absoluteChildrenSelectableOnly, 1);
+					this.tvTreeView.SelectedNode = this.FindNode(this.cmbSelect.Text, _absoluteChildrenSelectableOnly, 1);
 				}
 				this.RelocateGrip();
 			}
@@ -478,16 +478,16 @@ namespace MelreRia.CommModule
 		/// <param name="e"></param>
 		private void TreeViewLostFocus(object sender, EventArgs e)
 		{
-			Rectangle r = btnSelect.ClientRectangle;
+			Rectangle r = cmbSelect.ClientRectangle;
 			//调整为按钮的实际可用区域
-			if (btnSelect.DropDownStyle == ComboBoxStyle.DropDown)
+			if (cmbSelect.DropDownStyle == ComboBoxStyle.DropDown)
 			{
 				// reserve space for the actual drop-down button
 				r.X = r.Right - GetSystemMetrics(SM_CXVSCROLL);
 				r.Width = GetSystemMetrics(SM_CXVSCROLL);
 			}
 			// A click that moves focus anywhere else closes the popup.
-			if (!btnSelect.RectangleToScreen(r).Contains(Cursor.Position))
+			if (!cmbSelect.RectangleToScreen(r).Contains(Cursor.Position))
 			{
 				frmTreeView.Visible = false;
 			}
@@ -500,7 +500,7 @@ namespace MelreRia.CommModule
 		/// <param name="e"></param>
 		private void TreeViewNodeSelect(object sender, EventArgs e)
 		{
-			btnSelect.Text = this.GetSelectNodeText();
+			cmbSelect.Text = this.GetSelectNodeText();
 			frmTreeView.Visible = false;
 		}
 
@@ -553,7 +553,7 @@ namespace MelreRia.CommModule
 		#region 内部变量
 		private System.Windows.Forms.Panel pnlBack;
 		private System.Windows.Forms.Panel pnlTree;
-		private System.Windows.Forms.ComboBox btnSelect;
+		private System.Windows.Forms.ComboBox cmbSelect;
 		private System.Windows.Forms.TreeView tvTreeView;
 		private LabelEx lblSizingGrip;
 		private System.Windows.Forms.Form frmTreeView;
@@ -573,10 +573,10 @@ namespace MelreRia.CommModule
 		{
 			// The control is always as tall as the combo box; the designer height of 226 is
 			// overridden on each layout.
-			this.Height = this.btnSelect.Height;
+			this.Height = this.cmbSelect.Height;
 			this.pnlBack.Size = new Size(this.Width, this.Height);
-			this.btnSelect.Location = new Point(0, 0);
-			this.btnSelect.Width = this.Width;
+			this.cmbSelect.Location = new Point(0, 0);
+			this.cmbSelect.Width = this.Width;
 
 			// The popup follows the control's width and keeps the tree's current height, which
 			// starts at 240, plus the grip's row below it.
