@@ -101,25 +101,25 @@ namespace MelreRia.CommModule
             if (m_sw == null)
                 throw new Exception("记录文件已关闭，无法写入信息");
 
-            string sTemp2;
+            string sPrefix;
             switch (level)
             {
                 case ItemLevel.Warning:
-                    sTemp2 = ">>>(警告)";
+                    sPrefix = ">>>(警告)";
                     break;
                 case ItemLevel.Error:
-                    sTemp2 = ">>>(错误)";
+                    sPrefix = ">>>(错误)";
                     break;
                 case ItemLevel.Info:
                 default:
-                    sTemp2 = ">>>(提示)";
+                    sPrefix = ">>>(提示)";
                     break;
             }
 
             if (bDate)      //增加日期识别串
-                sTemp2 += System.DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss]");
+                sPrefix += System.DateTime.Now.ToString("[yyyy-MM-dd HH:mm:ss]");
 
-            m_sw.WriteLine(sTemp2 + sText);
+            m_sw.WriteLine(sPrefix + sText);
             ++m_iItemCount;
         }
 
@@ -133,7 +133,7 @@ namespace MelreRia.CommModule
             if (m_sw != null)
                 throw new Exception("记录文件还未关闭，无法读取内容");
 
-            string sTemp = string.Empty;
+            string sContent = string.Empty;
             StreamReader pReader = null;
 
             // m_lEnd stays -1 until Close, so a log that was never closed reads back as an empty
@@ -155,14 +155,14 @@ namespace MelreRia.CommModule
 
                     byte[] bytes = new byte[lLength];
                     pReader.BaseStream.Read(bytes, 0, bytes.Length);
-                    sTemp = pReader.CurrentEncoding.GetString(bytes);
+                    sContent = pReader.CurrentEncoding.GetString(bytes);
                 }
             }
 
             if (pReader != null)
                 pReader.Close();
 
-            return sTemp;
+            return sContent;
         }
 
         /// <summary>
