@@ -73,18 +73,18 @@ namespace MelreRia.CommModule
 
             // Non-ASCII characters become '?' before hashing, so different non-ASCII strings of
             // the same length hash alike.
-            byte[] sor = new ASCIIEncoding().GetBytes(strSource);
+            byte[] bySource = new ASCIIEncoding().GetBytes(strSource);
             MD5 md5 = MD5.Create();
 
-            byte[] result = md5.ComputeHash(sor);
-            StringBuilder strbul = new StringBuilder();
+            byte[] result = md5.ComputeHash(bySource);
+            StringBuilder sbHash = new StringBuilder();
             for (int i = 0; i < result.Length; i++)
             {
                 // "X" drops leading zeros, so byte 0x0A gives "A" and the result can be shorter
                 // than 32 characters.
-                strbul.Append(result[i].ToString("X"));
+                sbHash.Append(result[i].ToString("X"));
             }
-            return strbul.ToString();
+            return sbHash.ToString();
         }
 
         public static object LoadObject(string sPathName, string sClassName)
@@ -103,9 +103,7 @@ namespace MelreRia.CommModule
                 assembly = Assembly.LoadFrom(sPathName);              
             }
 
-            object obj = assembly.CreateInstance(sClassName, true);
-
-            return obj;
+            return assembly.CreateInstance(sClassName, true);
         }
 
         /// <summary>
@@ -605,8 +603,7 @@ namespace MelreRia.CommModule
                 sParam = "/sys=" + sSubsysName;
             pInfo.Arguments = sParam;
 
-            Process pPcs = Process.Start(pInfo);
-            return (pPcs != null);
+            return (Process.Start(pInfo) != null);
         }
 
         public static string ToXmlString(string sSrc)
