@@ -299,7 +299,7 @@ namespace MelreRia.CommModule
             {
                 // The 'as' cast yields null if another IComparer type is installed, and sorter.eq
                 // would then throw.
-                ListViewItemComparer sorter = ((object)lsv.ListViewItemSorter) as ListViewItemComparer;
+                ListViewItemComparer sorter = lsv.ListViewItemSorter as ListViewItemComparer;
                 if (!sorter.eq(column))
                 {
                     lsv.ListViewItemSorter = new ListViewItemComparer(column);
