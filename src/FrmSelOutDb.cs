@@ -70,14 +70,14 @@ namespace MelreRia.CommModule
 				// becomes 2|4, so 3 gives 7; with neither bit set, 0xFFFF allows every type.
 				int type = 0;
 				if ((value & 1) != 0)
-					type |= 1;
+					type |= (int)ValidDatabaseType.ACCESS;
 				if ((value & 2) != 0)
 				{
-					type |= 4;
-					type |= 2;
+					type |= (int)ValidDatabaseType.ORACLE;
+					type |= (int)ValidDatabaseType.SQLSERVER;
 				}
 				if (type == 0)
-					type = 0xFFFF;
+					type = (int)ValidDatabaseType.ALL;
 				dbcInfo1.ValidDbType = type;
 			}
 		}
@@ -121,11 +121,11 @@ namespace MelreRia.CommModule
 				if (m_pConnWork == null && !OpenDatabase())
 					return false;
 				cmbFeatDset.Items.Clear();
-				IEnumDatasetName pEunmName = m_pConnWork.get_DatasetNames(esriDatasetType.esriDTFeatureDataset);
+				IEnumDatasetName pEnumName = m_pConnWork.get_DatasetNames(esriDatasetType.esriDTFeatureDataset);
 				// 添加默认的无要素集
 				cmbFeatDset.Items.Add(Utility.TransDatasetName(null, true));
 				IDatasetName pName;
-				while ((pName = pEunmName.Next()) != null)
+				while ((pName = pEnumName.Next()) != null)
 				{
 					if (DatasetValid(pName))
 						cmbFeatDset.Items.Add(pName.Name);
