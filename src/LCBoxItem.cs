@@ -8,7 +8,7 @@ namespace MelreRia.CommModule
     public class LCBoxItem
     {
         private string i_sText;
-        private object i_oValue;
+        private object i_oTag;
 
         /// <summary>
         /// 默认构造器
@@ -37,7 +37,7 @@ namespace MelreRia.CommModule
                 this.i_sText = string.Empty;
             else
                 this.i_sText = sText;
-            this.i_oValue = oTag;
+            this.i_oTag = oTag;
         }
 
         /// <summary>
@@ -47,11 +47,11 @@ namespace MelreRia.CommModule
         {
             get
             {
-                return this.i_oValue;
+                return this.i_oTag;
             }
             set
             {
-                this.i_oValue = value;
+                this.i_oTag = value;
             }
         }
         /// <summary>
@@ -63,10 +63,10 @@ namespace MelreRia.CommModule
             {
                 // Value falls back to the display text unless the tag is a string. Non-string tags
                 // (numbers, objects) are never shown through Value.
-                if (this.i_oValue == null || !(this.i_oValue is string))
+                if (this.i_oTag == null || !(this.i_oTag is string))
                     return this.i_sText;
                 else
-                    return this.i_oValue.ToString();
+                    return this.i_oTag.ToString();
             }
         }
         /// <summary>
