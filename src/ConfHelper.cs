@@ -513,10 +513,10 @@ namespace MelreRia.CommModule
         /// <remarks></remarks>
         public static string SBScale
         {
-            get { return m_mSBScale; }
+            get { return m_sSBScale; }
             set
             {
-                m_mSBScale = value;
+                m_sSBScale = value;
 
                 // Opens the storage under "LMS", the store of the other session values
                 // (ModCommon.UserTable), when no handle exists yet.
@@ -528,11 +528,11 @@ namespace MelreRia.CommModule
                         m_VarShar.Open("LMS", 0);
                     }
 
-                    m_VarShar.PutVar("m_SBScale", emVarShareValueType.VT_STRING, m_mSBScale);
+                    m_VarShar.PutVar("m_SBScale", emVarShareValueType.VT_STRING, m_sSBScale);
                 }
             }
         }
-        static string m_mSBScale = string.Empty;
+        static string m_sSBScale = string.Empty;
 
         /// <summary>
         /// 修饰比例尺
