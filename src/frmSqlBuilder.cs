@@ -263,12 +263,12 @@ namespace MelreRia.CommModule
             {
                 return;
             }
-            object obj = ((ListBox)sender).SelectedItem;
-            if (obj == null)
+            object oItem = ((ListBox)sender).SelectedItem;
+            if (oItem == null)
             {
                 return;
             }
-            string strText = obj.ToString();
+            string strText = oItem.ToString();
             // This strips the description, so "Abs({数值}) - 取绝对值" becomes "Abs({^})" with the caret
             // inside the brackets. Only the first {...} becomes the marker, and <...> parts stay
             // as typed text.
