@@ -1980,12 +1980,12 @@ namespace MelreRia.CommModule
         /// </summary>
         private void FillMarcoText(string sText, int icx, int irx, int iSheet)
         {
-            char s = sText[3];
-            if (s == 'D')//date
+            char cMacro = sText[3];
+            if (cMacro == 'D')//date
             {
                 cllMain.S(icx, irx, iSheet, DateTime.Today.ToString("yyyy年MM月dd日"));
             }
-            else if (s == 'U')//user name
+            else if (cMacro == 'U')//user name
             {
                 cllMain.S(icx, irx, iSheet, ConfHelper.UserName);
             }
