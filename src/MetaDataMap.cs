@@ -59,9 +59,9 @@ namespace MelreRia.CommModule
             IFeatureCursor cur = fc.Search(query, true);
             try
             {
-                IFeature p;
-                while ((p = cur.NextFeature()) != null)
-                { p.Delete(); }
+                IFeature feature;
+                while ((feature = cur.NextFeature()) != null)
+                { feature.Delete(); }
             }
             finally
             { if (Marshal.IsComObject(cur)) Marshal.ReleaseComObject(cur); }
@@ -133,7 +133,7 @@ namespace MelreRia.CommModule
 
 				IDataset ds = null;
 				IEnumDataset ed = null;
-				int num = 0;
+				int delCount = 0;
 
 				if (msgLog != null)
 				{ msgLog("开始删除", (int)ProcessType.pbsMarquee, null); }
@@ -148,19 +148,19 @@ namespace MelreRia.CommModule
 						if (datasetName == dbNameUp)
 						{//if DatasetName == dbname, delete it's sub table first
 							IFeatureDataset fds = (IFeatureDataset)ds;
-							IEnumDataset ed1 = fds.Subsets;
-							ed1.Reset();
-							IDataset ds1;
-							while ((ds1 = ed1.Next()) != null)
+							IEnumDataset edSub = fds.Subsets;
+							edSub.Reset();
+							IDataset dsSub;
+							while ((dsSub = edSub.Next()) != null)
 							{
 								// A subset that is no table, such as a topology, holds no rows to delete.
-								if (!(ds1 is ITable))
+								if (!(dsSub is ITable))
 								{ continue; }
 
 								if (msgLog != null)
-								{ msgLog("删除：" + MapHelper.NameNoPrefix(ds1.BrowseName), (int)ProcessType.pbsNormal, (++num).ToString()); }
+								{ msgLog("删除：" + MapHelper.NameNoPrefix(dsSub.BrowseName), (int)ProcessType.pbsNormal, (++delCount).ToString()); }
 
-								(ds1 as ITable).DeleteSearchedRows(queryFilter);
+								(dsSub as ITable).DeleteSearchedRows(queryFilter);
 							}
 
 							break;
@@ -182,7 +182,7 @@ namespace MelreRia.CommModule
 						if (datasetName.IndexOf(dbNameUp) == 0)
 						{
 							if (msgLog != null)
-							{ msgLog("删除：" + datasetName, (int)ProcessType.pbsNormal, (++num).ToString()); }
+							{ msgLog("删除：" + datasetName, (int)ProcessType.pbsNormal, (++delCount).ToString()); }
 
 							(ds as ITable).DeleteSearchedRows(queryFilter);
 						}
@@ -229,7 +229,7 @@ namespace MelreRia.CommModule
 
 			IDataset ds = null;
 			IEnumDataset ed = null;
-			int num = 0;
+			int delCount = 0;
 			if(msgLog != null)
 			{ msgLog("开始删除", (int)ProcessType.pbsMarquee, null); }
 
@@ -244,7 +244,7 @@ namespace MelreRia.CommModule
 					while ((ds = ed.Next()) != null)
 					{
 						if (msgLog != null)
-						{ msgLog("删除：" + MapHelper.NameNoPrefix(ds.BrowseName), (int)ProcessType.pbsNormal, (++num).ToString()); }
+						{ msgLog("删除：" + MapHelper.NameNoPrefix(ds.BrowseName), (int)ProcessType.pbsNormal, (++delCount).ToString()); }
 
 						ds.Delete();
 					}
@@ -254,7 +254,7 @@ namespace MelreRia.CommModule
 					while ((ds = ed.Next()) != null)
 					{
 						if (msgLog != null)
-						{ msgLog("删除：" + MapHelper.NameNoPrefix(ds.BrowseName), (int)ProcessType.pbsNormal, (++num).ToString()); }
+						{ msgLog("删除：" + MapHelper.NameNoPrefix(ds.BrowseName), (int)ProcessType.pbsNormal, (++delCount).ToString()); }
 
 						ds.Delete();
 					}
@@ -267,7 +267,7 @@ namespace MelreRia.CommModule
 					while ((ds = ed.Next()) != null)
 					{
 						if (msgLog != null)
-						{ msgLog("删除：" + MapHelper.NameNoPrefix(ds.BrowseName), (int)ProcessType.pbsNormal, (++num).ToString()); }
+						{ msgLog("删除：" + MapHelper.NameNoPrefix(ds.BrowseName), (int)ProcessType.pbsNormal, (++delCount).ToString()); }
 
 						ds.Delete();
 					}
@@ -288,7 +288,7 @@ namespace MelreRia.CommModule
 						if (datasetName == dbNameUp)
 						{
 							if (msgLog != null)
-							{ msgLog("删除：" + datasetName, (int)ProcessType.pbsNormal, (++num).ToString()); }
+							{ msgLog("删除：" + datasetName, (int)ProcessType.pbsNormal, (++delCount).ToString()); }
 
 							// Deleting the feature dataset also removes the feature classes inside
 							// it, so the loop stops at the first exact name match.
@@ -309,7 +309,7 @@ namespace MelreRia.CommModule
 						if (datasetName.IndexOf(dbNameUp) == 0)//比如dbNameUp为CL, 则datasetName= CL_ANN也将被删除...
 						{
 							if (msgLog != null)
-							{ msgLog("删除：" + datasetName, (int)ProcessType.pbsNormal, (++num).ToString()); }
+							{ msgLog("删除：" + datasetName, (int)ProcessType.pbsNormal, (++delCount).ToString()); }
 
 							ds.Delete();
 						}
@@ -326,7 +326,7 @@ namespace MelreRia.CommModule
 						if (datasetName.IndexOf(dbNameUp) == 0)
 						{
 							if (msgLog != null)
-							{ msgLog("删除：" + datasetName, (int)ProcessType.pbsNormal, (++num).ToString()); }
+							{ msgLog("删除：" + datasetName, (int)ProcessType.pbsNormal, (++delCount).ToString()); }
 
 							ds.Delete();
 						}
@@ -818,7 +818,7 @@ namespace MelreRia.CommModule
         public static List<MetaDataAttachDb> getAllItem(string sDataType)
 		{
 			List<MetaDataAttachDb> itemList = new List<MetaDataAttachDb>();
-			ITable metaInfoList = MetaTable();
+			ITable metaTable = MetaTable();
 
 			IQueryFilter queryFilter = null;
 			if (!string.IsNullOrEmpty(sDataType))
@@ -828,7 +828,7 @@ namespace MelreRia.CommModule
 				// comma-separated list of type values.
 				queryFilter.WhereClause = "Type in (" + sDataType + ")";
 			}
-			using (GisCursorWrap curItemList = new GisCursorWrap(metaInfoList.Search(queryFilter, true)))
+			using (GisCursorWrap curItemList = new GisCursorWrap(metaTable.Search(queryFilter, true)))
 			{
 				IRow row;
 				while ((row = curItemList.Cursor.NextRow()) != null)
