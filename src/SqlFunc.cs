@@ -98,8 +98,7 @@ namespace MelreRia.CommModule
         /// <returns></returns>
         public string Func_InStr(string sSrc, string sFind)
         {
-            DatabaseType e = DatabaseType;
-            switch (e )
+            switch (DatabaseType)
             {
                 case DatabaseType.SqlServer:
                     return "CHARINDEX(" + sFind + "," + sSrc + ")";
@@ -250,8 +249,7 @@ namespace MelreRia.CommModule
         /// <returns></returns>
         public string Func_Mid(string sSrc, int iStart, int iLength)
         {
-            DatabaseType e = DatabaseType;
-            switch (e)
+            switch (DatabaseType)
             {
                 case DatabaseType.SqlServer:
                     return "SUBSTRING(" + sSrc + "," + iStart + "," + iLength + ")";
@@ -535,7 +533,7 @@ namespace MelreRia.CommModule
         private bool IsInString(string sSrc, int iIn)
         {
             if (string.IsNullOrEmpty(sSrc))
-                return iIn == 0 ? false : true;
+                return iIn != 0;
 
             for (int i = sSrc.Length - 1; i >= 0; i--)
             {
@@ -543,7 +541,7 @@ namespace MelreRia.CommModule
                     iIn++;
             }
 
-            return iIn % 2 == 0 ? false : true;
+            return iIn % 2 != 0;
         }
 
         /// <summary>
