@@ -293,12 +293,12 @@ namespace MelreRia.CommModule
             pField = pFClassTempl.Fields.get_Field(pFClassTempl.FindField(pFClassTempl.ShapeFieldName));
             pMyFld = (IFieldEdit2)createShapeField(((IGeoDataset)pFClassTempl).SpatialReference, pFClassTempl.ShapeType);
             pMyFld.Name = pField.Name;
-            IGeometryDefEdit pGeoDef = (IGeometryDefEdit)((IField)pMyFld).GeometryDef;
+            IGeometryDefEdit pGeoDef = (IGeometryDefEdit)pMyFld.GeometryDef;
             pGeoDef.HasZ = pField.GeometryDef.HasZ;
             pGeoDef.HasM = pField.GeometryDef.HasM;
             pFldsEdit.AddField(pMyFld);
 
-            return (IFields)pFldsEdit;
+            return pFldsEdit;
         }
 
 

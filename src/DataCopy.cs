@@ -182,7 +182,7 @@ namespace MelreRia.CommModule
                                     ovTmp = 0;
                             }
 
-                            pToFeat.set_Value((int)iarrAPos[i], ovTmp);
+                            pToFeat.set_Value(iarrAPos[i], ovTmp);
                         }
 
                     // i again equals iSrcFldCount after the field loop, so this reads the trailing

@@ -324,7 +324,7 @@ namespace MelreRia.CommModule
         {
             get
             {
-                return (IWorkspace)WorkspaceManage.openWorkspace(MetaRow);
+                return WorkspaceManage.openWorkspace(MetaRow);
             }
         }
 
