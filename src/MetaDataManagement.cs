@@ -193,11 +193,10 @@ namespace MelreRia.CommModule
         public static IEnumerable<string> EnumMangementFeatureClassNames()
         {
             string sFeatureClassNames = ConfigurationManager.AppSettings["FeatureClassNames"];
-            string[] fieldNames = sFeatureClassNames.Split(',');
-            for (int iIndex = 0; iIndex < fieldNames.Length; iIndex++)
+            string[] arrClassNames = sFeatureClassNames.Split(',');
+            for (int iIndex = 0; iIndex < arrClassNames.Length; iIndex++)
             {
-                string fieldName = fieldNames[iIndex];
-                yield return fieldName;
+                yield return arrClassNames[iIndex];
             }
         }
     }
