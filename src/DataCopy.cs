@@ -144,10 +144,10 @@ namespace MelreRia.CommModule
                         }
                         else
                         {
-                            IArea arc = pFromFeat.Shape as IArea;
-                            if (arc != null)
+                            IArea pArea = pFromFeat.Shape as IArea;
+                            if (pArea != null)
                             {
-                                dblValidValue = arc.Area;
+                                dblValidValue = pArea.Area;
                             }
                             else
                             {
