@@ -848,7 +848,7 @@ namespace MelreRia.CommModule
             Identity identity = new Identity();
             identity.in_features = inputAbsPath;
             identity.identity_features = identityAbsPath;
-            identity.join_attributes = joinAttr; ;
+            identity.join_attributes = joinAttr;
             identity.cluster_tolerance = tolerance;
             identity.out_feature_class = getAbsPath(outWs, outName);
             // KEEP_RELATIONSHIPS makes the tool carry over the left and right polygon attributes
@@ -925,8 +925,8 @@ namespace MelreRia.CommModule
                 throw new Exception("参数无效：要素类为空");
             }
 
-            string getTorPath = getAbsPath(sourceFetClass);
-            string mtorPath = getAbsPath(clipFetClass);
+            string srSourcePath = getAbsPath(sourceFetClass);
+            string srClipPath = getAbsPath(clipFetClass);
 
             if (string.IsNullOrEmpty(outName))
             {
@@ -953,8 +953,8 @@ namespace MelreRia.CommModule
             Geoprocessor gp = new Geoprocessor();
             gp.OverwriteOutput = true;
             ESRI.ArcGIS.AnalysisTools.Clip clip = new ESRI.ArcGIS.AnalysisTools.Clip();
-            clip.in_features = getTorPath;
-            clip.clip_features = mtorPath;
+            clip.in_features = srSourcePath;
+            clip.clip_features = srClipPath;
             clip.cluster_tolerance = tolerance;
             clip.out_feature_class = outPath;
 
@@ -1467,7 +1467,7 @@ namespace MelreRia.CommModule
             CopyRows pCopyRows = new CopyRows();
             pCopyRows.in_rows = srInput;
             pCopyRows.out_table = srOutput;
-            IGeoProcessorResult result = (IGeoProcessorResult)gp.Execute(pCopyRows, null); ;
+            IGeoProcessorResult result = (IGeoProcessorResult)gp.Execute(pCopyRows, null);
 
             if (result == null)
             {
