@@ -281,13 +281,13 @@ namespace MelreRia.CommModule
             //循環類型
             int idx_name = dicTable.FindField("MC");
             int idx_code = dicTable.FindField("DM");
-            int lenth = 0;
+            int maxLength = 0;
             foreach (KeyValuePair<string, string> pairItem in getMapping())
             {
                 // LX is compared as a number, unquoted, while the type stored in each item stays a
                 // string.
                 qfilter.WhereClause = string.Format("LX = {0}", pairItem.Value);
-                lenth = getLenthFromType(pairItem.Value);
+                maxLength = getLengthFromType(pairItem.Value);
                 ICursor fc = dicTable.Search(qfilter, true);
                 try
                 {
@@ -299,8 +299,8 @@ namespace MelreRia.CommModule
                         string curCode = (string)oDM;
                         // Codes longer than the type's length are cut, e.g. a "43" code
                         // "110101000" becomes "110101". Shorter codes are kept as they are.
-                        if (curCode.Length > lenth)
-                            curCode = curCode.Substring(0, lenth);
+                        if (curCode.Length > maxLength)
+                            curCode = curCode.Substring(0, maxLength);
                         TripleClass td_item = new TripleClass(f.get_Value(idx_name), curCode, pairItem.Value);
                         add2DataDic(td_item);
                     }
@@ -340,7 +340,7 @@ namespace MelreRia.CommModule
             }
         }
 
-        private int getLenthFromType(string oldType)
+        private int getLengthFromType(string oldType)
         {
             switch (oldType)
             {
@@ -422,12 +422,12 @@ namespace MelreRia.CommModule
                     if (xzqdm4used.ContainsKey(xzqdm)) continue;
 
                     //類型由編碼長度決定
-                    string sde_type = getTypeFromXZQDM(xzqdm);
-                    if (string.IsNullOrEmpty(sde_type)) continue;
+                    string xzq_type = getTypeFromXZQDM(xzqdm);
+                    if (string.IsNullOrEmpty(xzq_type)) continue;
 
                     rowBuf.set_Value(idx_name, xzqdm2name[xzqdm]);
                     rowBuf.set_Value(idx_code, xzqdm);
-                    rowBuf.set_Value(idx_type, sde_type);
+                    rowBuf.set_Value(idx_type, xzq_type);
                     insertCursor.InsertRow(rowBuf);
 
                     xzqdm4used[xzqdm] = true;
