@@ -909,17 +909,15 @@ namespace MelreRia.CommModule
         public static string FormatAdoConnString(string sDbIds, string sUser, string sPwd)
         {
             string connStr = string.Empty;
-            string sType; string sInstance; string sDbServer; string sSDEServer;
-            // Out values are filled in position order. Here sInstance receives the SDE server, and
-            // sSDEServer receives the database name or Oracle version.
-            DatabaseType dbType = GetDbInfoFromIds(sDbIds, out sType, out sInstance, out sDbServer, out sSDEServer);
+            string sType; string sSDEServer; string sDbServer; string sDbNameOraVer;
+            DatabaseType dbType = GetDbInfoFromIds(sDbIds, out sType, out sSDEServer, out sDbServer, out sDbNameOraVer);
             switch (dbType)
             {
                 case DatabaseType.SqlServer:
                     // The database part of the id becomes Initial Catalog. Types other than SQL
                     // Server and Oracle return an empty string.
                     connStr = string.Format("Password={0};Persist Security Info=True;User ID={1};" +
-                                            "Data Source={2};Initial Catalog={3}", sPwd, sUser, sDbServer, sSDEServer);
+                                            "Data Source={2};Initial Catalog={3}", sPwd, sUser, sDbServer, sDbNameOraVer);
                     break;
                 case DatabaseType.Oracle:
                     connStr = string.Format("Password={0};Persist Security Info=True;User ID={1};" +
