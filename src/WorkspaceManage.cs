@@ -142,8 +142,7 @@ namespace MelreRia.CommModule
             }
             // The opened workspace is not added to the cache here. Callers that want it reused
             // must pass it to addWorkspace.
-            IWorkspace workspace = workspaceFactory.Open(connectionProperties, 0);
-            return workspace;
+            return workspaceFactory.Open(connectionProperties, 0);
         }
         /// <summary>
         /// The existing file or folder whose path matches sPath without case, as on Windows, where
@@ -309,7 +308,7 @@ namespace MelreRia.CommModule
             {
                 queryCursor = getFeatureCursor(MapHelper.MainWorkspace, "LMS2REGSCOPE", null, oid.ToString(), 1);
             }
-            using (GisCursorWrap tfhRegCur = new GisCursorWrap(queryCursor))
+            using (GisCursorWrap queryCursorWrap = new GisCursorWrap(queryCursor))
             {
                 return loadWorkspace(queryCursor.NextFeature());
             }
@@ -331,7 +330,7 @@ namespace MelreRia.CommModule
             {
                 queryCursor = getFeatureCursor(MapHelper.MainWorkspace, "LMS2REGSCOPE", "MC", name, 1);  
             }
-            using (GisCursorWrap tfhRegCur = new GisCursorWrap(queryCursor))
+            using (GisCursorWrap queryCursorWrap = new GisCursorWrap(queryCursor))
             {
                 return loadWorkspace(queryCursor.NextFeature());
             }
@@ -429,8 +428,7 @@ namespace MelreRia.CommModule
                 default:
                     return null;
             }
-            IFeatureCursor cur = fcls.Search(iQFlt, false);
-            return cur;
+            return fcls.Search(iQFlt, false);
         }
         /// <summary>
         /// 取得工作空间的别名
