@@ -647,7 +647,7 @@ namespace MelreRia.CommModule
         /// One handler serves the connection text boxes and the version combo. The sender decides
         /// which item is reported, and nothing is examined when no one subscribes.
         /// </summary>
-        private void txtAccPath_TextChanged(object sender, EventArgs e)
+        private void ConnInfo_TextChanged(object sender, EventArgs e)
         {
             if (OnDbConnInfoChanged != null)
             {
@@ -1214,7 +1214,7 @@ namespace MelreRia.CommModule
             this.txtAccPath.Name = "txtAccPath";
             this.txtAccPath.Size = new System.Drawing.Size(232, 21);
             this.txtAccPath.TabIndex = 1;
-            this.txtAccPath.TextChanged += new System.EventHandler(this.txtAccPath_TextChanged);
+            this.txtAccPath.TextChanged += new System.EventHandler(this.ConnInfo_TextChanged);
             this.txtAccPath.KeyDown += new System.Windows.Forms.KeyEventHandler(this.txtAccPath_KeyDown);
             // 
             // panSqlserver
@@ -1241,7 +1241,7 @@ namespace MelreRia.CommModule
             this.txtSqlPwd.PasswordChar = '*';
             this.txtSqlPwd.Size = new System.Drawing.Size(180, 21);
             this.txtSqlPwd.TabIndex = 7;
-            this.txtSqlPwd.TextChanged += new System.EventHandler(this.txtAccPath_TextChanged);
+            this.txtSqlPwd.TextChanged += new System.EventHandler(this.ConnInfo_TextChanged);
             // 
             // txtSqlUser
             // 
@@ -1249,7 +1249,7 @@ namespace MelreRia.CommModule
             this.txtSqlUser.Name = "txtSqlUser";
             this.txtSqlUser.Size = new System.Drawing.Size(180, 21);
             this.txtSqlUser.TabIndex = 5;
-            this.txtSqlUser.TextChanged += new System.EventHandler(this.txtAccPath_TextChanged);
+            this.txtSqlUser.TextChanged += new System.EventHandler(this.ConnInfo_TextChanged);
             // 
             // txtSqlName
             // 
@@ -1257,7 +1257,7 @@ namespace MelreRia.CommModule
             this.txtSqlName.Name = "txtSqlName";
             this.txtSqlName.Size = new System.Drawing.Size(180, 21);
             this.txtSqlName.TabIndex = 3;
-            this.txtSqlName.TextChanged += new System.EventHandler(this.txtAccPath_TextChanged);
+            this.txtSqlName.TextChanged += new System.EventHandler(this.ConnInfo_TextChanged);
             // 
             // txtSqlAddr
             // 
@@ -1265,7 +1265,7 @@ namespace MelreRia.CommModule
             this.txtSqlAddr.Name = "txtSqlAddr";
             this.txtSqlAddr.Size = new System.Drawing.Size(180, 21);
             this.txtSqlAddr.TabIndex = 1;
-            this.txtSqlAddr.TextChanged += new System.EventHandler(this.txtAccPath_TextChanged);
+            this.txtSqlAddr.TextChanged += new System.EventHandler(this.ConnInfo_TextChanged);
             // 
             // lblSqlPwd
             // 
@@ -1335,7 +1335,7 @@ namespace MelreRia.CommModule
             this.cmbOraVersion.Name = "cmbOraVersion";
             this.cmbOraVersion.Size = new System.Drawing.Size(66, 20);
             this.cmbOraVersion.TabIndex = 5;
-            this.cmbOraVersion.TextChanged += new System.EventHandler(this.txtAccPath_TextChanged);
+            this.cmbOraVersion.TextChanged += new System.EventHandler(this.ConnInfo_TextChanged);
             // 
             // txtOraPwd
             // 
@@ -1344,7 +1344,7 @@ namespace MelreRia.CommModule
             this.txtOraPwd.PasswordChar = '*';
             this.txtOraPwd.Size = new System.Drawing.Size(180, 21);
             this.txtOraPwd.TabIndex = 11;
-            this.txtOraPwd.TextChanged += new System.EventHandler(this.txtAccPath_TextChanged);
+            this.txtOraPwd.TextChanged += new System.EventHandler(this.ConnInfo_TextChanged);
             // 
             // txtOraPort
             // 
@@ -1354,7 +1354,7 @@ namespace MelreRia.CommModule
             this.txtOraPort.TabIndex = 3;
             this.txtOraPort.Text = "1521";
             this.ttpPrompt.SetToolTip(this.txtOraPort, "默认端口号为“1521”，一般不需要修改");
-            this.txtOraPort.TextChanged += new System.EventHandler(this.txtAccPath_TextChanged);
+            this.txtOraPort.TextChanged += new System.EventHandler(this.ConnInfo_TextChanged);
             // 
             // txtOraName
             // 
@@ -1362,7 +1362,7 @@ namespace MelreRia.CommModule
             this.txtOraName.Name = "txtOraName";
             this.txtOraName.Size = new System.Drawing.Size(180, 21);
             this.txtOraName.TabIndex = 7;
-            this.txtOraName.TextChanged += new System.EventHandler(this.txtAccPath_TextChanged);
+            this.txtOraName.TextChanged += new System.EventHandler(this.ConnInfo_TextChanged);
             // 
             // txtOraUser
             // 
@@ -1370,7 +1370,7 @@ namespace MelreRia.CommModule
             this.txtOraUser.Name = "txtOraUser";
             this.txtOraUser.Size = new System.Drawing.Size(180, 21);
             this.txtOraUser.TabIndex = 9;
-            this.txtOraUser.TextChanged += new System.EventHandler(this.txtAccPath_TextChanged);
+            this.txtOraUser.TextChanged += new System.EventHandler(this.ConnInfo_TextChanged);
             // 
             // lblOraPort
             // 
@@ -1387,7 +1387,7 @@ namespace MelreRia.CommModule
             this.txtOraAddr.Name = "txtOraAddr";
             this.txtOraAddr.Size = new System.Drawing.Size(180, 21);
             this.txtOraAddr.TabIndex = 1;
-            this.txtOraAddr.TextChanged += new System.EventHandler(this.txtAccPath_TextChanged);
+            this.txtOraAddr.TextChanged += new System.EventHandler(this.ConnInfo_TextChanged);
             // 
             // lblOraName
             // 
