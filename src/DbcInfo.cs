@@ -818,11 +818,11 @@ namespace MelreRia.CommModule
             iMw = this.txtSqlAddr.Location.X + this.txtSqlAddr.Width + 6;
             int iRow = this.Width / iMw;
             int txtPosSql_X = this.txtSqlAddr.Location.X;
-            int lblPos_Y = this.txtSqlAddr.Location.Y;
+            int txtPos_Y = this.txtSqlAddr.Location.Y;
             // This is the right edge of the address label. Every other label is right-aligned to
             // it by subtracting its own width.
-            int txtPosSql_Y = this.lblSqlAddr.Location.X + this.lblSqlAddr.Size.Width;
-            int lblPosSql_Y = lblPos_Y;
+            int lblRightSql_X = this.lblSqlAddr.Location.X + this.lblSqlAddr.Size.Width;
+            int lblPos_Y = txtPos_Y;
             // At a 260 px pitch, widths under 520 stack one field per row, 27 px apart. From 520
             // to 1039 there are two fields per row. From 1040 all four share one row, and the
             // check box moves to the second row.
@@ -830,32 +830,32 @@ namespace MelreRia.CommModule
             {
                 case 0:
                 case 1:
-                    lblSqlName.Location = new Point(txtPosSql_Y - this.lblSqlName.Size.Width, lblPosSql_Y + iYSpace);
-                    this.txtSqlName.Location = new Point(txtPosSql_X, lblPos_Y + iYSpace);
-                    lblSqlUser.Location = new Point(txtPosSql_Y - this.lblSqlUser.Size.Width, lblPosSql_Y + (2 * iYSpace));
-                    this.txtSqlUser.Location = new Point(txtPosSql_X, lblPos_Y + (2 * iYSpace));
-                    lblSqlPwd.Location = new Point(txtPosSql_Y - this.lblSqlPwd.Size.Width, lblPosSql_Y + (3 * iYSpace));
-                    this.txtSqlPwd.Location = new Point(txtPosSql_X, lblPos_Y + (3 * iYSpace));
-                    chkSqlWinUser.Location = new Point(txtPosSql_X, lblPos_Y + (4 * iYSpace));
+                    lblSqlName.Location = new Point(lblRightSql_X - this.lblSqlName.Size.Width, lblPos_Y + iYSpace);
+                    this.txtSqlName.Location = new Point(txtPosSql_X, txtPos_Y + iYSpace);
+                    lblSqlUser.Location = new Point(lblRightSql_X - this.lblSqlUser.Size.Width, lblPos_Y + (2 * iYSpace));
+                    this.txtSqlUser.Location = new Point(txtPosSql_X, txtPos_Y + (2 * iYSpace));
+                    lblSqlPwd.Location = new Point(lblRightSql_X - this.lblSqlPwd.Size.Width, lblPos_Y + (3 * iYSpace));
+                    this.txtSqlPwd.Location = new Point(txtPosSql_X, txtPos_Y + (3 * iYSpace));
+                    chkSqlWinUser.Location = new Point(txtPosSql_X, txtPos_Y + (4 * iYSpace));
                     break;
                 case 2:
                 case 3:
-                    lblSqlName.Location = new Point(txtPosSql_Y + iMw - this.lblSqlName.Size.Width, lblPosSql_Y);
-                    this.txtSqlName.Location = new Point(txtPosSql_X + iMw, lblPos_Y);
-                    lblSqlUser.Location = new Point(txtPosSql_Y - this.lblSqlUser.Size.Width, lblPosSql_Y + iYSpace);
-                    this.txtSqlUser.Location = new Point(txtPosSql_X, lblPos_Y + iYSpace);
-                    lblSqlPwd.Location = new Point(txtPosSql_Y + iMw - this.lblSqlPwd.Size.Width, lblPosSql_Y + iYSpace);
-                    this.txtSqlPwd.Location = new Point(txtPosSql_X + iMw, lblPos_Y + iYSpace);
-                    chkSqlWinUser.Location = new Point(txtPosSql_X, lblPos_Y + (2 * iYSpace));
+                    lblSqlName.Location = new Point(lblRightSql_X + iMw - this.lblSqlName.Size.Width, lblPos_Y);
+                    this.txtSqlName.Location = new Point(txtPosSql_X + iMw, txtPos_Y);
+                    lblSqlUser.Location = new Point(lblRightSql_X - this.lblSqlUser.Size.Width, lblPos_Y + iYSpace);
+                    this.txtSqlUser.Location = new Point(txtPosSql_X, txtPos_Y + iYSpace);
+                    lblSqlPwd.Location = new Point(lblRightSql_X + iMw - this.lblSqlPwd.Size.Width, lblPos_Y + iYSpace);
+                    this.txtSqlPwd.Location = new Point(txtPosSql_X + iMw, txtPos_Y + iYSpace);
+                    chkSqlWinUser.Location = new Point(txtPosSql_X, txtPos_Y + (2 * iYSpace));
                     break;
                 default:
-                    this.lblSqlName.Location = new Point(((txtPosSql_Y + iMw) - this.lblSqlName.Size.Width), lblPosSql_Y);
-                    this.txtSqlName.Location = new Point((txtPosSql_X + iMw), lblPos_Y);
-                    this.lblSqlUser.Location = new Point(((txtPosSql_Y + (iMw * 2)) - this.lblSqlUser.Size.Width), lblPosSql_Y);
-                    this.txtSqlUser.Location = new Point((txtPosSql_X + (iMw * 2)), lblPos_Y);
-                    this.lblSqlPwd.Location = new Point(((txtPosSql_Y + (iMw * 3)) - this.lblSqlPwd.Size.Width), lblPosSql_Y);
-                    this.txtSqlPwd.Location = new Point((txtPosSql_X + (iMw * 3)), lblPos_Y);
-                    chkSqlWinUser.Location = new Point(txtPosSql_X, lblPos_Y + iYSpace);
+                    this.lblSqlName.Location = new Point(((lblRightSql_X + iMw) - this.lblSqlName.Size.Width), lblPos_Y);
+                    this.txtSqlName.Location = new Point((txtPosSql_X + iMw), txtPos_Y);
+                    this.lblSqlUser.Location = new Point(((lblRightSql_X + (iMw * 2)) - this.lblSqlUser.Size.Width), lblPos_Y);
+                    this.txtSqlUser.Location = new Point((txtPosSql_X + (iMw * 2)), txtPos_Y);
+                    this.lblSqlPwd.Location = new Point(((lblRightSql_X + (iMw * 3)) - this.lblSqlPwd.Size.Width), lblPos_Y);
+                    this.txtSqlPwd.Location = new Point((txtPosSql_X + (iMw * 3)), txtPos_Y);
+                    chkSqlWinUser.Location = new Point(txtPosSql_X, txtPos_Y + iYSpace);
                     break;
             }
             #endregion
@@ -864,15 +864,15 @@ namespace MelreRia.CommModule
             iMw = this.txtOraAddr.Location.X + this.txtOraAddr.Width + 6;
             iRow = this.Width / iMw;
             int txtPosOra_X = this.txtOraAddr.Location.X;
-            lblPos_Y = this.txtOraAddr.Location.Y;
-            int txtPosOra_Y = this.lblOraAddr.Location.X + this.lblOraAddr.Size.Width;
+            txtPos_Y = this.txtOraAddr.Location.Y;
+            int lblRightOra_X = this.lblOraAddr.Location.X + this.lblOraAddr.Size.Width;
             // Oracle labels take their row Y from the address label, not from the address box.
-            lblPosSql_Y = this.lblOraAddr.Location.Y;
+            lblPos_Y = this.lblOraAddr.Location.Y;
             // The version label and combo keep their current offsets from the port box, 81 and 114
             // at designer size. These are measured on each resize, so widths set through ItemWidth
             // carry over.
-            int iOffportCmb = this.lblOraVersion.Location.X - txtOraPort.Location.X;
-            int iOffportVer = this.cmbOraVersion.Location.X - txtOraPort.Location.X;
+            int iOffportLbl = this.lblOraVersion.Location.X - txtOraPort.Location.X;
+            int iOffportCmb = this.cmbOraVersion.Location.X - txtOraPort.Location.X;
             // At a 260 px pitch, widths under 520 give one field per row, with version sharing the
             // port row. From 520 to 779 the rows are address+port, name, then user+password. From
             // 780 to 1299 they are address+port+name, then user+password. From 1300 all five share
@@ -881,53 +881,53 @@ namespace MelreRia.CommModule
             {
                 case 0:
                 case 1:
-                    lblOraPort.Location = new Point((txtPosOra_Y - this.lblOraPort.Size.Width), (lblPosSql_Y + iYSpace));
-                    this.txtOraPort.Location = new Point(txtPosOra_X, (lblPos_Y + iYSpace));
-                    lblOraVersion.Location = new Point((txtPosOra_X + iOffportCmb), (lblPosSql_Y + iYSpace));
-                    cmbOraVersion.Location = new Point((txtPosOra_X + iOffportVer), (lblPos_Y + iYSpace));
-                    lblOraName.Location = new Point((txtPosOra_Y - this.lblOraName.Size.Width), (lblPosSql_Y + (2 * iYSpace)));
-                    this.txtOraName.Location = new Point(txtPosOra_X, (lblPos_Y + (2 * iYSpace)));
-                    lblOraUser.Location = new Point((txtPosOra_Y - this.lblOraUser.Size.Width), (lblPosSql_Y + (3 * iYSpace)));
-                    this.txtOraUser.Location = new Point(txtPosOra_X, (lblPos_Y + (3 * iYSpace)));
-                    lblOraPwd.Location = new Point((txtPosOra_Y - this.lblOraPwd.Size.Width), (lblPosSql_Y + (4 * iYSpace)));
-                    this.txtOraPwd.Location = new Point(txtPosOra_X, (lblPos_Y + (4 * iYSpace)));
+                    lblOraPort.Location = new Point((lblRightOra_X - this.lblOraPort.Size.Width), (lblPos_Y + iYSpace));
+                    this.txtOraPort.Location = new Point(txtPosOra_X, (txtPos_Y + iYSpace));
+                    lblOraVersion.Location = new Point((txtPosOra_X + iOffportLbl), (lblPos_Y + iYSpace));
+                    cmbOraVersion.Location = new Point((txtPosOra_X + iOffportCmb), (txtPos_Y + iYSpace));
+                    lblOraName.Location = new Point((lblRightOra_X - this.lblOraName.Size.Width), (lblPos_Y + (2 * iYSpace)));
+                    this.txtOraName.Location = new Point(txtPosOra_X, (txtPos_Y + (2 * iYSpace)));
+                    lblOraUser.Location = new Point((lblRightOra_X - this.lblOraUser.Size.Width), (lblPos_Y + (3 * iYSpace)));
+                    this.txtOraUser.Location = new Point(txtPosOra_X, (txtPos_Y + (3 * iYSpace)));
+                    lblOraPwd.Location = new Point((lblRightOra_X - this.lblOraPwd.Size.Width), (lblPos_Y + (4 * iYSpace)));
+                    this.txtOraPwd.Location = new Point(txtPosOra_X, (txtPos_Y + (4 * iYSpace)));
                     break;
                 case 2:
-                    lblOraPort.Location = new Point((txtPosOra_Y + iMw - this.lblOraPort.Size.Width), lblPosSql_Y);
-                    this.txtOraPort.Location = new Point((txtPosOra_X + iMw), lblPos_Y);
-                    lblOraVersion.Location = new Point((txtPosOra_X + iMw + iOffportCmb), lblPosSql_Y);
-                    cmbOraVersion.Location = new Point((txtPosOra_X + iMw + iOffportVer), lblPos_Y);
-                    lblOraName.Location = new Point((txtPosOra_Y - this.lblOraName.Size.Width), (lblPosSql_Y + iYSpace));
-                    this.txtOraName.Location = new Point(txtPosOra_X, (lblPos_Y + iYSpace));
-                    lblOraUser.Location = new Point((txtPosOra_Y - this.lblOraUser.Size.Width), (lblPosSql_Y + (2 * iYSpace)));
-                    this.txtOraUser.Location = new Point(txtPosOra_X, (lblPos_Y + (2 * iYSpace)));
-                    lblOraPwd.Location = new Point((txtPosOra_Y + iMw - this.lblOraPwd.Size.Width), (lblPosSql_Y + (2 * iYSpace)));
-                    this.txtOraPwd.Location = new Point((txtPosOra_X + iMw), (lblPos_Y + (2 * iYSpace)));
+                    lblOraPort.Location = new Point((lblRightOra_X + iMw - this.lblOraPort.Size.Width), lblPos_Y);
+                    this.txtOraPort.Location = new Point((txtPosOra_X + iMw), txtPos_Y);
+                    lblOraVersion.Location = new Point((txtPosOra_X + iMw + iOffportLbl), lblPos_Y);
+                    cmbOraVersion.Location = new Point((txtPosOra_X + iMw + iOffportCmb), txtPos_Y);
+                    lblOraName.Location = new Point((lblRightOra_X - this.lblOraName.Size.Width), (lblPos_Y + iYSpace));
+                    this.txtOraName.Location = new Point(txtPosOra_X, (txtPos_Y + iYSpace));
+                    lblOraUser.Location = new Point((lblRightOra_X - this.lblOraUser.Size.Width), (lblPos_Y + (2 * iYSpace)));
+                    this.txtOraUser.Location = new Point(txtPosOra_X, (txtPos_Y + (2 * iYSpace)));
+                    lblOraPwd.Location = new Point((lblRightOra_X + iMw - this.lblOraPwd.Size.Width), (lblPos_Y + (2 * iYSpace)));
+                    this.txtOraPwd.Location = new Point((txtPosOra_X + iMw), (txtPos_Y + (2 * iYSpace)));
                     break;
                 case 3:
                 case 4:
-                    lblOraPort.Location = new Point((txtPosOra_Y + iMw - this.lblOraPort.Size.Width), lblPosSql_Y);
-                    this.txtOraPort.Location = new Point((txtPosOra_X + iMw), lblPos_Y);
-                    lblOraVersion.Location = new Point((txtPosOra_X + iMw + iOffportCmb), lblPosSql_Y);
-                    cmbOraVersion.Location = new Point((txtPosOra_X + iMw + iOffportVer), lblPos_Y);
-                    lblOraName.Location = new Point((txtPosOra_Y + (iMw * 2) - this.lblOraName.Size.Width), lblPosSql_Y);
-                    this.txtOraName.Location = new Point((txtPosOra_X + (iMw * 2)), lblPos_Y);
-                    lblOraUser.Location = new Point((txtPosOra_Y - this.lblOraUser.Size.Width), (lblPosSql_Y + iYSpace));
-                    this.txtOraUser.Location = new Point(txtPosOra_X, (lblPos_Y + iYSpace));
-                    lblOraPwd.Location = new Point((txtPosOra_Y + iMw - this.lblOraPwd.Size.Width), (lblPosSql_Y + iYSpace));
-                    this.txtOraPwd.Location = new Point((txtPosOra_X + iMw), (lblPos_Y + iYSpace));
+                    lblOraPort.Location = new Point((lblRightOra_X + iMw - this.lblOraPort.Size.Width), lblPos_Y);
+                    this.txtOraPort.Location = new Point((txtPosOra_X + iMw), txtPos_Y);
+                    lblOraVersion.Location = new Point((txtPosOra_X + iMw + iOffportLbl), lblPos_Y);
+                    cmbOraVersion.Location = new Point((txtPosOra_X + iMw + iOffportCmb), txtPos_Y);
+                    lblOraName.Location = new Point((lblRightOra_X + (iMw * 2) - this.lblOraName.Size.Width), lblPos_Y);
+                    this.txtOraName.Location = new Point((txtPosOra_X + (iMw * 2)), txtPos_Y);
+                    lblOraUser.Location = new Point((lblRightOra_X - this.lblOraUser.Size.Width), (lblPos_Y + iYSpace));
+                    this.txtOraUser.Location = new Point(txtPosOra_X, (txtPos_Y + iYSpace));
+                    lblOraPwd.Location = new Point((lblRightOra_X + iMw - this.lblOraPwd.Size.Width), (lblPos_Y + iYSpace));
+                    this.txtOraPwd.Location = new Point((txtPosOra_X + iMw), (txtPos_Y + iYSpace));
                     break;
                 default:
-                    this.lblOraPort.Location = new Point(((txtPosOra_Y + iMw) - this.lblOraPort.Size.Width), lblPosSql_Y);
-                    this.txtOraPort.Location = new Point((txtPosOra_X + iMw), lblPos_Y);
-                    lblOraVersion.Location = new Point((txtPosOra_X + iMw + iOffportCmb), lblPosSql_Y);
-                    cmbOraVersion.Location = new Point((txtPosOra_X + iMw + iOffportVer), lblPos_Y);
-                    lblOraName.Location = new Point(((txtPosOra_Y + (iMw * 2)) - this.lblOraName.Size.Width), lblPosSql_Y);
-                    this.txtOraName.Location = new Point((txtPosOra_X + (iMw * 2)), lblPos_Y);
-                    lblOraUser.Location = new Point(((txtPosOra_Y + (iMw * 3)) - this.lblOraUser.Size.Width), lblPosSql_Y);
-                    this.txtOraUser.Location = new Point((txtPosOra_X + (iMw * 3)), lblPos_Y);
-                    lblOraPwd.Location = new Point(((txtPosOra_Y + (iMw * 4)) - this.lblOraPwd.Size.Width), lblPosSql_Y);
-                    this.txtOraPwd.Location = new Point((txtPosOra_X + (iMw * 4)), lblPos_Y);
+                    this.lblOraPort.Location = new Point(((lblRightOra_X + iMw) - this.lblOraPort.Size.Width), lblPos_Y);
+                    this.txtOraPort.Location = new Point((txtPosOra_X + iMw), txtPos_Y);
+                    lblOraVersion.Location = new Point((txtPosOra_X + iMw + iOffportLbl), lblPos_Y);
+                    cmbOraVersion.Location = new Point((txtPosOra_X + iMw + iOffportCmb), txtPos_Y);
+                    lblOraName.Location = new Point(((lblRightOra_X + (iMw * 2)) - this.lblOraName.Size.Width), lblPos_Y);
+                    this.txtOraName.Location = new Point((txtPosOra_X + (iMw * 2)), txtPos_Y);
+                    lblOraUser.Location = new Point(((lblRightOra_X + (iMw * 3)) - this.lblOraUser.Size.Width), lblPos_Y);
+                    this.txtOraUser.Location = new Point((txtPosOra_X + (iMw * 3)), txtPos_Y);
+                    lblOraPwd.Location = new Point(((lblRightOra_X + (iMw * 4)) - this.lblOraPwd.Size.Width), lblPos_Y);
+                    this.txtOraPwd.Location = new Point((txtPosOra_X + (iMw * 4)), txtPos_Y);
                     break;
             }
             #endregion
