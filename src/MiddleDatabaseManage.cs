@@ -111,10 +111,10 @@ namespace MelreRia.CommModule
             xNode = xNodeList.Item(0);
             // GetElementsByTagName never returns null, so a missing catalog gives a null node, and
             // getItemValueInNode then returns null.
-            XmlNodeList existSdes = (xNode as XmlElement).GetElementsByTagName(sCatalogName);
-            if (existSdes == null)
+            XmlNodeList catalogNodes = (xNode as XmlElement).GetElementsByTagName(sCatalogName);
+            if (catalogNodes == null)
                 return null;
-            xNode = existSdes.Item(0);
+            xNode = catalogNodes.Item(0);
             return getItemValueInNode(xNode, sItemName); 
         }
 
@@ -146,23 +146,23 @@ namespace MelreRia.CommModule
                 return null;
             XmlNode dbNode = dbNodes.Item(0);
 
-            XmlNodeList existSdes =
+            XmlNodeList catalogNodes =
                 (dbNode as XmlElement)
                 .GetElementsByTagName(sCatalogName);
 
-            if (existSdes.Item(0) == null)
+            if (catalogNodes.Item(0) == null)
                 return null;
 
-            XmlNodeList sdeXmls = existSdes.Item(0).ChildNodes;
+            XmlNodeList itemNodes = catalogNodes.Item(0).ChildNodes;
 
-            foreach (XmlNode sdeXml in sdeXmls)
+            foreach (XmlNode itemNode in itemNodes)
             {
-                if (sdeXml is XmlElement)
+                if (itemNode is XmlElement)
                 {
-                    XmlElement aSde =
-                        sdeXml as XmlElement;
-                    values[aSde.GetAttribute("name")]
-                        = sdeXml.InnerText;
+                    XmlElement itemElement =
+                        itemNode as XmlElement;
+                    values[itemElement.GetAttribute("name")]
+                        = itemNode.InnerText;
                 }
             }
 
