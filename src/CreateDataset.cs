@@ -469,7 +469,6 @@ namespace MelreRia.CommModule
             fldShape.Type = esriFieldType.esriFieldTypeGeometry;
 
             IGeometryDefEdit geoDefEd;
-            IGeometryDef pgeometryDef;
 
             geoDefEd = new GeometryDefClass();
             // A single spatial index grid of size 1000; no Z or M values.
@@ -485,8 +484,7 @@ namespace MelreRia.CommModule
                 pSpatialRef = CreateUnknownCoorSys();
             }
             geoDefEd.SpatialReference = pSpatialRef;
-            pgeometryDef = geoDefEd as IGeometryDef;
-            fldShape.GeometryDef = pgeometryDef;
+            fldShape.GeometryDef = geoDefEd;
 
             return fldShape;
         }
